@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class PayVipVO : IPayVO
+{
+    public PayVipVO()
+    {
+    }
+}
