@@ -1,6 +1,5 @@
 // 游戏命令码
 using System;
-using SelmeTro.Zhajinhua.Lang;
 
 public class CmdBaofang
 {
@@ -40,6 +39,8 @@ public class CmdBaofang
     #region  大厅服务器
     public const int SUB_GP_USER_OGGLINE_INFO_REQ = 151;		// 获取玩家为掉线信息
     public const int SUB_GP_USER_OGGLINE_INFO_ACK = 152;		// 返回掉线信息
+    public enum MDM_GP_USER { MDM_GP_USER = CmdPlatform.MDM_GP_USER }
+    public enum SUB_GP_USERINFO { SUB_GP_OFFLINE_USER = SUB_GP_USER_OGGLINE_INFO_REQ }
     #endregion
 
     // 暴龙房间用户请求游戏桌

@@ -1,4 +1,3 @@
-using Assets.script.SrvCore.SysMsg;
 using UnityEngine;
 
 

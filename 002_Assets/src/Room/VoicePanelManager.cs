@@ -1,4 +1,3 @@
-using Assets.script.SrvCore.GameMsg.S2C;
 using UnityEngine;
 
 public class VoicePanelManager : MonoBehaviour

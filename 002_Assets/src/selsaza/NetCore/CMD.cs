@@ -1,6 +1,4 @@
 using System;
-using Assets.script.SrvCore.SysMsg;
-using SelmeTro.Zhajinhua.HotUpdate;
 
 class CMD
 {

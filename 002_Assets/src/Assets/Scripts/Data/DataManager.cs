@@ -8,7 +8,7 @@ using LitJson;
 /// <summary>
 /// 房间数据初始化
 /// </summary>
-internal class RoomData
+internal partial class RoomData
 {
     public void InitRoomInfo()
     {
@@ -33,7 +33,7 @@ internal class RoomData
 
 
 ///-------------------------------------------
-sealed class GameData
+sealed partial class GameData
 {
     #region Fields
 

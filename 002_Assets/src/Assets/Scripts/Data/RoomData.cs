@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-class RoomData
+partial class RoomData
 {
     private Dictionary<uint, GamePlayer> roomPlayers = new Dictionary<uint, GamePlayer>();  //房间玩家列表
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-using Log  =  log4net.GameLog;
 
 public class GamePlayerView : MonoBehaviour,ICommand
 {
@@ -206,7 +205,7 @@ public class GamePlayerView : MonoBehaviour,ICommand
 
 	private void Init()
 	{
-        int index = Global.CurrGameLogic.GetPlayerChair(m_GameData.meChairID, m_GameData.meChairID);
+        int index = ((IGameLogic)Global.CurrGameLogic).GetPlayerChair(m_GameData.meChairID, m_GameData.meChairID);
 		m_HeadImg.SetActive(false);
         m_Ready.SetActive(false);
         m_BankUser.SetActive(false);
@@ -316,7 +315,7 @@ public class GamePlayerView : MonoBehaviour,ICommand
                     return;
                 }
 
-				int chairid = Global.CurrGameLogic.GetPlayerChair(DataManager.Instance.GameData.meChairID, status.wChairID);
+				int chairid = ((IGameLogic)Global.CurrGameLogic).GetPlayerChair(DataManager.Instance.GameData.meChairID, status.wChairID);
                 if (chairid != this.ChairID)
                 {
                     return;
@@ -447,7 +446,7 @@ public class GamePlayerView : MonoBehaviour,ICommand
             {
                 continue;
             }
-            int chair = Global.CurrGameLogic.GetPlayerChair(m_GameData.meChairID, i);
+            int chair = ((IGameLogic)Global.CurrGameLogic).GetPlayerChair(m_GameData.meChairID, i);
             Log.Debug(string.Format("chair={0},ChairID={1}", chair, ChairID));
             if (chair != ChairID)
             {
@@ -529,7 +528,7 @@ public class GamePlayerView : MonoBehaviour,ICommand
             return;
         }
 
-        int chairid = Global.CurrGameLogic.GetPlayerChair(m_GameData.meChairID, bankUser);
+        int chairid = ((IGameLogic)Global.CurrGameLogic).GetPlayerChair(m_GameData.meChairID, bankUser);
         if (chairid == this.ChairID)
         {
             this.SetBankUser(true);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using LitJson;
-using CryptoHelper;
 public class GameGroupManager : MonoBehaviour {
 
     public static GameGroupManager _instance;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public class GameData
+public partial class GameData
 {
     public const int CARD_COUNT = 110;//麻将张数
 

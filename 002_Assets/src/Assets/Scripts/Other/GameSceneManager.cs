@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using Log = log4net.GameLog;
 
 public class GameSceneManager : MonoBehaviour, ICommand
 {

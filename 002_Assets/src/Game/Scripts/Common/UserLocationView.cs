@@ -1,4 +1,4 @@
-using CmdBaofang;
+using static CmdBaofang;
 using System;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-using CmdBaofang;
+using static CmdBaofang;
 using LitJson;
 using System;
 using System.Collections;

@@ -1106,7 +1106,7 @@ public class BackGameManager : MonoBehaviour, ICommand
 	IEnumerator addOperate(GameObject Parent, int CardData, int OperateCode, int HuaCardCount)
 	{
 		yield return new WaitForSeconds(0.1f);
-		IGameLogic logic = Global.CurrGameLogic;
+		IGameLogic logic = (IGameLogic)Global.CurrGameLogic;
 		byte index = ((GameLogic)logic).SwitchValue2Index((byte)CardData);
 		GameObject OperatePrefab = Resources.Load("Prefabs/UI/Game/OperateAreaCards") as GameObject;
 		OperatePrefab = NGUITools.AddChild(Parent, OperatePrefab);

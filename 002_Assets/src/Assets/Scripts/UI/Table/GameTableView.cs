@@ -2,12 +2,12 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using CmdBaofang;
+using static CmdBaofang;
 using System.Linq;
 using LitJson;
 using UnityEngine.SceneManagement;
-using CmdHuapai;
-using CmdHuapaiSBG;
+using static CmdHuapai;
+using static CmdHuapaiSBG;
 using Regedit;
 public class GameTableView : MonoBehaviour, ICommand
 {

@@ -434,12 +434,12 @@ namespace gotye
         {
         }
 
-        public WorkerUserState SetArgs(params Object[] args)
+        public WorkerUserState SetArgs(params object[] args)
         {
             this.Args = args;
             return this;
         }
 
-        public Object[] Args;
+        public object[] Args;
     }
 }

@@ -29,6 +29,8 @@ public class TablePlayer
 
 public class GameConst
 {
+    public const int INVALID_CHAIR = CMD.INVALID_CHAIR;
+    public const int INVALID_TABLE = CMD.INVALID_TABLE;
     public static readonly string[] CardIndex = { "乙", "二", "三", "四", "五", "六", "七", "八", "九", "十", "孔", "已", "上", "大", "人", "土", "化", "千", "可", "知", "礼", "子", "癞" };
 
     public static readonly string[] CardSpriteName = { "Yi", "Er", "San", "Si", "Wu", "Liu", "Qi", "Ba", "Jiu", "Shi",

@@ -1,0 +1,17 @@
+/// <summary>
+/// 游戏服务器子命令码（取值见 CmdHuapai）
+/// </summary>
+public enum CMD_ZAJINHUA
+{
+    SUB_S_GAME_STARTCANG = CmdHuapai.SUB_S_GAME_STARTCANG,
+    SUB_S_GAME_STARTPLAY = CmdHuapai.SUB_S_GAME_STARTPLAY,
+    SUB_S_OUT_CARD = CmdHuapai.SUB_S_OUT_CARD,
+    SUB_S_SEND_CANGCARD = CmdHuapai.SUB_S_SEND_CANGCARD,
+    SUB_S_SEND_CARD = CmdHuapai.SUB_S_SEND_CARD,
+    SUB_S_OPERATE_NOTIFY = CmdHuapai.SUB_S_OPERATE_NOTIFY,
+    SUB_S_CANG_RESULT = CmdHuapai.SUB_S_CANG_RESULT,
+    SUB_S_OPERATE_RESULT = CmdHuapai.SUB_S_OPERATE_RESULT,
+    SUB_S_USER_CARD = CmdHuapai.SUB_S_USER_CARD,
+    SUB_S_CANG_INFO = CmdHuapai.SUB_S_CANG_INFO,
+    SUB_S_GAME_END = CmdHuapai.SUB_S_GAME_END,
+}

@@ -1,0 +1,67 @@
+// Stand-in for the game's servers, written for this build: the command line entry point.
+using System;
+using System.Runtime.InteropServices;
+using System.Threading;
+
+namespace GameServer
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            ServerOptions options;
+            try { options = ServerOptions.Parse(args); }
+            catch (Exception e) when (e is ArgumentException || e is FormatException || e is OverflowException)
+            {
+                Console.Error.WriteLine(e.Message);
+                Console.Error.WriteLine(ServerOptions.Usage);
+                return 2;
+            }
+
+            var stop = new ManualResetEventSlim();
+            // Ctrl-C and SIGTERM stop the server cleanly.
+            using var sigint = PosixSignalRegistration.Create(PosixSignal.SIGINT, c => { c.Cancel = true; stop.Set(); });
+            using var sigterm = PosixSignalRegistration.Create(PosixSignal.SIGTERM, c => { c.Cancel = true; stop.Set(); });
+
+            var server = new Server(options);
+            server.Start();
+            server.Log($"running (version {options.Version?.ToString() ?? "-"}, force-version {options.ForceVersion?.ToString() ?? "-"}); Ctrl-C, SIGTERM or 'quit' stops");
+
+            // "quit" on stdin stops; the end of stdin does not (started in the background with no input it keeps running).
+            if (StdinIsUsable())
+                new Thread(() => ReadCommands(stop)) { IsBackground = true, Name = "stdin" }.Start();
+
+            stop.Wait();
+            server.Log("stopping");
+            server.Stop();
+            return 0;
+        }
+
+        static void ReadCommands(ManualResetEventSlim stop)
+        {
+            string line;
+            while ((line = Console.In.ReadLine()) != null)
+            {
+                if (line.Trim().Equals("quit", StringComparison.OrdinalIgnoreCase))
+                {
+                    stop.Set();
+                    return;
+                }
+            }
+        }
+
+        /// <summary>
+        /// A pipe or file is read; a terminal only when this process is in its foreground
+        /// (reading the terminal from a background job would stop the process with SIGTTIN).
+        /// </summary>
+        static bool StdinIsUsable()
+        {
+            if (Console.IsInputRedirected) return true;
+            try { return tcgetpgrp(0) == getpgrp(); }
+            catch (Exception) { return false; }
+        }
+
+        [DllImport("libc")] static extern int tcgetpgrp(int fd);
+        [DllImport("libc")] static extern int getpgrp();
+    }
+}

@@ -1,0 +1,44 @@
+// Stand-in for the game's servers, written for this build: the server's settings and its command line.
+using System;
+
+namespace GameServer
+{
+    public sealed class ServerOptions
+    {
+        /// <summary>Login ("plaza") server port; 0 picks a free port.</summary>
+        public int LoginPort { get; set; } = 16800;
+        /// <summary>HTTP port (web service pages, text files; the client's http_proxy); 0 picks a free port.</summary>
+        public int WebPort { get; set; } = 16880;
+        /// <summary>A newer lobby version exists: older clients are asked to update (cbAllowConnect 1). Null: none.</summary>
+        public uint? Version { get; set; }
+        /// <summary>Clients older than this must update (cbAllowConnect 2). Null: none.</summary>
+        public uint? ForceVersion { get; set; }
+        /// <summary>Interval of the 0/1 keep-alive sent to login connections.</summary>
+        public TimeSpan KeepAliveInterval { get; set; } = TimeSpan.FromSeconds(5);
+        /// <summary>Where log lines go (already prefixed "[server] "); standard output by default.</summary>
+        public Action<string> Log { get; set; } = Console.WriteLine;
+
+        /// <summary>Reads --login-port N, --web-port N, --version N, --force-version N.</summary>
+        public static ServerOptions Parse(string[] args)
+        {
+            var options = new ServerOptions();
+            for (int i = 0; i < args.Length; i++)
+            {
+                string name = args[i];
+                string value = i + 1 < args.Length ? args[i + 1] : throw new ArgumentException($"{name} needs a value");
+                switch (name)
+                {
+                    case "--login-port": options.LoginPort = int.Parse(value); break;
+                    case "--web-port": options.WebPort = int.Parse(value); break;
+                    case "--version": options.Version = uint.Parse(value); break;
+                    case "--force-version": options.ForceVersion = uint.Parse(value); break;
+                    default: throw new ArgumentException("unknown option " + name);
+                }
+                i++;
+            }
+            return options;
+        }
+
+        public const string Usage = "usage: GameServer [--login-port N] [--web-port N] [--version N] [--force-version N]";
+    }
+}

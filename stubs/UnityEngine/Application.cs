@@ -1,0 +1,183 @@
+// Stand-in for the Unity engine, written for this build: Application, Time, Debug, Screen, SystemInfo, Input and related enums.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
+        LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
+    }
+    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
+
+    public static class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        public static event LogCallback logMessageReceived;
+        public static event LogCallback logMessageReceivedThreaded;
+        [Obsolete] public static void RegisterLogCallback(LogCallback handler) { logMessageReceived += handler; }
+
+        internal static RuntimePlatform s_Platform = RuntimePlatform.Android;
+        internal static int s_TargetFrameRate = -1;
+
+        public static RuntimePlatform platform { get { return s_Platform; } }
+        public static bool isEditor { get { return false; } }
+        public static bool isPlaying { get { return true; } }
+        public static bool isMobilePlatform { get { return s_Platform == RuntimePlatform.Android || s_Platform == RuntimePlatform.IPhonePlayer; } }
+        public static bool runInBackground { get; set; }
+        public static int targetFrameRate { get { return s_TargetFrameRate; } set { s_TargetFrameRate = value; } }
+        public static string version { get { return "3.1.5"; } }
+        public static string unityVersion { get { return "5.6.0f3"; } }
+        public static string identifier { get { return "com.britenor.huapai"; } }
+        [Obsolete] public static string bundleIdentifier { get { return identifier; } }
+        public static string productName { get { return "Huapai"; } }
+        public static string companyName { get { return "britenor"; } }
+        public static SystemLanguage systemLanguage { get { return SystemLanguage.ChineseSimplified; } }
+        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+
+        public static string persistentDataPath
+        {
+            get
+            {
+                string path = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA");
+                if (string.IsNullOrEmpty(path))
+                {
+                    string home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
+                    path = string.IsNullOrEmpty(home) ? Path.Combine(Path.GetTempPath(), "huapai-player") : Path.Combine(home, ".huapai-player");
+                }
+                Directory.CreateDirectory(path);
+                return path;
+            }
+        }
+        public static string temporaryCachePath { get { string p = Path.Combine(persistentDataPath, "cache"); Directory.CreateDirectory(p); return p; } }
+        public static string dataPath { get { return Host.ResourcesRoot != null ? Path.GetDirectoryName(Path.GetFullPath(Host.ResourcesRoot)) : AppContext.BaseDirectory; } }
+        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
+
+        [Obsolete] public static string loadedLevelName { get { return Engine.s_LoadedLevelName; } }
+        [Obsolete] public static int loadedLevel { get { return Engine.s_LoadedLevelIndex; } }
+        [Obsolete] public static void LoadLevel(string name) { Engine.RequestSceneLoad(name); }
+        [Obsolete] public static void LoadLevel(int index) { Engine.RequestSceneLoad(Host.SceneName(index)); }
+        [Obsolete] public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestSceneLoad(name); }
+        [Obsolete] public static AsyncOperation LoadLevelAsync(int index) { return Engine.RequestSceneLoad(Host.SceneName(index)); }
+
+        public static void Quit() { Debug.Log("Application.Quit"); Engine.s_QuitRequested = true; }
+        public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }
+        [Obsolete] public static void CaptureScreenshot(string filename) { Debug.Log("Application.CaptureScreenshot " + filename); }
+        [Obsolete] public static void CaptureScreenshot(string filename, int superSize) { CaptureScreenshot(filename); }
+
+        internal static void RaiseLog(string condition, string stackTrace, LogType type)
+        {
+            try { logMessageReceived?.Invoke(condition, stackTrace, type); } catch { }
+            try { logMessageReceivedThreaded?.Invoke(condition, stackTrace, type); } catch { }
+        }
+    }
+
+    public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
+
+    public static class Time
+    {
+        public static float time { get { return Engine.s_Time; } }
+        public static float deltaTime { get { return Engine.s_InFixedUpdate ? Engine.s_FixedDeltaTime : Engine.s_DeltaTime; } }
+        public static float unscaledTime { get { return Engine.s_UnscaledTime; } }
+        public static float unscaledDeltaTime { get { return Engine.s_UnscaledDeltaTime; } }
+        public static float fixedTime { get { return Engine.s_FixedTime; } }
+        public static float fixedDeltaTime { get { return Engine.s_FixedDeltaTime; } set { Engine.s_FixedDeltaTime = Math.Max(0.0001f, value); } }
+        public static float timeScale { get { return Engine.s_TimeScale; } set { Engine.s_TimeScale = Math.Max(0f, value); } }
+        public static int frameCount { get { return Engine.s_FrameCount; } }
+        public static float realtimeSinceStartup { get { return (float)Engine.s_Clock.Elapsed.TotalSeconds; } }
+        public static float timeSinceLevelLoad { get { return Engine.s_Time; } }
+        public static float smoothDeltaTime { get { return deltaTime; } }
+        public static float maximumDeltaTime { get; set; } = 0.3333333f;
+    }
+
+    public static class Debug
+    {
+        static readonly object s_Lock = new object();
+        public static bool isDebugBuild { get { return true; } }
+
+        static void Write(string prefix, string message, LogType type, string stack)
+        {
+            lock (s_Lock) Console.Out.WriteLine(prefix + message);
+            Application.RaiseLog(message, stack ?? "", type);
+        }
+        static string Text(object message) { return message == null ? "Null" : message.ToString(); }
+
+        public static void Log(object message) { Write("", Text(message), LogType.Log, null); }
+        public static void Log(object message, Object context) { Log(message); }
+        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
+        public static void LogFormat(Object context, string format, params object[] args) { Log(string.Format(format, args)); }
+        public static void LogWarning(object message) { Write("[Warning] ", Text(message), LogType.Warning, null); }
+        public static void LogWarning(object message, Object context) { LogWarning(message); }
+        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
+        public static void LogError(object message) { Write("[Error] ", Text(message), LogType.Error, null); }
+        public static void LogError(object message, Object context) { LogError(message); }
+        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
+        public static void LogException(Exception exception) { Write("[Exception] ", exception.GetType().Name + ": " + exception.Message, LogType.Exception, exception.StackTrace); if (exception.StackTrace != null) lock (s_Lock) Console.Out.WriteLine(exception.StackTrace); }
+        public static void LogException(Exception exception, Object context) { LogException(exception); }
+        public static void Assert(bool condition) { if (!condition) Write("[Assert] ", "Assertion failed", LogType.Assert, null); }
+        public static void Assert(bool condition, object message) { if (!condition) Write("[Assert] ", Text(message), LogType.Assert, null); }
+        public static void DrawLine(Vector3 start, Vector3 end) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
+        public static void Break() { }
+    }
+
+    public class UnityException : Exception
+    {
+        public UnityException() { }
+        public UnityException(string message) : base(message) { }
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 1280;
+        public static int height { get; set; } = 720;
+        public static float dpi { get { return 320f; } }
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        public static bool fullScreen { get; set; } = true;
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+        public static bool autorotateToPortrait { get; set; }
+        public static bool autorotateToPortraitUpsideDown { get; set; }
+        public static bool autorotateToLandscapeLeft { get; set; } = true;
+        public static bool autorotateToLandscapeRight { get; set; } = true;
+        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+    }
+
+    public static class SystemInfo
+    {
+        static string s_Id;
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                if (s_Id != null) return s_Id;
+                string seed = Environment.MachineName + "|" + Environment.UserName;
+                foreach (string f in new[] { "/etc/machine-id", "/var/lib/dbus/machine-id" })
+                    try { if (File.Exists(f)) { seed = File.ReadAllText(f).Trim() + "|" + Environment.UserName; break; } } catch { }
+                byte[] hash = MD5.HashData(Encoding.UTF8.GetBytes(seed));
+                StringBuilder sb = new StringBuilder();
+                foreach (byte b in hash) sb.Append(b.ToString("x2"));
+                return s_Id = sb.ToString();
+            }
+        }
+        public static string deviceModel { get { return "Stand-in Android Device"; } }
+        public static string deviceName { get { return Environment.MachineName; } }
+        public static string operatingSystem { get { return "Android OS 7.0 / API-24 (stand-in on " + Environment.OSVersion + ")"; } }
+        public static int systemMemorySize { get { return 2048; } }
+        public static int processorCount { get { return Environment.ProcessorCount; } }
+        public static string graphicsDeviceName { get { return "Stand-in GPU"; } }
+        public static int graphicsMemorySize { get { return 512; } }
+    }
+}

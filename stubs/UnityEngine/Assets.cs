@@ -1,0 +1,364 @@
+// Stand-in for the Unity engine, written for this build: assets (textures, clips, text), Resources, audio, camera, colliders.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
+
+namespace UnityEngine
+{
+    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, ETC_RGB4 = 34 }
+    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+    public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+        public FilterMode filterMode { get; set; }
+        public TextureWrapMode wrapMode { get; set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        internal byte[] m_Data;
+        public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
+        public Texture2D() : this(2, 2) { }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { this.format = format; }
+
+        /// <summary>Reads the size of a PNG or JPEG image; false (texture unchanged) for other data, as Unity.</summary>
+        public bool LoadImage(byte[] data)
+        {
+            if (data == null || data.Length < 24) return false;
+            if (data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
+            {
+                width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
+                height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
+                m_Data = data;
+                return true;
+            }
+            if (data[0] == 0xFF && data[1] == 0xD8)
+            {
+                for (int i = 2; i + 9 < data.Length;)
+                {
+                    if (data[i] != 0xFF) { i++; continue; }
+                    byte marker = data[i + 1];
+                    int len = (data[i + 2] << 8) | data[i + 3];
+                    if (marker >= 0xC0 && marker <= 0xC3)
+                    {
+                        height = (data[i + 5] << 8) | data[i + 6];
+                        width = (data[i + 7] << 8) | data[i + 8];
+                        break;
+                    }
+                    i += 2 + len;
+                }
+                m_Data = data;
+                return true;
+            }
+            return false;
+        }
+        public bool LoadImage(byte[] data, bool markNonReadable) { return LoadImage(data); }
+        public void LoadRawTextureData(byte[] data) { m_Data = data; }
+
+        /// <summary>The PNG bytes the texture was loaded from, or a blank PNG of its size.</summary>
+        public byte[] EncodeToPNG()
+        {
+            if (m_Data != null && m_Data.Length > 8 && m_Data[0] == 0x89) return m_Data;
+            return BlankPng(Math.Max(1, width), Math.Max(1, height));
+        }
+        public byte[] EncodeToJPG() { return EncodeToPNG(); }
+        public byte[] EncodeToJPG(int quality) { return EncodeToPNG(); }
+        public void SetPixel(int x, int y, Color color) { }
+        public Color GetPixel(int x, int y) { return Color.clear; }
+        public Color[] GetPixels() { return new Color[width * height]; }
+        public void SetPixels(Color[] colors) { }
+        public void ReadPixels(Rect source, int destX, int destY) { }
+        public void Apply() { }
+        public void Apply(bool updateMipmaps) { }
+        public bool Resize(int w, int h) { width = w; height = h; return true; }
+
+        static byte[] BlankPng(int w, int h)
+        {
+            MemoryStream raw = new MemoryStream();
+            for (int y = 0; y < h; y++) { raw.WriteByte(0); raw.Write(new byte[w * 4], 0, w * 4); }
+            MemoryStream z = new MemoryStream();
+            using (ZLibStream zs = new ZLibStream(z, CompressionLevel.Fastest, true)) raw.WriteTo(zs);
+            MemoryStream png = new MemoryStream();
+            png.Write(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10 }, 0, 8);
+            byte[] ihdr = new byte[13];
+            Be(ihdr, 0, w); Be(ihdr, 4, h); ihdr[8] = 8; ihdr[9] = 6;
+            Chunk(png, "IHDR", ihdr);
+            Chunk(png, "IDAT", z.ToArray());
+            Chunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+        static void Be(byte[] b, int o, int v) { b[o] = (byte)(v >> 24); b[o + 1] = (byte)(v >> 16); b[o + 2] = (byte)(v >> 8); b[o + 3] = (byte)v; }
+        static void Chunk(Stream s, string type, byte[] data)
+        {
+            byte[] len = new byte[4]; Be(len, 0, data.Length); s.Write(len, 0, 4);
+            byte[] td = new byte[4 + data.Length];
+            Encoding.ASCII.GetBytes(type).CopyTo(td, 0); data.CopyTo(td, 4);
+            s.Write(td, 0, td.Length);
+            byte[] crc = new byte[4]; Be(crc, 0, (int)Crc(td)); s.Write(crc, 0, 4);
+        }
+        static uint Crc(byte[] d)
+        {
+            uint c = 0xFFFFFFFF;
+            foreach (byte b in d) { c ^= b; for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320 ^ (c >> 1) : c >> 1; }
+            return c ^ 0xFFFFFFFF;
+        }
+    }
+
+    public class RenderTexture : Texture { public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; } }
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; internal set; }
+        public Rect rect { get; internal set; }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect }; }
+    }
+    public class Shader : Object { public static Shader Find(string name) { return new Shader { name = name }; } }
+    public class Material : Object
+    {
+        public Material() { }
+        public Material(Shader shader) { this.shader = shader; }
+        public Material(Material source) { shader = source?.shader; mainTexture = source?.mainTexture; color = source != null ? source.color : Color.white; }
+        public Shader shader { get; set; }
+        public Texture mainTexture { get; set; }
+        public Color color { get; set; } = Color.white;
+        public void SetColor(string name, Color value) { color = value; }
+        public void SetTexture(string name, Texture value) { mainTexture = value; }
+        public void SetFloat(string name, float value) { }
+    }
+    public class Font : Object { }
+    public class Mesh : Object { }
+    public class AnimationClip : Object { public float length { get; set; } }
+
+    public class TextAsset : Object
+    {
+        internal byte[] m_Bytes = new byte[0];
+        public TextAsset() { }
+        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
+        public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
+        public byte[] bytes { get { return m_Bytes; } }
+        public override string ToString() { return text; }
+    }
+
+    public class AudioClip : Object
+    {
+        public float length { get; internal set; }
+        public int samples { get; internal set; }
+        public int channels { get; internal set; } = 1;
+        public int frequency { get; internal set; } = 44100;
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+        {
+            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
+        }
+        public bool GetData(float[] data, int offsetSamples) { return true; }
+        public bool SetData(float[] data, int offsetSamples) { return true; }
+    }
+
+    /// <summary>No sound device: the source keeps its state only.</summary>
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public float pitch { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool mute { get; set; }
+        public bool playOnAwake { get; set; } = true;
+        public float time { get; set; }
+        public bool isPlaying { get; private set; }
+        public void Play() { isPlaying = clip != null; }
+        public void Play(ulong delay) { Play(); }
+        public void PlayDelayed(float delay) { Play(); }
+        public void Stop() { isPlaying = false; }
+        public void Pause() { isPlaying = false; }
+        public void UnPause() { isPlaying = clip != null; }
+        public void PlayOneShot(AudioClip clip) { }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { }
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
+    }
+
+    public class AudioListener : Behaviour
+    {
+        public static float volume { get; set; } = 1f;
+        public static bool pause { get; set; }
+    }
+
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+
+    public class Camera : Behaviour
+    {
+        public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
+        public static Camera current { get { return main; } }
+        public float orthographicSize { get; set; } = 1f;
+        public bool orthographic { get; set; } = true;
+        public float fieldOfView { get; set; } = 60f;
+        public float depth { get; set; }
+        public int cullingMask { get; set; } = -1;
+        public Color backgroundColor { get; set; }
+        public CameraClearFlags clearFlags { get; set; }
+        public float nearClipPlane { get; set; } = 0.3f;
+        public float farClipPlane { get; set; } = 1000f;
+        public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
+        public int pixelWidth { get { return Screen.width; } }
+        public int pixelHeight { get { return Screen.height; } }
+        public Vector3 ScreenToWorldPoint(Vector3 p) { return p; }
+        public Vector3 WorldToScreenPoint(Vector3 p) { return p; }
+        public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
+        public Vector3 ViewportToWorldPoint(Vector3 p) { return p; }
+        public Vector3 WorldToViewportPoint(Vector3 p) { return p; }
+        public Ray ScreenPointToRay(Vector3 p) { return new Ray(p, Vector3.forward); }
+    }
+
+    public struct Ray
+    {
+        public Vector3 origin, direction;
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
+    }
+
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
+    }
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = Vector3.one;
+    }
+    public class Renderer : Component
+    {
+        public bool enabled { get; set; } = true;
+        public Material material { get; set; }
+        public Material sharedMaterial { get { return material; } set { material = value; } }
+        public int sortingOrder { get; set; }
+    }
+    public class Rigidbody : Component { public bool isKinematic { get; set; } }
+    public class Animation : Behaviour
+    {
+        public bool Play() { return true; }
+        public bool Play(string animation) { return true; }
+        public void Stop() { }
+        public bool isPlaying { get { return false; } }
+    }
+    public class Animator : Behaviour
+    {
+        public void Play(string stateName) { }
+        public void SetTrigger(string name) { }
+        public void SetBool(string name, bool value) { }
+        public void SetInteger(string name, int value) { }
+        public void SetFloat(string name, float value) { }
+        public float speed { get; set; } = 1f;
+    }
+
+    public static class Resources
+    {
+        static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
+
+        public static Object Load(string path) { return Load(path, typeof(Object), false); }
+        public static Object Load(string path, Type systemTypeInstance) { return Load(path, systemTypeInstance, false); }
+        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T), true) as T; }
+        public static Object[] LoadAll(string path) { return new Object[0]; }
+        public static Object[] LoadAll(string path, Type type) { return (Object[])Array.CreateInstance(type, 0); }
+        public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { m_IsDone = true }; }
+        public static void UnloadAsset(Object assetToUnload) { }
+        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
+        public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest { m_Asset = Load(path, type), m_IsDone = true }; }
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return new ResourceRequest { m_Asset = Load<T>(path), m_IsDone = true }; }
+
+        internal static void Clear()
+        {
+            foreach (Object o in s_Cache.Values) if (o is GameObject go) Object.DestroyImmediate(go);
+            s_Cache.Clear();
+        }
+
+        static string FileFor(string path, params string[] extensions)
+        {
+            if (Host.ResourcesRoot == null) return null;
+            foreach (string ext in extensions)
+            {
+                string f = Path.Combine(Host.ResourcesRoot, path + ext);
+                if (File.Exists(f)) return f;
+            }
+            return null;
+        }
+
+        static Object Load(string path, Type type, bool generic)
+        {
+            if (path == null || type == null) return null;
+            string key = path + "|" + type.FullName;
+            bool viewType = type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
+            if (viewType && s_Cache.TryGetValue(path + "|view", out Object view) && !Object.IsNull(view)) return AsType(view, type);
+            if (s_Cache.TryGetValue(key, out Object cached) && !Object.IsNull(cached)) return AsType(cached, type);
+
+            string prefab = FileFor(path, ".prefab");
+            if (prefab != null && viewType)
+            {
+                List<GameObject> roots = ViewFormat.Build(File.ReadAllText(prefab), prefab);
+                if (roots.Count == 0) { Debug.LogWarning("Resources.Load: empty view " + prefab); return null; }
+                if (roots.Count > 1) Debug.LogWarning("Resources.Load: " + prefab + " has more than one root; the first is the view");
+                s_Cache[path + "|view"] = roots[0];
+                return AsType(roots[0], type);
+            }
+
+            Object result = null;
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                GameObject go = new GameObject(LastPart(path), true);
+                result = go.AddComponent(type);
+            }
+            else if (type == typeof(GameObject) || (type == typeof(Object) && !generic))
+            {
+                string text = FileFor(path, ".txt", ".bytes", ".json");
+                if (type == typeof(Object) && text != null) result = new TextAsset { name = LastPart(path), m_Bytes = File.ReadAllBytes(text) };
+                else
+                {
+                    Debug.LogWarning("Resources.Load: no view " + path);
+                    return null;
+                }
+            }
+            else if (type == typeof(TextAsset))
+            {
+                string text = FileFor(path, ".txt", ".bytes", ".json");
+                result = new TextAsset { name = LastPart(path), m_Bytes = text != null ? File.ReadAllBytes(text) : new byte[0] };
+            }
+            else if (type == typeof(Texture2D) || type == typeof(Texture))
+            {
+                Texture2D tex = new Texture2D(2, 2) { name = LastPart(path) };
+                string img = FileFor(path, ".png", ".jpg");
+                if (img != null) tex.LoadImage(File.ReadAllBytes(img));
+                result = tex;
+            }
+            else if (type == typeof(Object))
+            {
+                result = new Object { name = LastPart(path) };
+            }
+            else
+            {
+                try { result = (Object)Activator.CreateInstance(type, true); }
+                catch (Exception e) { Debug.LogWarning("Resources.Load: cannot make a placeholder " + type.Name + ": " + e.Message); return null; }
+                result.name = LastPart(path);
+            }
+            s_Cache[key] = result;
+            return result;
+        }
+
+        static Object AsType(Object o, Type type)
+        {
+            if (type.IsInstanceOfType(o)) return o;
+            if (o is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
+            return null;
+        }
+
+        static string LastPart(string path) { int i = path.LastIndexOf('/'); return i < 0 ? path : path.Substring(i + 1); }
+    }
+
+    public class ResourceRequest : AsyncOperation
+    {
+        internal Object m_Asset;
+        public Object asset { get { return m_Asset; } }
+    }
+}

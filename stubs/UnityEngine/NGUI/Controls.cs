@@ -1,0 +1,364 @@
+// Stand-in for NGUI 3.x, written for this build: event listener, buttons, toggles, inputs, sliders, drag-and-drop (state only).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIWidgetContainer : MonoBehaviour { }
+
+public class UIEventListener : MonoBehaviour
+{
+    public delegate void VoidDelegate(GameObject go);
+    public delegate void BoolDelegate(GameObject go, bool state);
+    public delegate void FloatDelegate(GameObject go, float delta);
+    public delegate void VectorDelegate(GameObject go, Vector2 delta);
+    public delegate void ObjectDelegate(GameObject go, GameObject obj);
+    public delegate void KeyCodeDelegate(GameObject go, KeyCode key);
+
+    public object parameter;
+    public VoidDelegate onSubmit, onClick, onDoubleClick, onDragStart, onDragEnd, onDragOver, onDragOut;
+    public BoolDelegate onHover, onPress, onSelect, onTooltip;
+    public FloatDelegate onScroll;
+    public VectorDelegate onDrag;
+    public ObjectDelegate onDrop;
+    public KeyCodeDelegate onKey;
+
+    void OnSubmit() { if (onSubmit != null) onSubmit(gameObject); }
+    void OnClick() { if (onClick != null) onClick(gameObject); }
+    void OnDoubleClick() { if (onDoubleClick != null) onDoubleClick(gameObject); }
+    void OnHover(bool isOver) { if (onHover != null) onHover(gameObject, isOver); }
+    void OnPress(bool isPressed) { if (onPress != null) onPress(gameObject, isPressed); }
+    void OnSelect(bool selected) { if (onSelect != null) onSelect(gameObject, selected); }
+    void OnScroll(float delta) { if (onScroll != null) onScroll(gameObject, delta); }
+    void OnDrag(Vector2 delta) { if (onDrag != null) onDrag(gameObject, delta); }
+    void OnDrop(GameObject go) { if (onDrop != null) onDrop(gameObject, go); }
+    void OnKey(KeyCode key) { if (onKey != null) onKey(gameObject, key); }
+
+    public static UIEventListener Get(GameObject go)
+    {
+        UIEventListener listener = go.GetComponent<UIEventListener>();
+        if (listener == null) listener = go.AddComponent<UIEventListener>();
+        return listener;
+    }
+}
+
+public class UIButtonColor : UIWidgetContainer
+{
+    public enum State { Normal, Hover, Pressed, Disabled }
+    public GameObject tweenTarget;
+    public Color hover = new Color(225f / 255f, 200f / 255f, 150f / 255f, 1f);
+    public Color pressed = new Color(183f / 255f, 163f / 255f, 123f / 255f, 1f);
+    public Color disabledColor = Color.grey;
+    public float duration = 0.2f;
+    protected State mState = State.Normal;
+    public State state { get { return mState; } set { SetState(value, false); } }
+    public virtual void SetState(State state, bool instant) { mState = state; }
+    public Color defaultColor { get; set; } = Color.white;
+    public void ResetDefaultColor() { }
+    public void UpdateColor(bool instant) { }
+}
+
+public class UIButton : UIButtonColor
+{
+    public static UIButton current;
+    public bool dragHighlight;
+    public string hoverSprite, pressedSprite, disabledSprite;
+    public List<EventDelegate> onClick = new List<EventDelegate>();
+    [SerializeField] bool mIsEnabled = true;
+    [SerializeField] string mNormalSprite = "";
+
+    /// <summary>NGUI: whether the button can be clicked (its collider); disabling shows the disabled state.</summary>
+    public virtual bool isEnabled
+    {
+        get { return enabled && mIsEnabled; }
+        set { mIsEnabled = value; SetState(value ? State.Normal : State.Disabled, false); }
+    }
+    public string normalSprite
+    {
+        get { return mNormalSprite; }
+        set
+        {
+            mNormalSprite = value;
+            UISprite sprite = (tweenTarget != null ? tweenTarget : gameObject).GetComponent<UISprite>();
+            if (sprite != null && mState == State.Normal) sprite.spriteName = value;
+        }
+    }
+    public void SetSprite(string sp) { UISprite s = GetComponent<UISprite>(); if (s != null) s.spriteName = sp; }
+
+    protected virtual void OnClick()
+    {
+        if (current != null || !isEnabled) return;
+        current = this;
+        try { EventDelegate.Execute(onClick); }
+        finally { current = null; }
+    }
+}
+
+public class UIImageButton : MonoBehaviour
+{
+    public UISprite target;
+    public string normalSprite, hoverSprite, pressedSprite, disabledSprite;
+    public bool isEnabled { get; set; } = true;
+}
+
+public class UIToggle : UIWidgetContainer
+{
+    public static BetterList<UIToggle> list = new BetterList<UIToggle>();
+    public static UIToggle current;
+
+    public int group;
+    public UIWidget activeSprite;
+    public Animation activeAnimation;
+    public bool startsActive;
+    public bool instantTween;
+    public bool optionCanBeNone;
+    public List<EventDelegate> onChange = new List<EventDelegate>();
+    public delegate bool Validate(bool choice);
+    public Validate validator;
+
+    [NonSerialized] bool mIsActive = true;
+    [NonSerialized] bool mStarted;
+
+    public bool value
+    {
+        get { return mStarted ? mIsActive : startsActive; }
+        set
+        {
+            if (!mStarted) startsActive = value;
+            else if (group == 0 || value || optionCanBeNone || !mStarted) Set(value, true);
+        }
+    }
+    public bool isColliderEnabled { get { return true; } }
+    [Obsolete] public bool isChecked { get { return value; } set { this.value = value; } }
+
+    public static UIToggle GetActiveToggle(int group)
+    {
+        foreach (UIToggle t in list) if (t != null && t.group == group && t.mIsActive) return t;
+        return null;
+    }
+
+    void OnEnable() { list.Add(this); }
+    void OnDisable() { list.Remove(this); }
+
+    void Start()
+    {
+        if (mStarted) return;
+        mIsActive = !startsActive;
+        mStarted = true;
+        Set(startsActive, true);
+    }
+
+    void OnClick() { if (enabled) value = !value; }
+
+    public void Set(bool state, bool notify = true)
+    {
+        if (validator != null && !validator(state)) return;
+        if (!mStarted)
+        {
+            mIsActive = state;
+            startsActive = state;
+            if (activeSprite != null) activeSprite.alpha = state ? 1f : 0f;
+            return;
+        }
+        if (mIsActive == state) return;
+        if (group != 0 && state)
+        {
+            foreach (UIToggle other in list.ToArray())
+                if (other != this && other.group == group) other.Set(false, true);
+        }
+        mIsActive = state;
+        if (activeSprite != null) activeSprite.alpha = state ? 1f : 0f;
+        if (notify && current == null)
+        {
+            UIToggle tog = current;
+            current = this;
+            try { EventDelegate.Execute(onChange); }
+            finally { current = tog; }
+        }
+    }
+}
+
+public class UIInput : MonoBehaviour
+{
+    public enum InputType { Standard, AutoCorrect, Password }
+    public enum Validation { None, Integer, Float, Alphanumeric, Username, Name, Filename }
+    public enum KeyboardType { Default = 0, ASCIICapable = 1, NumbersAndPunctuation = 2, URL = 3, NumberPad = 4, PhonePad = 5, NamePhonePad = 6, EmailAddress = 7 }
+    public enum OnReturnKey { Default, Submit, NewLine }
+    public delegate char OnValidate(string text, int charIndex, char addedChar);
+
+    public static UIInput current;
+    public static UIInput selection;
+
+    public UILabel label;
+    public InputType inputType = InputType.Standard;
+    public OnReturnKey onReturnKey = OnReturnKey.Default;
+    public KeyboardType keyboardType = KeyboardType.Default;
+    public bool hideInput;
+    public Validation validation = Validation.None;
+    public int characterLimit;
+    public string savedAs;
+    public Color activeTextColor = Color.white;
+    public Color caretColor = new Color(1f, 1f, 1f, 0.8f);
+    public Color selectionColor = new Color(1f, 223f / 255f, 141f / 255f, 0.5f);
+    public List<EventDelegate> onSubmit = new List<EventDelegate>();
+    public List<EventDelegate> onChange = new List<EventDelegate>();
+    public OnValidate onValidate;
+    [SerializeField] protected string mValue = "";
+    [SerializeField] protected string mDefaultText = "";
+
+    public string value
+    {
+        get { return mValue; }
+        set
+        {
+            string v = value ?? "";
+            if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
+            if (mValue == v) { UpdateLabel(); return; }
+            mValue = v;
+            UpdateLabel();
+            ExecuteOnChange();
+        }
+    }
+    [Obsolete] public string text { get { return value; } set { this.value = value; } }
+    public string defaultText { get { return mDefaultText; } set { mDefaultText = value ?? ""; UpdateLabel(); } }
+    public bool isSelected { get { return selection == this; } set { selection = value ? this : (selection == this ? null : selection); } }
+    public int cursorPosition { get { return mValue.Length; } set { } }
+    public void RemoveFocus() { if (selection == this) selection = null; }
+    public void SaveValue() { if (!string.IsNullOrEmpty(savedAs)) PlayerPrefs.SetString(savedAs, mValue); }
+    public void LoadValue() { if (!string.IsNullOrEmpty(savedAs) && PlayerPrefs.HasKey(savedAs)) value = PlayerPrefs.GetString(savedAs); }
+
+    /// <summary>The label wired in the view; when the view does not name one, the first UILabel below (as the NGUI prefabs are made).</summary>
+    UILabel FindLabel()
+    {
+        if (label == null) label = GetComponentInChildren<UILabel>(true);
+        return label;
+    }
+
+    void Start()
+    {
+        FindLabel();
+        if (string.IsNullOrEmpty(mDefaultText) && label != null && string.IsNullOrEmpty(mValue)) mDefaultText = label.text;
+        LoadValue();
+        UpdateLabel();
+    }
+
+    public void UpdateLabel()
+    {
+        if (FindLabel() == null) return;
+        if (string.IsNullOrEmpty(mValue)) label.text = mDefaultText;
+        else label.text = inputType == InputType.Password ? new string('*', mValue.Length) : mValue;
+    }
+
+    protected void ExecuteOnChange()
+    {
+        if (current != null || !EventDelegate.IsValid(onChange)) return;
+        current = this;
+        try { EventDelegate.Execute(onChange); }
+        finally { current = null; }
+    }
+
+    /// <summary>As pressing Return: onSubmit fires with UIInput.current set.</summary>
+    public void Submit()
+    {
+        if (current != null) return;
+        current = this;
+        try { EventDelegate.Execute(onSubmit); }
+        finally { current = null; }
+        SaveValue();
+    }
+}
+
+public class UIProgressBar : UIWidgetContainer
+{
+    public enum FillDirection { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
+    public delegate void OnDragFinished();
+
+    public static UIProgressBar current;
+    public OnDragFinished onDragFinished;
+    public Transform thumb;
+    [SerializeField] protected UIWidget mBG;
+    [SerializeField] protected UIWidget mFG;
+    [SerializeField] protected float mValue = 1f;
+    [SerializeField] protected FillDirection mFill = FillDirection.LeftToRight;
+    public int numberOfSteps;
+    public List<EventDelegate> onChange = new List<EventDelegate>();
+
+    public UIWidget foregroundWidget { get { return mFG; } set { mFG = value; } }
+    public UIWidget backgroundWidget { get { return mBG; } set { mBG = value; } }
+    public FillDirection fillDirection { get { return mFill; } set { mFill = value; } }
+    public float value
+    {
+        get { return numberOfSteps > 1 ? Mathf.Round(mValue * (numberOfSteps - 1)) / (numberOfSteps - 1) : mValue; }
+        set
+        {
+            float v = Mathf.Clamp01(value);
+            if (mValue == v) return;
+            mValue = v;
+            ForceUpdate();
+            if (current == null && EventDelegate.IsValid(onChange))
+            {
+                current = this;
+                try { EventDelegate.Execute(onChange); }
+                finally { current = null; }
+            }
+        }
+    }
+    public float alpha { get { return mFG != null ? mFG.alpha : 1f; } set { if (mFG != null) mFG.alpha = value; if (mBG != null) mBG.alpha = value; } }
+    public virtual void ForceUpdate()
+    {
+        if (mFG is UIBasicSprite s && s.type == UIBasicSprite.Type.Filled) s.fillAmount = value;
+    }
+}
+
+public class UISlider : UIProgressBar
+{
+    [Obsolete] public float sliderValue { get { return value; } set { this.value = value; } }
+}
+
+public class UIScrollBar : UISlider
+{
+    public float barSize { get; set; } = 1f;
+}
+
+public class UIDragDropItem : MonoBehaviour
+{
+    public enum Restriction { None, Horizontal, Vertical, PressAndHold }
+    public Restriction restriction = Restriction.None;
+    public bool cloneOnDrag;
+    public float pressAndHoldDelay = 1f;
+    public bool interactable = true;
+    [NonSerialized] protected Transform mTrans;
+    [NonSerialized] protected Transform mParent;
+    [NonSerialized] protected bool mDragging;
+    [NonSerialized] protected GameObject mDropTarget;
+
+    protected virtual void Awake() { mTrans = transform; }
+    protected virtual void Start() { mTrans = transform; }
+    protected virtual void Update() { }
+    protected virtual void OnPress(bool isPressed) { }
+    protected virtual void OnDragStart() { StartDragging(); }
+    protected virtual void OnDrag(Vector2 delta) { }
+    protected virtual void OnDragEnd() { StopDragging(UICamera.hoveredObject); }
+    public virtual void StartDragging()
+    {
+        if (!interactable || mDragging) return;
+        mDragging = true;
+        mParent = transform.parent;
+        OnDragDropStart();
+    }
+    public virtual void StopDragging(GameObject go)
+    {
+        if (!mDragging) return;
+        mDragging = false;
+        OnDragDropRelease(go);
+    }
+    protected virtual void OnDragDropStart() { }
+    protected virtual void OnDragDropMove(Vector2 delta) { mTrans.localPosition += (Vector3)delta; }
+    protected virtual void OnDragDropRelease(GameObject surface) { }
+    protected virtual void OnDragDropEnd() { }
+}
+
+public class UIDragScrollView : MonoBehaviour { public UIScrollView scrollView; }
+public class UIDragObject : MonoBehaviour { public Transform target; }
+public class UIButtonMessage : MonoBehaviour { public GameObject target; public string functionName; }
+public class UIButtonScale : MonoBehaviour { public Transform tweenTarget; public Vector3 hover = new Vector3(1.1f, 1.1f, 1.1f); public Vector3 pressed = new Vector3(1.05f, 1.05f, 1.05f); public float duration = 0.2f; }
+public class UIPlaySound : MonoBehaviour { public AudioClip audioClip; public float volume = 1f; public float pitch = 1f; }

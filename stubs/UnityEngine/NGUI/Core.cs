@@ -1,0 +1,336 @@
+// Stand-in for NGUI 3.x, written for this build: EventDelegate, NGUITools, UICamera (state only, no drawing).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+[Serializable]
+public class EventDelegate
+{
+    public delegate void Callback();
+
+    [SerializeField] MonoBehaviour mTarget;
+    [SerializeField] string mMethodName;
+    [NonSerialized] Callback mCachedCallback;
+    public bool oneShot;
+
+    public EventDelegate() { }
+    public EventDelegate(Callback call) { Set(call); }
+    public EventDelegate(MonoBehaviour target, string methodName) { Set(target, methodName); }
+
+    public MonoBehaviour target { get { return mTarget; } set { mTarget = value; mCachedCallback = null; } }
+    public string methodName { get { return mMethodName; } set { mMethodName = value; mCachedCallback = null; } }
+    public bool isValid { get { return mCachedCallback != null || (mTarget != null && !string.IsNullOrEmpty(mMethodName)); } }
+    public bool isEnabled { get { return isValid && (mTarget == null || mTarget.enabled); } }
+
+    void Set(Callback call)
+    {
+        mCachedCallback = call;
+        mTarget = call != null ? call.Target as MonoBehaviour : null;
+        mMethodName = call != null ? call.Method.Name : null;
+    }
+    public void Set(MonoBehaviour target, string methodName) { mTarget = target; mMethodName = methodName; mCachedCallback = null; }
+
+    public bool Execute()
+    {
+        if (mCachedCallback != null) { mCachedCallback(); return true; }
+        if (mTarget != null && !string.IsNullOrEmpty(mMethodName))
+        {
+            MethodInfo m = mTarget.GetType().GetMethod(mMethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+            if (m == null) { Debug.LogError("EventDelegate: no method " + mMethodName + " on " + mTarget.GetType().Name); return false; }
+            try { m.Invoke(mTarget, null); }
+            catch (TargetInvocationException e) { throw e.InnerException ?? e; }
+            return true;
+        }
+        return false;
+    }
+
+    public void Clear() { mTarget = null; mMethodName = null; mCachedCallback = null; }
+
+    public override bool Equals(object obj)
+    {
+        if (obj == null) return !isValid;
+        if (obj is Callback cb) return mCachedCallback != null ? mCachedCallback.Equals(cb) : (cb.Target as MonoBehaviour) == mTarget && cb.Method.Name == mMethodName;
+        if (obj is EventDelegate d) return ReferenceEquals(this, d) || (mCachedCallback != null ? Equals(mCachedCallback, d.mCachedCallback) : mTarget == d.mTarget && mMethodName == d.mMethodName && d.mCachedCallback == null);
+        return false;
+    }
+    public override int GetHashCode() { return mMethodName != null ? mMethodName.GetHashCode() : 0; }
+    public override string ToString() { return (mTarget != null ? mTarget.GetType().Name + "/" : "") + mMethodName; }
+
+    public static void Execute(List<EventDelegate> list)
+    {
+        if (list == null) return;
+        for (int i = 0; i < list.Count;)
+        {
+            EventDelegate del = list[i];
+            if (del != null)
+            {
+                del.Execute();
+                if (i >= list.Count) break;
+                if (list[i] != del) continue;
+                if (del.oneShot) { list.RemoveAt(i); continue; }
+            }
+            i++;
+        }
+    }
+    public static bool IsValid(List<EventDelegate> list)
+    {
+        if (list != null) foreach (EventDelegate d in list) if (d != null && d.isValid) return true;
+        return false;
+    }
+    public static EventDelegate Set(List<EventDelegate> list, Callback callback)
+    {
+        if (list == null) return null;
+        EventDelegate del = new EventDelegate(callback);
+        list.Clear();
+        list.Add(del);
+        return del;
+    }
+    public static void Set(List<EventDelegate> list, EventDelegate del)
+    {
+        if (list == null) return;
+        list.Clear();
+        list.Add(del);
+    }
+    public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
+    public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
+    {
+        if (list == null) { Debug.LogWarning("Attempting to add a callback to a list that's null"); return null; }
+        foreach (EventDelegate d in list) if (d != null && d.Equals(callback)) return d;
+        EventDelegate del = new EventDelegate(callback) { oneShot = oneShot };
+        list.Add(del);
+        return del;
+    }
+    public static void Add(List<EventDelegate> list, EventDelegate ev) { Add(list, ev, ev != null && ev.oneShot); }
+    public static void Add(List<EventDelegate> list, EventDelegate ev, bool oneShot)
+    {
+        if (list == null || ev == null) return;
+        foreach (EventDelegate d in list) if (d != null && d.Equals(ev)) return;
+        ev.oneShot = oneShot;
+        list.Add(ev);
+    }
+    public static bool Remove(List<EventDelegate> list, Callback callback)
+    {
+        if (list == null) return false;
+        for (int i = 0; i < list.Count; i++)
+            if (list[i] != null && list[i].Equals(callback)) { list.RemoveAt(i); return true; }
+        return false;
+    }
+    public static bool Remove(List<EventDelegate> list, EventDelegate ev)
+    {
+        if (list == null) return false;
+        for (int i = 0; i < list.Count; i++)
+            if (list[i] != null && list[i].Equals(ev)) { list.RemoveAt(i); return true; }
+        return false;
+    }
+}
+
+public static class NGUITools
+{
+    public static float soundVolume { get; set; } = 1f;
+    public static Vector2 screenSize { get { return new Vector2(Screen.width, Screen.height); } }
+
+    public static GameObject AddChild(GameObject parent) { return AddChild(parent, true); }
+    public static GameObject AddChild(GameObject parent, bool undo)
+    {
+        GameObject go = new GameObject();
+        if (parent != null)
+        {
+            Transform t = go.transform;
+            t.SetParent(parent.transform, false);
+            t.localPosition = Vector3.zero;
+            t.localRotation = Quaternion.identity;
+            t.localScale = Vector3.one;
+            go.layer = parent.layer;
+        }
+        return go;
+    }
+    public static GameObject AddChild(GameObject parent, GameObject prefab)
+    {
+        GameObject go = (GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)prefab, parent != null ? parent.transform : null, false);
+        go.name = prefab.name + "(Clone)";
+        if (parent != null)
+        {
+            Transform t = go.transform;
+            t.localPosition = Vector3.zero;
+            t.localRotation = Quaternion.identity;
+            t.localScale = Vector3.one;
+            go.layer = parent.layer;
+        }
+        return go;
+    }
+    public static GameObject AddChild(GameObject parent, GameObject prefab, int layer)
+    {
+        GameObject go = AddChild(parent, prefab);
+        go.layer = layer;
+        return go;
+    }
+    public static T AddChild<T>(GameObject parent) where T : Component
+    {
+        GameObject go = AddChild(parent);
+        go.name = typeof(T).Name;
+        return go.AddComponent<T>();
+    }
+    public static T AddChild<T>(GameObject parent, bool undo) where T : Component { return AddChild<T>(parent); }
+    public static T AddWidget<T>(GameObject go) where T : UIWidget { return AddChild<T>(go); }
+    public static T AddWidget<T>(GameObject go, int depth) where T : UIWidget { T w = AddChild<T>(go); w.depth = depth; return w; }
+    public static T AddMissingComponent<T>(this GameObject go) where T : Component { return go.GetComponent<T>() ?? go.AddComponent<T>(); }
+    public static BoxCollider AddWidgetCollider(GameObject go) { return go.GetComponent<BoxCollider>() ?? go.AddComponent<BoxCollider>(); }
+    public static BoxCollider AddWidgetCollider(GameObject go, bool considerInactive) { return AddWidgetCollider(go); }
+    public static void UpdateWidgetCollider(GameObject go) { }
+
+    /// <summary>As NGUI: a GameObject (or a Transform's object) is taken out of its parent at once, then destroyed at the end of the frame.</summary>
+    public static void Destroy(UnityEngine.Object obj)
+    {
+        if (!obj) return;
+        if (obj is Transform tr) obj = tr.gameObject;
+        if (obj is GameObject go)
+        {
+            go.transform.parent = null;
+            UnityEngine.Object.Destroy(go);
+        }
+        else UnityEngine.Object.Destroy(obj);
+    }
+    public static void DestroyImmediate(UnityEngine.Object obj) { if (obj) UnityEngine.Object.DestroyImmediate(obj); }
+    public static void DestroyChildren(this Transform t)
+    {
+        foreach (Transform child in t) Destroy(child.gameObject);
+    }
+
+    public static void SetActive(GameObject go, bool state) { SetActive(go, state, true); }
+    public static void SetActive(GameObject go, bool state, bool compatibilityMode) { if (go) go.SetActive(state); }
+    public static void SetActiveSelf(GameObject go, bool state) { if (go) go.SetActive(state); }
+    public static void SetActiveChildren(GameObject go, bool state)
+    {
+        if (!go) return;
+        foreach (Transform child in go.transform) child.gameObject.SetActive(state);
+    }
+    public static bool GetActive(GameObject go) { return go && go.activeInHierarchy; }
+    public static bool GetActive(Behaviour mb) { return mb && mb.enabled && mb.gameObject.activeInHierarchy; }
+    public static void SetLayer(GameObject go, int layer)
+    {
+        foreach (Transform t in go.transform.AllInTree()) t.gameObject.layer = layer;
+    }
+    public static void SetChildLayer(Transform t, int layer)
+    {
+        foreach (Transform child in t) SetLayer(child.gameObject, layer);
+    }
+    public static T FindInParents<T>(GameObject go) where T : Component { return go == null ? null : go.GetComponentInParent<T>(); }
+    public static T FindInParents<T>(Transform trans) where T : Component { return trans == null ? null : trans.GetComponentInParent<T>(); }
+    public static GameObject GetRoot(GameObject go) { return go == null ? null : go.transform.root.gameObject; }
+    public static string GetHierarchy(GameObject obj)
+    {
+        if (obj == null) return "";
+        string path = obj.name;
+        for (Transform t = obj.transform.parent; t != null; t = t.parent) path = t.name + "\\" + path;
+        return path;
+    }
+    public static void MarkParentAsChanged(GameObject go) { }
+    public static void ImmediatelyCreateDrawCalls(GameObject root) { }
+    public static int NormalizeDepths() { return 0; }
+    public static void NormalizeWidgetDepths() { }
+    public static void NormalizePanelDepths() { }
+    public static int AdjustDepth(GameObject go, int adjustment) { return 0; }
+    public static void BringForward(GameObject go) { }
+    public static void PushBack(GameObject go) { }
+    public static int CalculateNextDepth(GameObject go) { return 0; }
+    public static int CalculateRaycastDepth(GameObject go) { return 0; }
+    public static Camera FindCameraForLayer(int layer) { return Camera.main; }
+    public static AudioSource PlaySound(AudioClip clip) { return null; }
+    public static AudioSource PlaySound(AudioClip clip, float volume) { return null; }
+    public static AudioSource PlaySound(AudioClip clip, float volume, float pitch) { return null; }
+    public static void Broadcast(string funcName) { foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>()) go.SendMessage(funcName, SendMessageOptions.DontRequireReceiver); }
+    public static void Broadcast(string funcName, object param) { foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>()) go.SendMessage(funcName, param, SendMessageOptions.DontRequireReceiver); }
+    public static string clipboard { get; set; }
+}
+
+/// <summary>NGUI's event camera: here it only keeps the statics the scripts read during an event.</summary>
+public class UICamera : MonoBehaviour
+{
+    public enum ControlScheme { Mouse, Touch, Controller }
+    public enum ClickNotification { None, Always, BasedOnDelta }
+    public enum EventType { World_3D, UI_3D, World_2D, UI_2D }
+
+    public class MouseOrTouch
+    {
+        public Vector2 pos, lastPos, delta, totalDelta;
+        public Camera pressedCam;
+        public GameObject last, current, pressed, dragged;
+        public float pressTime, clickTime;
+        public ClickNotification clickNotification = ClickNotification.Always;
+        public bool touchBegan = true, pressStarted, dragStarted;
+        public int ignoreDelta;
+        public bool isOverUI { get { return current != null; } }
+    }
+
+    public delegate void VoidDelegate(GameObject go);
+    public delegate void BoolDelegate(GameObject go, bool state);
+
+    public static Camera currentCamera;
+    public static MouseOrTouch currentTouch;
+    public static int currentTouchID = -100;
+    public static ControlScheme currentScheme = ControlScheme.Touch;
+    public static Vector2 lastTouchPosition = Vector2.zero;
+    public static Vector3 lastWorldPosition = Vector3.zero;
+    public static GameObject hoveredObject;
+    public static GameObject selectedObject;
+    public static GameObject fallThrough;
+    public static GameObject genericEventHandler;
+    public static bool inputHasFocus;
+    public static bool isDragging;
+    public static UICamera current;
+    public static int touchCount { get { return 0; } }
+    public static bool disableController;
+    public static VoidDelegate onClick;
+    public static BoolDelegate onPress;
+
+    public EventType eventType = EventType.UI_2D;
+    public bool useMouse = true, useTouch = true, useKeyboard = true, useController = true, allowMultiTouch = true;
+    public LayerMask eventReceiverMask = -1;
+
+    public static bool IsPressed(GameObject go) { return currentTouch != null && currentTouch.pressed == go; }
+    public static void Notify(GameObject go, string funcName, object obj)
+    {
+        if (go == null || !go.activeInHierarchy) return;
+        if (obj == null) go.SendMessage(funcName, SendMessageOptions.DontRequireReceiver);
+        else go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
+    }
+    public static GameObject Raycast(Vector3 inPos) { return hoveredObject; }
+
+    /// <summary>Called by the host around a click/press/type so scripts see UICamera.currentTouch etc.</summary>
+    internal static void BeginEvent(GameObject go)
+    {
+        currentTouchID = -1;
+        currentTouch = new MouseOrTouch { current = go, pressed = go, last = go, pos = lastTouchPosition };
+        hoveredObject = go;
+        selectedObject = go;
+        if (currentCamera == null) currentCamera = Camera.main;
+    }
+    internal static void EndEvent()
+    {
+        currentTouch = null;
+        currentTouchID = -100;
+    }
+
+    internal static void ResetState()
+    {
+        currentCamera = null; currentTouch = null; currentTouchID = -100; hoveredObject = null; selectedObject = null;
+        fallThrough = null; genericEventHandler = null; current = null; inputHasFocus = false; isDragging = false;
+        onClick = null; onPress = null;
+    }
+}
+
+/// <summary>Resets NGUI statics for Host.Reset.</summary>
+internal static class NGUIState
+{
+    internal static void Reset()
+    {
+        UICamera.ResetState();
+        UIToggle.list.Clear();
+        UIToggle.current = null;
+        UIInput.current = null;
+        UIInput.selection = null;
+        UIProgressBar.current = null;
+        UIButton.current = null;
+    }
+}
