@@ -16,6 +16,8 @@ namespace GameServer
         public HttpServer Web { get; }
         /// <summary>Every packet and HTTP handler runs holding this lock, so server state needs no other locking.</summary>
         public object StateLock { get; } = new object();
+        /// <summary>The user accounts (seeded from Options.AccountsFile or Data/accounts.txt); use under StateLock.</summary>
+        public Accounts Accounts { get; }
 
         public int LoginPort => Login.Port;
         public int WebPort => Web.Port;
@@ -23,6 +25,9 @@ namespace GameServer
         public Server(ServerOptions options = null)
         {
             Options = options ?? new ServerOptions();
+            string seedFile = Accounts.FindSeedFile(Options.AccountsFile);
+            Accounts = Accounts.Load(seedFile);
+            Log($"{Accounts.Count} accounts from {seedFile}");
             Login = new PacketListener(this, "login", Options.LoginPort, Options.KeepAliveInterval);
             Web = new HttpServer(this, Options.WebPort);
             RegisterHandlers();
@@ -33,6 +38,8 @@ namespace GameServer
             KeepAliveHandlers.Register(this);
             UpdateHandlers.Register(this);
             FileRoutes.Register(this);
+            LogonHandlers.Register(this);
+            AccountRoutes.Register(this);
         }
 
         public Server Start()

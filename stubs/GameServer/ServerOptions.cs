@@ -1,5 +1,6 @@
 // Stand-in for the game's servers, written for this build: the server's settings and its command line.
 using System;
+using System.Linq;
 
 namespace GameServer
 {
@@ -13,12 +14,16 @@ namespace GameServer
         public uint? Version { get; set; }
         /// <summary>Clients older than this must update (cbAllowConnect 2). Null: none.</summary>
         public uint? ForceVersion { get; set; }
+        /// <summary>Backup login-server addresses served (DES-encrypted) as /357/login.txt: "ip" or "ip1|ip2|...".</summary>
+        public string BackupIps { get; set; } = "127.0.0.1";
+        /// <summary>The seed accounts file; null: Data/accounts.txt next to the program. Read when the server is made.</summary>
+        public string AccountsFile { get; set; }
         /// <summary>Interval of the 0/1 keep-alive sent to login connections.</summary>
         public TimeSpan KeepAliveInterval { get; set; } = TimeSpan.FromSeconds(5);
         /// <summary>Where log lines go (already prefixed "[server] "); standard output by default.</summary>
         public Action<string> Log { get; set; } = Console.WriteLine;
 
-        /// <summary>Reads --login-port N, --web-port N, --version N, --force-version N.</summary>
+        /// <summary>Reads --login-port N, --web-port N, --version N, --force-version N, --backup-ips a|b, --accounts FILE.</summary>
         public static ServerOptions Parse(string[] args)
         {
             var options = new ServerOptions();
@@ -32,6 +37,8 @@ namespace GameServer
                     case "--web-port": options.WebPort = int.Parse(value); break;
                     case "--version": options.Version = uint.Parse(value); break;
                     case "--force-version": options.ForceVersion = uint.Parse(value); break;
+                    case "--backup-ips": options.BackupIps = ParseIpList(value); break;
+                    case "--accounts": options.AccountsFile = value; break;
                     default: throw new ArgumentException("unknown option " + name);
                 }
                 i++;
@@ -39,6 +46,19 @@ namespace GameServer
             return options;
         }
 
-        public const string Usage = "usage: GameServer [--login-port N] [--web-port N] [--version N] [--force-version N]";
+        /// <summary>"a|b|c": each part an address the client can connect to (an IP, or a host name); blanks around parts are dropped.</summary>
+        static string ParseIpList(string value)
+        {
+            string[] parts = value.Split('|');
+            for (int i = 0; i < parts.Length; i++)
+            {
+                parts[i] = parts[i].Trim();
+                if (parts[i].Length == 0 || parts[i].Any(char.IsWhiteSpace))
+                    throw new ArgumentException($"--backup-ips: '{value}' is not an address list (expected ip or ip1|ip2)");
+            }
+            return string.Join("|", parts);
+        }
+
+        public const string Usage = "usage: GameServer [--login-port N] [--web-port N] [--version N] [--force-version N] [--backup-ips ip1|ip2] [--accounts FILE]";
     }
 }

@@ -48,7 +48,8 @@ namespace StandIn.Player
                     pendingShow = null;
                 }
 
-                while (!Host.IsQuit && Time.realtimeSinceStartup >= waitUntil && input.TryTake(out string line))
+                // one command a frame, as a person gives them: what a command opens has started before the next
+                if (!Host.IsQuit && Time.realtimeSinceStartup >= waitUntil && input.TryTake(out string line))
                 {
                     string trimmed = line.Trim();
                     if (trimmed.StartsWith("wait", StringComparison.OrdinalIgnoreCase) && (trimmed.Length == 4 || trimmed[4] == ' '))
@@ -57,7 +58,7 @@ namespace StandIn.Player
                         float seconds;
                         if (!float.TryParse(trimmed.Substring(4).Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) seconds = 1f;
                         waitUntil = Time.realtimeSinceStartup + seconds;
-                        break;
+                        continue;
                     }
                     Host.Command(line);
                 }

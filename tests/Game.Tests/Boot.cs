@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -9,33 +10,29 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Boots a scene of the game on the engine stand-in, against a server stand-in in the same process.
+/// Boots a scene of the game on the engine stand-in, against one server stand-in shared by the tests
+/// (in this process, on free ports; http_proxy points every URL the code names at its web port).
 /// </summary>
 public sealed class Boot : IDisposable
 {
     public static readonly string Root = FindRoot();
+    public static readonly Server Server = StartServer();
 
-    public Server Server;
+    /// What the game logged (Debug.Log) and what the server logged, since the boot.
+    public readonly List<string> Log = new List<string>();
 
-    public Boot(ServerOptions options = null)
+    public Boot(bool serverUp = true)
     {
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "huapai-tests-" + Guid.NewGuid().ToString("N")));
         Host.Reset();
         Host.ResourcesRoot = Path.Combine(Root, "002_Assets", "src", "Assets", "Resources");
         Host.ScenesRoot = Path.Combine(Root, "stubs", "Player", "Scenes");
+        Server.Options.Version = null;
+        Server.Options.ForceVersion = null;
+        Server.Options.Log = Add;
+        Application.logMessageReceived += OnLog;
         Global.Login_IP = "127.0.0.1";
-        if (options != null)
-        {
-            options.LoginPort = 0;
-            options.WebPort = 0;
-            options.Log = s => { };
-            Server = new Server(options).Start();
-            Global.Login_Port = Server.LoginPort;
-        }
-        else
-        {
-            Global.Login_Port = FreePort();
-        }
+        Global.Login_Port = serverUp ? Server.LoginPort : FreePort();
     }
 
     public void Load(string scene)
@@ -51,9 +48,36 @@ public sealed class Boot : IDisposable
         return met;
     }
 
+    /// The login screen after the version check, with no loading panel over it.
+    public bool LoginScreen()
+    {
+        return Logged("-> 105/155") && GameObject.Find("UI_LoginPanel") != null && GameObject.Find("UI_LoadingPanel") == null;
+    }
+
     public static string Text(string path)
     {
         return GameObject.Find(path).GetComponent<UILabel>().text;
+    }
+
+    public bool Logged(string part)
+    {
+        lock (Log)
+        {
+            return Log.Exists(l => l.Contains(part));
+        }
+    }
+
+    void Add(string line)
+    {
+        lock (Log)
+        {
+            Log.Add(line);
+        }
+    }
+
+    void OnLog(string condition, string stackTrace, LogType type)
+    {
+        Add(condition);
     }
 
     public void Dispose()
@@ -63,14 +87,19 @@ public sealed class Boot : IDisposable
             SocketManage.Instance.CloseSoket();
         }
         Host.Run(0.5f, false);
+        Application.logMessageReceived -= OnLog;
+        Server.Options.Log = null;
         Host.Reset();
-        if (Server != null)
-        {
-            Server.Stop();
-        }
     }
 
-    static int FreePort()
+    static Server StartServer()
+    {
+        Server server = new Server(new ServerOptions { LoginPort = 0, WebPort = 0, Log = null }).Start();
+        Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + server.WebPort);
+        return server;
+    }
+
+    public static int FreePort()
     {
         TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();

@@ -1,4 +1,3 @@
-using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -8,12 +7,11 @@ public class StartTests
     [Fact]
     public void LoginSceneChecksVersionAndShowsLoginScreen()
     {
-        using (Boot boot = new Boot(new ServerOptions()))
+        using (Boot boot = new Boot())
         {
             boot.Load("Login");
-            Assert.True(Boot.Until(() => GameObject.Find("UI_LoginPanel") != null
-                && UpdateVersion1.addrUrl == "http://downloads.example/357/huapai.apk"
-                && GameObject.Find("UI_LoadingPanel") == null));
+            Assert.True(Boot.Until(boot.LoginScreen));
+            Assert.Equal("http://downloads.example/357/huapai.apk", UpdateVersion1.addrUrl);
             Assert.Null(GameObject.Find("UpdateVer2(Clone)"));
         }
     }
@@ -21,8 +19,9 @@ public class StartTests
     [Fact]
     public void NewerVersionOffersUpdateAndDontUpdateContinues()
     {
-        using (Boot boot = new Boot(new ServerOptions { Version = 400 }))
+        using (Boot boot = new Boot())
         {
+            Boot.Server.Options.Version = 400;
             boot.Load("Login");
             Assert.True(Boot.Until(() => GameObject.Find("UpdateVer2(Clone)") != null));
             Assert.Equal(400, Global.ServerContral);
@@ -35,20 +34,26 @@ public class StartTests
     }
 
     [Fact]
-    public void ForcedUpdateOffersOnlyUpdateNow()
+    public void ForcedUpdateDownloadsThePackage()
     {
-        using (Boot boot = new Boot(new ServerOptions { ForceVersion = 400 }))
+        using (Boot boot = new Boot())
         {
+            Boot.Server.Options.ForceVersion = 400;
             boot.Load("Login");
             Assert.True(Boot.Until(() => GameObject.Find("UpdateVer1(Clone)") != null));
             Assert.Null(GameObject.Find("DontUpdate"));
+
+            Assert.True(Host.Command("click UpdateNow"));
+            string package = Application.persistentDataPath + "/huapai.apk";
+            Assert.True(Boot.Until(() => boot.Logged("Application.OpenURL file://" + package)));
+            Assert.True(System.IO.File.Exists(package));
         }
     }
 
     [Fact]
     public void NoServerShowsConnectFailureAlert()
     {
-        using (Boot boot = new Boot())
+        using (Boot boot = new Boot(false))
         {
             boot.Load("Login");
             Assert.True(Boot.Until(() => GameObject.Find("Alert(Clone)") != null));

@@ -14,9 +14,9 @@ namespace GameServer
             server.Web.Map("/357/huapai.apk", InstallPackage);
         }
 
-        /// <summary>Backup login-server IPs: Base64 of DES text "ip" or "ip1|ip2"; only this machine here.</summary>
+        /// <summary>Backup login-server IPs: Base64 of DES text "ip" or "ip1|ip2", from Options.BackupIps (read per request).</summary>
         static HttpResponse LoginTxt(HttpRequest request) =>
-            HttpResponse.Text(CryptoHelper.EncryptDes("127.0.0.1", DesKey));
+            HttpResponse.Text(CryptoHelper.EncryptDes(request.Server.Options.BackupIps ?? "127.0.0.1", DesKey));
 
         /// <summary>Stands for the install package the update prompt links to: a few bytes, not a real APK.</summary>
         static HttpResponse InstallPackage(HttpRequest request) =>

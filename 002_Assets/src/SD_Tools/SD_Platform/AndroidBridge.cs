@@ -95,7 +95,7 @@ public class AndroidBridge : MonoBehaviour
 	private Dictionary<string, string> ParseArgs(string strArgs)
 	{
 		Dictionary<string, string> dictionary = null;
-		if (strArgs.IndexOf("&") != -1)
+		if (strArgs.IndexOf("=") != -1)
 		{
 			dictionary = new Dictionary<string, string>();
 			string[] array = strArgs.Split(new char[]
