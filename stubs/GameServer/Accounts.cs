@@ -21,7 +21,7 @@ namespace GameServer
         public uint UserId { get; set; }
         public uint GameId { get; set; }
         public string Nickname { get; set; }
-        /// <summary>0 female, 1 male (cbGender).</summary>
+        /// <summary>cbGender as the client reads it (GameGender, CmdGlobal): 0 male, 1 female.</summary>
         public byte Gender { get; set; }
         public long Diamonds { get; set; }
         /// <summary>Head image URL (DTP_USER_FACE_URL); empty for none.</summary>
@@ -37,6 +37,21 @@ namespace GameServer
         public uint LostCount { get; set; }
         public uint DrawCount { get; set; }
         public uint FleeCount { get; set; }
+        /// <summary>dwExperience / lExperience.</summary>
+        public uint Experience { get; set; }
+        /// <summary>lUserMedal (UserData.ticketCount after a wealth query).</summary>
+        public int Medal { get; set; }
+        /// <summary>The group owner (群主) this account is bound to (Bdadmin.aspx, Data/groups.txt); 0 for none.</summary>
+        public uint OwnerId { get; set; }
+        /// <summary>
+        /// The private room (six-digit room number) the account is seated in, 0 for none. Nothing sets it yet:
+        /// the room server (a later issue) records it; the offline check (104/151) answers it.
+        /// </summary>
+        public uint RoomNumber { get; set; }
+        /// <summary>The account's mails (101/114); seeded with two on first use (MailHandlers.MailsOf).</summary>
+        public List<Mail> Mails { get; } = new List<Mail>();
+        /// <summary>Set once the two seed mails were made.</summary>
+        public bool MailsSeeded { get; set; }
         /// <summary>Personal signature (DTP_UNDER_WRITE).</summary>
         public string UnderWrite { get; set; } = "这个人很懒，什么都没有留下";
         /// <summary>Real-name data from Regwebservice.aspx; a set ID card makes cbCertiStatus 1.</summary>
@@ -51,7 +66,25 @@ namespace GameServer
 
         public bool IsCertified => IdCard.Length > 0;
 
+        /// <summary>UserData.UserRight bit that shows the group-owner (群主) button (SettingPanelManager).</summary>
+        public const int RightGroupOwner = 256;
+        public bool IsGroupOwner => (UserRight & RightGroupOwner) != 0;
+
         public override string ToString() => $"{Name} (user {UserId}, game {GameId})";
+    }
+
+    /// <summary>One mail (CMD_Mail_Message): idx, kind, status, and the text "title|describe|content".</summary>
+    public sealed class Mail
+    {
+        public const int Unread = 0;   // MailStatus.Mail_Unread
+        public const int Read = 1;     // MailStatus.Mail_Read
+
+        public int Idx { get; set; }
+        public int Kind { get; set; }
+        public int Status { get; set; }
+        public string Title { get; set; } = "";
+        public string Describe { get; set; } = "";
+        public string Content { get; set; } = "";
     }
 
     /// <summary>
@@ -163,6 +196,42 @@ namespace GameServer
             }
             return accounts;
         }
+
+        /// <summary>
+        /// Reads the group file (groups.txt beside the seed file, optional): "owner user id: member user id, member user id, ..."
+        /// a line; '#' lines and blank lines skipped. Owners get the group-owner right (256), members their OwnerId.
+        /// Returns the number of members bound.
+        /// </summary>
+        public int LoadGroups(string path)
+        {
+            if (string.IsNullOrEmpty(path) || !File.Exists(path)) return 0;
+            int lineNumber = 0, bound = 0;
+            foreach (string raw in File.ReadAllLines(path, Encoding.UTF8))
+            {
+                lineNumber++;
+                string line = raw.Trim();
+                if (line.Length == 0 || line.StartsWith("#")) continue;
+                string[] parts = line.Split(':', 2);
+                if (parts.Length != 2 || !uint.TryParse(parts[0].Trim(), out uint ownerId))
+                    throw new FormatException($"{path}:{lineNumber}: expected 'owner user id: member user id, ...'");
+                Account owner = ById(ownerId) ?? throw new FormatException($"{path}:{lineNumber}: no account with user id {ownerId}");
+                owner.UserRight |= Account.RightGroupOwner;
+                foreach (string field in parts[1].Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
+                {
+                    if (!uint.TryParse(field, out uint memberId) || ById(memberId) is not Account member)
+                        throw new FormatException($"{path}:{lineNumber}: '{field}' is not the user id of an account");
+                    if (memberId == ownerId)
+                        throw new FormatException($"{path}:{lineNumber}: {ownerId} cannot be its own member");
+                    member.OwnerId = ownerId;
+                    bound++;
+                }
+            }
+            return bound;
+        }
+
+        /// <summary>The accounts bound to <paramref name="ownerId"/>, by user id.</summary>
+        public List<Account> MembersOf(uint ownerId) =>
+            m_byId.Values.Where(a => a.OwnerId == ownerId && ownerId != 0).OrderBy(a => a.UserId).ToList();
 
         /// <summary>The seed file: <paramref name="path"/> when given, else Data/accounts.txt next to the program.</summary>
         public static string FindSeedFile(string path)

@@ -25,11 +25,11 @@ namespace GameServer
 
             var server = new Server(options);
             server.Start();
-            server.Log($"running (version {options.Version?.ToString() ?? "-"}, force-version {options.ForceVersion?.ToString() ?? "-"}); Ctrl-C, SIGTERM or 'quit' stops");
+            server.Log($"running (version {options.Version?.ToString() ?? "-"}, force-version {options.ForceVersion?.ToString() ?? "-"}); Ctrl-C, SIGTERM or 'quit' stops; 'msg TEXT' sends a system message");
 
             // "quit" on stdin stops; the end of stdin does not (started in the background with no input it keeps running).
             if (StdinIsUsable())
-                new Thread(() => ReadCommands(stop)) { IsBackground = true, Name = "stdin" }.Start();
+                new Thread(() => ReadCommands(server, stop)) { IsBackground = true, Name = "stdin" }.Start();
 
             stop.Wait();
             server.Log("stopping");
@@ -37,15 +37,27 @@ namespace GameServer
             return 0;
         }
 
-        static void ReadCommands(ManualResetEventSlim stop)
+        /// <summary>Console commands: "quit"; "msg TEXT" (a system message to every login connection).</summary>
+        static void ReadCommands(Server server, ManualResetEventSlim stop)
         {
             string line;
             while ((line = Console.In.ReadLine()) != null)
             {
-                if (line.Trim().Equals("quit", StringComparison.OrdinalIgnoreCase))
+                string command = line.Trim();
+                if (command.Equals("quit", StringComparison.OrdinalIgnoreCase))
                 {
                     stop.Set();
                     return;
+                }
+                if (command.Equals("msg", StringComparison.OrdinalIgnoreCase) || command.StartsWith("msg ", StringComparison.OrdinalIgnoreCase))
+                {
+                    string text = command.Substring(3).Trim();
+                    if (text.Length == 0) server.Log("usage: msg TEXT");
+                    else server.BroadcastSystemMessage(text);
+                }
+                else if (command.Length > 0)
+                {
+                    server.Log($"unknown command '{command}' (commands: msg TEXT, quit)");
                 }
             }
         }

@@ -8,6 +8,8 @@ namespace GameServer
     {
         /// <summary>Login ("plaza") server port; 0 picks a free port.</summary>
         public int LoginPort { get; set; } = 16800;
+        /// <summary>Room (game) server port, announced as wServerPort in the server list; 0 picks a free port (so does a port in use).</summary>
+        public int RoomPort { get; set; } = 16810;
         /// <summary>HTTP port (web service pages, text files; the client's http_proxy); 0 picks a free port.</summary>
         public int WebPort { get; set; } = 16880;
         /// <summary>A newer lobby version exists: older clients are asked to update (cbAllowConnect 1). Null: none.</summary>
@@ -23,7 +25,7 @@ namespace GameServer
         /// <summary>Where log lines go (already prefixed "[server] "); standard output by default.</summary>
         public Action<string> Log { get; set; } = Console.WriteLine;
 
-        /// <summary>Reads --login-port N, --web-port N, --version N, --force-version N, --backup-ips a|b, --accounts FILE.</summary>
+        /// <summary>Reads --login-port N, --room-port N, --web-port N, --version N, --force-version N, --backup-ips a|b, --accounts FILE.</summary>
         public static ServerOptions Parse(string[] args)
         {
             var options = new ServerOptions();
@@ -34,6 +36,7 @@ namespace GameServer
                 switch (name)
                 {
                     case "--login-port": options.LoginPort = int.Parse(value); break;
+                    case "--room-port": options.RoomPort = int.Parse(value); break;
                     case "--web-port": options.WebPort = int.Parse(value); break;
                     case "--version": options.Version = uint.Parse(value); break;
                     case "--force-version": options.ForceVersion = uint.Parse(value); break;
@@ -59,6 +62,6 @@ namespace GameServer
             return string.Join("|", parts);
         }
 
-        public const string Usage = "usage: GameServer [--login-port N] [--web-port N] [--version N] [--force-version N] [--backup-ips ip1|ip2] [--accounts FILE]";
+        public const string Usage = "usage: GameServer [--login-port N] [--room-port N] [--web-port N] [--version N] [--force-version N] [--backup-ips ip1|ip2] [--accounts FILE]";
     }
 }

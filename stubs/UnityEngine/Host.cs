@@ -150,6 +150,16 @@ namespace UnityEngine
             return true;
         }
 
+        /// <summary>Drags the UISlider (or progress bar) on the object or below it to a value 0..1 (onChange fires).</summary>
+        public static bool Slide(string name, float value)
+        {
+            GameObject go = Find(name);
+            UIProgressBar bar = go == null ? null : go.GetComponent<UIProgressBar>() ?? go.GetComponentInChildren<UIProgressBar>(true);
+            if (bar == null) { Console.Out.WriteLine("[Error] slide: no active object with a UISlider " + name); return false; }
+            bar.value = value;
+            return true;
+        }
+
         /// <summary>The NGUI click of a UIToggle (on the object or below it).</summary>
         public static bool Toggle(string name)
         {
@@ -228,7 +238,7 @@ namespace UnityEngine
 
         static string Escape(string s) { return (s ?? "").Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\"", "\\\""); }
 
-        public const string CommandHelp = "commands: focus on|off, click NAME, type NAME TEXT, toggle NAME, press NAME, release, send OBJECT METHOD ARG, show [NAME], wait SECONDS, quit";
+        public const string CommandHelp = "commands: focus on|off, click NAME, type NAME TEXT, toggle NAME, slide NAME VALUE, press NAME, release, send OBJECT METHOD ARG, show [NAME], wait SECONDS, quit";
 
         /// <summary>Runs one typed command (DESIGN.md "The start"). Returns false for an unknown command (after printing the help).</summary>
         public static bool Command(string line)
@@ -249,6 +259,14 @@ namespace UnityEngine
                     return true;
                 case "click": Click(rest.Trim()); return true;
                 case "toggle": Toggle(rest.Trim()); return true;
+                case "slide":
+                {
+                    string[] parts = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    float value;
+                    if (parts.Length != 2 || !float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out value)) { Console.Out.WriteLine("[Error] slide NAME VALUE"); return true; }
+                    Slide(parts[0], value);
+                    return true;
+                }
                 case "press": Press(rest.Trim()); return true;
                 case "release": Release(); return true;
                 case "type":

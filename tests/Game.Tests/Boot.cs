@@ -54,6 +54,12 @@ public sealed class Boot : IDisposable
         return Logged("-> 105/155") && GameObject.Find("UI_LoginPanel") != null && GameObject.Find("UI_LoadingPanel") == null;
     }
 
+    /// The server saw the client close its connection.
+    public bool SocketClosed()
+    {
+        return Logged("closed by client") || Logged("connection lost");
+    }
+
     public static string Text(string path)
     {
         return GameObject.Find(path).GetComponent<UILabel>().text;

@@ -81,7 +81,7 @@ public class LoginTests
             Do("click UI_BtnLogin");
             Assert.True(Boot.Until(() => AlertText() != null));
             Assert.Equal("密码错误，请确认后再登录。", AlertText());
-            Assert.True(Boot.Until(() => boot.Logged("closed by client")));
+            Assert.True(Boot.Until(boot.SocketClosed));
             Assert.Equal("Login", Host.LoadedScene);
         }
     }

@@ -23,6 +23,7 @@ namespace GameServer
         const ushort DTP_USER_PASS = 4;
         const ushort DTP_USER_RIGHT = 7;
         const ushort DTP_UNDER_WRITE = 9;
+        const ushort DTP_INSURE_PASS = 11;
         const ushort DTP_USER_REGACCOUNTS = 12;
         const ushort DTP_USER_FACE_URL = 13;
         const ushort DTP_INSURE_SCORE = 209;
@@ -47,7 +48,7 @@ namespace GameServer
         public static Account UserOf(Connection connection) =>
             connection.Items.TryGetValue(UserItem, out object user) ? user as Account : null;
 
-        /// <summary>CMD_GP_LogonByAccounts (158 bytes + DTP channel and kind = 169) in; 110 + 112, or 111, out.</summary>
+        /// <summary>CMD_GP_LogonByAccounts (158 bytes + DTP channel and kind = 169) in; 110, 114 (mails) and 112, or 111, out.</summary>
         static void OnLogonByAccounts(Connection connection, Packet packet)
         {
             Server server = connection.Server;
@@ -95,6 +96,7 @@ namespace GameServer
             server.Log($"{who}: logged in as {account}");
 
             connection.Send(MDM_GP_LOGON, SUB_GP_LOGON_SUCCESS, LogonSuccess(account));
+            MailHandlers.SendMails(connection, account);                 // 101/114, before the finish
             connection.Send(MDM_GP_LOGON, SUB_GP_LOGON_FINISH);
         }
 
@@ -128,9 +130,9 @@ namespace GameServer
                 .WriteByte(0)                                 // cbMember
                 .WriteDWord(a.UserId)                         // dwUserID
                 .WriteDWord(a.GameId)                         // dwGameID
-                .WriteDWord(0)                                // dwExperience
+                .WriteDWord(a.Experience)                     // dwExperience
                 .WriteInt(0)                                  // lLoveliness
-                .WriteInt(0)                                  // lUserMedal
+                .WriteInt(a.Medal)                            // lUserMedal
                 .WriteDWord(0)                                // dwCustomFaceVer
                 .WriteByte(0)                                 // cbMoorMachine
                 .WriteByte(0)                                 // cbProLocker
@@ -155,6 +157,7 @@ namespace GameServer
 
             WriteText(w, DTP_USER_ACCOUNTS, a.Nickname);      // shown as the nickname (UserData.dtp_user_accounts)
             WriteText(w, DTP_USER_PASS, a.PasswordMd5);       // sent back by the bank and sign-in requests
+            WriteText(w, DTP_INSURE_PASS, a.PasswordMd5);     // the bank password: the login password here
             WriteText(w, DTP_USER_REGACCOUNTS, a.Name);       // UserData.username
             w.WriteWord(4).WriteWord(DTP_USER_RIGHT).WriteInt(a.UserRight);
             w.WriteWord(8).WriteWord(DTP_INSURE_SCORE).WriteInt64(a.InsureScore);

@@ -15,5 +15,17 @@ namespace GameServer
         }
 
         public static byte[] GetBytes(string text) => Encoding.GetBytes(text ?? "");
+
+        /// <summary>The longest start of <paramref name="text"/> whose GBK bytes fit in <paramref name="maxBytes"/> (never half a character).</summary>
+        public static string Fit(string text, int maxBytes)
+        {
+            text ??= "";
+            if (Encoding.GetByteCount(text) <= maxBytes) return text;
+            int length = text.Length;
+            while (length > 0 && Encoding.GetByteCount(text.Substring(0, length)) > maxBytes)
+                length--;
+            if (length > 0 && char.IsHighSurrogate(text[length - 1])) length--;
+            return text.Substring(0, length);
+        }
     }
 }

@@ -12,7 +12,7 @@ namespace GameServer
     public delegate void PacketHandler(Connection connection, Packet packet);
 
     /// <summary>
-    /// One listening port (the login server now; room servers later). Handlers are registered by (main, sub)
+    /// One listening port (the login server, the room server). Handlers are registered by (main, sub)
     /// with <see cref="On"/>; packets without a handler are logged and ignored.
     /// </summary>
     public sealed class PacketListener
@@ -24,6 +24,7 @@ namespace GameServer
         readonly List<Connection> m_connections = new List<Connection>();
         readonly int m_requestedPort;
         readonly TimeSpan m_keepAlive;
+        readonly bool m_freePortWhenBusy;
         TcpListener m_listener;
         int m_nextId;
 
@@ -37,13 +38,15 @@ namespace GameServer
         public event Action<Connection> Disconnected;
 
         /// <param name="keepAlive">Interval of the server's 0/1 keep-alive packet; zero for none.</param>
-        public PacketListener(Server server, string name, int port, TimeSpan keepAlive)
+        /// <param name="freePortWhenBusy">When the port is taken, listen on a free one instead of failing (for ports the client learns from the server, as the room port).</param>
+        public PacketListener(Server server, string name, int port, TimeSpan keepAlive, bool freePortWhenBusy = false)
         {
             Server = server;
             Name = name;
             m_requestedPort = port;
             Port = port;
             m_keepAlive = keepAlive;
+            m_freePortWhenBusy = freePortWhenBusy;
         }
 
         /// <summary>Registers (or replaces) the handler of packets main/sub.</summary>
@@ -57,7 +60,13 @@ namespace GameServer
         public void Start()
         {
             m_listener = new TcpListener(IPAddress.Loopback, m_requestedPort);
-            m_listener.Start();
+            try { m_listener.Start(); }
+            catch (SocketException e) when (m_freePortWhenBusy && m_requestedPort != 0 && e.SocketErrorCode == SocketError.AddressAlreadyInUse)
+            {
+                Server.Log($"{Name} port {m_requestedPort} is in use: taking a free port");
+                m_listener = new TcpListener(IPAddress.Loopback, 0);
+                m_listener.Start();
+            }
             Port = ((IPEndPoint)m_listener.LocalEndpoint).Port;
             Server.Log($"{Name} server listening on 127.0.0.1:{Port}");
             _ = AcceptLoopAsync(m_listener);

@@ -173,6 +173,15 @@ namespace UnityEngine
                 if (c == null) Debug.LogWarning(where + ": " + value + " has no " + t.Name);
                 return c;
             }
+            if (t.IsArray)
+            {
+                // a list: space-separated values of the element type
+                string[] parts = value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                Array array = Array.CreateInstance(t.GetElementType(), parts.Length);
+                for (int i = 0; i < parts.Length; i++) array.SetValue(Convert(parts[i], t.GetElementType(), self, roots, where), i);
+                return array;
+            }
+            if (typeof(Object).IsAssignableFrom(t)) return Resources.Load(value, t);
             if (t == typeof(bool)) return value == "1" || value.Equals("true", StringComparison.OrdinalIgnoreCase);
             if (t.IsEnum) return Enum.Parse(t, value, true);
             if (t == typeof(Color))

@@ -303,6 +303,17 @@ public class UIProgressBar : UIWidgetContainer
         }
     }
     public float alpha { get { return mFG != null ? mFG.alpha : 1f; } set { if (mFG != null) mFG.alpha = value; if (mBG != null) mBG.alpha = value; } }
+    // as in NGUI, onChange fires once at start with the initial value
+    protected virtual void Start()
+    {
+        ForceUpdate();
+        if (current == null && EventDelegate.IsValid(onChange))
+        {
+            current = this;
+            try { EventDelegate.Execute(onChange); }
+            finally { current = null; }
+        }
+    }
     public virtual void ForceUpdate()
     {
         if (mFG is UIBasicSprite s && s.type == UIBasicSprite.Type.Filled) s.fillAmount = value;

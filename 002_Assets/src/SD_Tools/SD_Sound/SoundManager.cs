@@ -28,14 +28,17 @@ public class SoundManager : MonoBehaviour
         m_Music = music;
         m_Music.loop = true;
         m_Sound = sound;
-        if (PlayerPrefs.HasKey("MusicVolume"))
+        //设置面板第一次打开时从PlayerPrefs恢复音量，没有保存过就存下当前音量
+        if (!PlayerPrefs.HasKey("MusicVolume"))
         {
-            MusicVolume = PlayerPrefs.GetFloat("MusicVolume");
+            PlayerPrefs.SetFloat("MusicVolume", MusicVolume);
         }
-        if (PlayerPrefs.HasKey("SoundVolume"))
+        if (!PlayerPrefs.HasKey("SoundVolume"))
         {
-            SoundVolume = PlayerPrefs.GetFloat("SoundVolume");
+            PlayerPrefs.SetFloat("SoundVolume", SoundVolume);
         }
+        MusicVolume = PlayerPrefs.GetFloat("MusicVolume");
+        SoundVolume = PlayerPrefs.GetFloat("SoundVolume");
     }
 
     /// <summary>

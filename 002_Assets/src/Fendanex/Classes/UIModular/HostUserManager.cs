@@ -38,6 +38,7 @@ public class HostUserManager : MonoBehaviour
 
     public void SearchUser(int Page)
     {
+        curPage = Page;
         string url = Define.Web_server + "/webservice/mingxiaUserid.aspx";
 
         Dictionary<string, string> dic = new Dictionary<string, string>();
