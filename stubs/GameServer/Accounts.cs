@@ -44,8 +44,9 @@ namespace GameServer
         /// <summary>The group owner (群主) this account is bound to (Bdadmin.aspx, Data/groups.txt); 0 for none.</summary>
         public uint OwnerId { get; set; }
         /// <summary>
-        /// The private room (six-digit room number) the account is seated in, 0 for none. Nothing sets it yet:
-        /// the room server (a later issue) records it; the offline check (104/151) answers it.
+        /// The private room (six-digit room number) the account is seated in, 0 for none. The room server sets it when the
+        /// user sits (Room.Sit) and clears it when the seat is freed (Room.Free, Server.CloseRoom); a closed room connection
+        /// keeps it, so the login server's offline check (104/151 → 104/152) sends the user back to the room.
         /// </summary>
         public uint RoomNumber { get; set; }
         /// <summary>The account's mails (101/114); seeded with two on first use (MailHandlers.MailsOf).</summary>

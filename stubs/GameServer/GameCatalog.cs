@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace GameServer
 {
-    /// <summary>One game kind and the one private-room server the stand-in runs for it.</summary>
+    /// <summary>One game kind and the one private-room server the stand-in runs for it (<see cref="RoomServer"/>).</summary>
     public sealed class GameKindInfo
     {
         /// <summary>wKindID: 301 三精 (3A), 333 五精 (5A), 303 双别杠 (SBG), as GameType and GameGroupView.m_GameKindMap.</summary>
@@ -39,7 +39,8 @@ namespace GameServer
 
     /// <summary>
     /// What the server list (102/120-125) says: one game type (花牌), the three kinds, one station and one
-    /// private-room server (wServerType 64, RoomManager.GetServers(PrivateRoom)) per kind, all on the room port.
+    /// private-room server (wServerType 64, RoomManager.GetServers(PrivateRoom)) per kind, each on its own port
+    /// (Server.RoomServers / RoomPortOf: the host-sit request carries no kind, so the port tells the kind of a new room).
     /// </summary>
     public static class GameCatalog
     {

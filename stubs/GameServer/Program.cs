@@ -25,7 +25,7 @@ namespace GameServer
 
             var server = new Server(options);
             server.Start();
-            server.Log($"running (version {options.Version?.ToString() ?? "-"}, force-version {options.ForceVersion?.ToString() ?? "-"}); Ctrl-C, SIGTERM or 'quit' stops; 'msg TEXT' sends a system message");
+            server.Log($"running (version {options.Version?.ToString() ?? "-"}, force-version {options.ForceVersion?.ToString() ?? "-"}); Ctrl-C, SIGTERM or 'quit' stops; {Commands}");
 
             // "quit" on stdin stops; the end of stdin does not (started in the background with no input it keeps running).
             if (StdinIsUsable())
@@ -37,7 +37,12 @@ namespace GameServer
             return 0;
         }
 
-        /// <summary>Console commands: "quit"; "msg TEXT" (a system message to every login connection).</summary>
+        const string Commands = "commands: msg TEXT, rooms, roommsg N TEXT, roomclose N [TEXT], quit";
+
+        /// <summary>
+        /// Console commands: "quit"; "msg TEXT" (a system message to every login connection); "rooms" (every room: number,
+        /// kind, rules, round, seats); "roommsg N TEXT" (SMT_EJECT message to room N); "roomclose N [TEXT]" (dismiss room N).
+        /// </summary>
         static void ReadCommands(Server server, ManualResetEventSlim stop)
         {
             string line;
@@ -55,11 +60,38 @@ namespace GameServer
                     if (text.Length == 0) server.Log("usage: msg TEXT");
                     else server.BroadcastSystemMessage(text);
                 }
+                else if (command.Equals("rooms", StringComparison.OrdinalIgnoreCase))
+                {
+                    foreach (string row in RoomHandlers.Describe(server))
+                        server.Log(row);
+                }
+                else if (Verb(command, "roommsg", out string rest))
+                {
+                    string[] parts = rest.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+                    if (parts.Length < 2 || !int.TryParse(parts[0], out int number)) server.Log("usage: roommsg N TEXT");
+                    else server.SendRoomMessage(number, SystemMessages.SMT_EJECT, parts[1]);
+                }
+                else if (Verb(command, "roomclose", out rest))
+                {
+                    string[] parts = rest.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+                    if (parts.Length < 1 || !int.TryParse(parts[0], out int number)) server.Log("usage: roomclose N [TEXT]");
+                    else server.CloseRoom(number, parts.Length > 1 ? parts[1] : null);
+                }
                 else if (command.Length > 0)
                 {
-                    server.Log($"unknown command '{command}' (commands: msg TEXT, quit)");
+                    server.Log($"unknown command '{command}' ({Commands})");
                 }
             }
+        }
+
+        /// <summary>"VERB" or "VERB rest" (case-insensitive): the rest, trimmed.</summary>
+        static bool Verb(string command, string verb, out string rest)
+        {
+            rest = "";
+            if (command.Equals(verb, StringComparison.OrdinalIgnoreCase)) return true;
+            if (!command.StartsWith(verb + " ", StringComparison.OrdinalIgnoreCase)) return false;
+            rest = command.Substring(verb.Length).Trim();
+            return true;
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
-// Stand-in for the game's servers, written for this build: holds the login server, the room server, the web server and the shared state.
+// Stand-in for the game's servers, written for this build: holds the login server, the room servers, the web server and the shared state.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
@@ -15,10 +16,11 @@ namespace GameServer
         /// <summary>The login ("plaza") server: register packet handlers with Login.On(main, sub, handler).</summary>
         public PacketListener Login { get; }
         /// <summary>
-        /// The room (game) server the server list announces (wServerPort) for every private-room server. It keeps
-        /// connections alive (0/1); the room protocol itself is not served yet. Options.RoomPort, or a free port when that is taken.
+        /// The private-room (game) servers, one per kind of <see cref="GameCatalog.Kinds"/> and in that order, each on a
+        /// port of its own (Options.RoomPort + index, or a free port when that is taken or 0), announced as that kind's
+        /// wServerPort in the server list. Register packet handlers on all of them with <see cref="OnRoom"/>.
         /// </summary>
-        public PacketListener Room { get; }
+        public IReadOnlyList<RoomServer> RoomServers { get; }
         /// <summary>The HTTP side: register routes with Web.Map(path, handler).</summary>
         public HttpServer Web { get; }
         /// <summary>Every packet and HTTP handler runs holding this lock, so server state needs no other locking.</summary>
@@ -27,7 +29,8 @@ namespace GameServer
         public Accounts Accounts { get; }
 
         public int LoginPort => Login.Port;
-        public int RoomPort => Room.Port;
+        /// <summary>The room port of the first kind (三精 301); <see cref="RoomPortOf"/> gives each kind's.</summary>
+        public int RoomPort => RoomServers[0].Port;
         public int WebPort => Web.Port;
 
         public Server(ServerOptions options = null)
@@ -40,8 +43,10 @@ namespace GameServer
             if (File.Exists(groupFile))
                 Log($"{Accounts.LoadGroups(groupFile)} group members from {groupFile}");
             Login = new PacketListener(this, "login", Options.LoginPort, Options.KeepAliveInterval);
-            // The client learns the room port from the server list, so a busy port (another stand-in, a parallel test) is no failure.
-            Room = new PacketListener(this, "room", Options.RoomPort, Options.KeepAliveInterval, freePortWhenBusy: true);
+            // The client learns the room ports from the server list, so a busy port (another stand-in, a parallel test) is no failure.
+            RoomServers = GameCatalog.Kinds
+                .Select((kind, i) => new RoomServer(this, kind, Options.RoomPort == 0 ? 0 : Options.RoomPort + i))
+                .ToArray();
             Web = new HttpServer(this, Options.WebPort);
             RegisterHandlers();
         }
@@ -56,12 +61,59 @@ namespace GameServer
             LobbyHandlers.Register(this);
             MailHandlers.Register(this);
             GroupRoutes.Register(this);
+            RoomHandlers.Register(this);
         }
+
+        /// <summary>Registers (or replaces) the handler of packets main/sub on every room server's port.</summary>
+        public void OnRoom(ushort main, ushort sub, PacketHandler handler)
+        {
+            foreach (RoomServer roomServer in RoomServers)
+                roomServer.Listener.On(main, sub, handler);
+        }
+
+        /// <summary>The room server of a kind (301, 333, 303), or null.</summary>
+        public RoomServer RoomServerOf(int kindId) => RoomServers.FirstOrDefault(r => r.Kind.KindId == kindId);
+
+        /// <summary>The room server a room connection belongs to, or null for a login connection.</summary>
+        public RoomServer RoomServerOf(Connection connection) => RoomServers.FirstOrDefault(r => r.Listener == connection.Listener);
+
+        /// <summary>The port of a kind's room server (its wServerPort in the server list).</summary>
+        public int RoomPortOf(int kindId) => RoomServerOf(kindId)?.Port ?? throw new ArgumentException($"no room server for kind {kindId}");
+
+        /// <summary>The room of a six-digit room number (open, or closed and not yet replaced), or null.</summary>
+        public Room FindRoom(long roomNumber)
+        {
+            if (roomNumber < 0 || roomNumber > uint.MaxValue) return null;
+            lock (StateLock)
+                return RoomServers.Select(r => r.Find((uint)roomNumber)).FirstOrDefault(r => r != null);
+        }
+
+        /// <summary>Every room of every room server (closed ones too, until their table is reused).</summary>
+        public List<Room> AllRooms()
+        {
+            lock (StateLock)
+                return RoomServers.SelectMany(r => r.Rooms).ToList();
+        }
+
+        /// <summary>
+        /// Sends <paramref name="text"/> as a room message (206/160 CMD_GR_Message of <paramref name="type"/>, SystemMessages.SMT_*)
+        /// to every seated user of an open room who is online. Returns how many got it, or -1 when no open room has that number.
+        /// Also the console's "roommsg N TEXT" (SMT_EJECT: the client shows it).
+        /// </summary>
+        public int SendRoomMessage(int roomNumber, ushort type, string text) => RoomHandlers.SendRoomMessage(this, roomNumber, type, text);
+
+        /// <summary>
+        /// Closes (dismisses) an open room: its users get <paramref name="text"/> as SMT_CLOSE_ROOM | SMT_EJECT (the client closes
+        /// the socket and goes back to Main through Loading), the seats are freed and their Account.RoomNumber cleared; nobody
+        /// may sit there any more ("房间已解散"). Returns false when no open room has that number. Also the console's "roomclose N [TEXT]".
+        /// </summary>
+        public bool CloseRoom(int roomNumber, string text) => RoomHandlers.CloseRoom(this, roomNumber, text);
 
         public Server Start()
         {
             Login.Start();
-            Room.Start();
+            foreach (RoomServer roomServer in RoomServers)
+                roomServer.Listener.Start();
             Web.Start();
             return this;
         }
@@ -69,7 +121,8 @@ namespace GameServer
         public void Stop()
         {
             Login.Stop();
-            Room.Stop();
+            foreach (RoomServer roomServer in RoomServers)
+                roomServer.Listener.Stop();
             Web.Stop();
         }
 

@@ -8,7 +8,10 @@ namespace GameServer
     {
         /// <summary>Login ("plaza") server port; 0 picks a free port.</summary>
         public int LoginPort { get; set; } = 16800;
-        /// <summary>Room (game) server port, announced as wServerPort in the server list; 0 picks a free port (so does a port in use).</summary>
+        /// <summary>
+        /// Room (game) server port of the first kind (301); the others take the next ports (333: +1, 303: +2), each announced
+        /// as its server's wServerPort in the server list. 0 picks free ports (so does a port in use).
+        /// </summary>
         public int RoomPort { get; set; } = 16810;
         /// <summary>HTTP port (web service pages, text files; the client's http_proxy); 0 picks a free port.</summary>
         public int WebPort { get; set; } = 16880;

@@ -61,7 +61,7 @@ public class LobbyTests
                 Assert.True(DataManager.Instance.listGameKind.ContainsKey(kind.KindId), "kind " + kind.KindId);
                 List<tagGameServer> servers = RoomManager.Instance.GetServers(GameServerType.PrivateRoom, kind.KindId);
                 Assert.Equal(new[] { kind.ServerId }, servers.Select(s => s.wServerID));
-                Assert.Equal(Boot.Server.RoomPort, (int)servers[0].wServerPort);
+                Assert.Equal(Boot.Server.RoomPortOf(kind.KindId), (int)servers[0].wServerPort);
             }
         }
     }

@@ -187,7 +187,7 @@ public class LoginTests
         {
             new TcpClient().ConnectAsync(IPAddress.Parse("127.0.0.2"), Boot.Server.LoginPort);
         }
-        Task.Delay(300).Wait();
+        System.Threading.Thread.Sleep(300);
         try
         {
             using (Boot boot = new Boot())

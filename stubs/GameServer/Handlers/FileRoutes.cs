@@ -8,7 +8,8 @@ namespace GameServer
 {
     /// <summary>
     /// Proxy-form requests, routed by path (the host is ignored, except to recognise face-image hosts):
-    /// /357/login.txt, /357/huapai.apk, /357/notice.txt and /357/DiamondTip.txt (GBK text from Data/),
+    /// /357/login.txt, /357/gameserver_SS.txt (SS the server number of a room server: 11, 12, 13), /357/huapai.apk,
+    /// /357/notice.txt and /357/DiamondTip.txt (GBK text from Data/),
     /// and any path under a face-image URL the server hands out (a blank placeholder PNG).
     /// </summary>
     public static class FileRoutes
@@ -19,6 +20,10 @@ namespace GameServer
         public static void Register(Server server)
         {
             server.Web.Map("/357/login.txt", LoginTxt);
+            // GameGroupView.GetServerIP (config.gameserver.example, wServerID % 100) and GameSceneManager.GetServerIP
+            // (servers.example, room number / 10000): both the server number SS; the host is not looked at.
+            foreach (GameKindInfo kind in GameCatalog.Kinds)
+                server.Web.Map($"/357/gameserver_{kind.ServerNumber}.txt", GameServerTxt);
             server.Web.Map("/357/huapai.apk", InstallPackage);
             server.Web.Map("/357/notice.txt", NoticeTxt);
             server.Web.Map("/357/DiamondTip.txt", DiamondTipTxt);
@@ -30,6 +35,19 @@ namespace GameServer
         /// <summary>Backup login-server IPs: Base64 of DES text "ip" or "ip1|ip2", from Options.BackupIps (read per request).</summary>
         static HttpResponse LoginTxt(HttpRequest request) =>
             HttpResponse.Text(CryptoHelper.EncryptDes(request.Server.Options.BackupIps ?? "127.0.0.1", DesKey));
+
+        /// <summary>The address of a room server: the room listeners are on the loopback address.</summary>
+        public const string RoomServerAddress = "127.0.0.1";
+
+        /// <summary>A room server's addresses (same format as login.txt: Base64 of DES text "ip" or "ip1|ip2"): the room listeners' address.</summary>
+        static HttpResponse GameServerTxt(HttpRequest request)
+        {
+            string name = request.Path.Substring(request.Path.LastIndexOf('_') + 1).Replace(".txt", "");
+            RoomServer roomServer = request.Server.RoomServers.FirstOrDefault(s => s.Kind.ServerNumber.ToString() == name);
+            if (roomServer == null) return HttpResponse.NotFound(request.Path);
+            request.Server.Log($"web {request.Path}: {roomServer} at {RoomServerAddress}");
+            return HttpResponse.Text(CryptoHelper.EncryptDes(RoomServerAddress, DesKey));
+        }
 
         /// <summary>Stands for the install package the update prompt links to: a few bytes, not a real APK.</summary>
         static HttpResponse InstallPackage(HttpRequest request) =>

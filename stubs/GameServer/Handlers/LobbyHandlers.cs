@@ -95,7 +95,7 @@ namespace GameServer
             string entry = r.ReadString(LEN_LINE);
             ushort kind = r.ReadWord();
             server.Log($"{connection} server list for user {userId} (level {classLevel}, entry '{entry}', kind {kind}): " +
-                       $"{GameCatalog.Kinds.Count} kinds, room servers on port {server.RoomPort}");
+                       $"{GameCatalog.Kinds.Count} kinds, room servers on ports {string.Join(", ", server.RoomServers.Select(s => $"{s.Kind.KindId}:{s.Port}"))}");
 
             // Each sub replaces the client's whole table (it clears before reading), so every table goes in one packet.
             connection.Send(MDM_GP_SERVER_LIST, SUB_GP_LIST_TYPE, GameTypes());
@@ -162,6 +162,7 @@ namespace GameServer
         /// <summary>
         /// tagGameServer, 67 bytes each: wSortID, wKindID, wServerID, wStationID, wServerPort, dwServerAddr,
         /// dwServerAddrHelper, dwOnLineCount, szServerName[32], wServerType (64 private room), wLimitCount,
+        /// (wServerPort: the kind's own room server port, Server.RoomPortOf)
         /// cbRoomLev (0: not the free room), IEnterLimitScore (8, 0).
         /// </summary>
         public static byte[] GameServers(Server server)
@@ -174,7 +175,7 @@ namespace GameServer
                  .WriteWord(k.KindId)
                  .WriteWord(k.ServerId)
                  .WriteWord(k.StationId)
-                 .WriteWord((ushort)server.RoomPort)
+                 .WriteWord((ushort)server.RoomPortOf(k.KindId))
                  .WriteDWord(GameCatalog.LoopbackAddr)
                  .WriteDWord(GameCatalog.LoopbackAddr)
                  .WriteDWord(OnlineCount(server, k))

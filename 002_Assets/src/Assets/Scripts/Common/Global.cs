@@ -101,7 +101,7 @@ public class Global
 
 	public static int GameRoomPort = Define.LOGIN_SERVER_PORT;
 
-	public static GameLogic CurrGameLogic = null;
+	public static GameLogic CurrGameLogic = new GameLogicSDR();
 
 	public static int TableChairCount = 3;
 
