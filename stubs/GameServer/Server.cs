@@ -61,7 +61,9 @@ namespace GameServer
             LobbyHandlers.Register(this);
             MailHandlers.Register(this);
             GroupRoutes.Register(this);
+            RecordRoutes.Register(this);
             RoomHandlers.Register(this);
+            GameHandlers.Register(this);
         }
 
         /// <summary>Registers (or replaces) the handler of packets main/sub on every room server's port.</summary>

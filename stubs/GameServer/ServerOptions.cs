@@ -25,10 +25,12 @@ namespace GameServer
         public string AccountsFile { get; set; }
         /// <summary>Interval of the 0/1 keep-alive sent to login connections.</summary>
         public TimeSpan KeepAliveInterval { get; set; } = TimeSpan.FromSeconds(5);
+        /// <summary>How long the stand-in's own players (TableGame) take for each move: cang, discard, ready. Zero: at once.</summary>
+        public TimeSpan StandInDelay { get; set; } = TimeSpan.FromMilliseconds(800);
         /// <summary>Where log lines go (already prefixed "[server] "); standard output by default.</summary>
         public Action<string> Log { get; set; } = Console.WriteLine;
 
-        /// <summary>Reads --login-port N, --room-port N, --web-port N, --version N, --force-version N, --backup-ips a|b, --accounts FILE.</summary>
+        /// <summary>Reads --login-port N, --room-port N, --web-port N, --version N, --force-version N, --backup-ips a|b, --accounts FILE, --stand-in-delay MS.</summary>
         public static ServerOptions Parse(string[] args)
         {
             var options = new ServerOptions();
@@ -45,6 +47,7 @@ namespace GameServer
                     case "--force-version": options.ForceVersion = uint.Parse(value); break;
                     case "--backup-ips": options.BackupIps = ParseIpList(value); break;
                     case "--accounts": options.AccountsFile = value; break;
+                    case "--stand-in-delay": options.StandInDelay = TimeSpan.FromMilliseconds(int.Parse(value)); break;
                     default: throw new ArgumentException("unknown option " + name);
                 }
                 i++;
@@ -65,6 +68,6 @@ namespace GameServer
             return string.Join("|", parts);
         }
 
-        public const string Usage = "usage: GameServer [--login-port N] [--room-port N] [--web-port N] [--version N] [--force-version N] [--backup-ips ip1|ip2] [--accounts FILE]";
+        public const string Usage = "usage: GameServer [--login-port N] [--room-port N] [--web-port N] [--version N] [--force-version N] [--backup-ips ip1|ip2] [--accounts FILE] [--stand-in-delay MS]";
     }
 }

@@ -182,15 +182,33 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>The held touch ends: OnPress(false) to the object last pressed.</summary>
-        public static bool Release()
+        /// <summary>The held touch ends: OnPress(false) to the object last pressed. Released over another active
+        /// object, the touch was a drag onto it: OnDragStart, OnDrag (the distance between the two), OnDragEnd with
+        /// UICamera.hoveredObject on it, OnDrop to it, as NGUI's UICamera sends them.</summary>
+        public static bool Release(string over = null)
         {
             GameObject go = s_Pressed;
-            s_Pressed = null;
+            GameObject target = string.IsNullOrEmpty(over) ? go : Find(over);
             if (go == null) { Console.Out.WriteLine("[Error] release: nothing is pressed"); return false; }
+            if (target == null) { Console.Out.WriteLine("[Error] release: no active object " + over); return false; }
+            s_Pressed = null;
             UICamera.BeginEvent(go);
-            try { go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver); }
-            finally { UICamera.EndEvent(); }
+            try
+            {
+                if (target != go)
+                {
+                    UICamera.isDragging = true;
+                    go.SendMessage("OnDragStart", SendMessageOptions.DontRequireReceiver);
+                    Vector3 d = target.transform.position - go.transform.position;
+                    go.SendMessage("OnDrag", new Vector2(d.x, d.y), SendMessageOptions.DontRequireReceiver);
+                    UICamera.hoveredObject = target;
+                    go.SendMessage("OnDragEnd", SendMessageOptions.DontRequireReceiver);
+                    target.SendMessage("OnDrop", go, SendMessageOptions.DontRequireReceiver);
+                    UICamera.isDragging = false;
+                }
+                go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+            }
+            finally { UICamera.isDragging = false; UICamera.EndEvent(); }
             return true;
         }
 
@@ -238,7 +256,7 @@ namespace UnityEngine
 
         static string Escape(string s) { return (s ?? "").Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\"", "\\\""); }
 
-        public const string CommandHelp = "commands: focus on|off, click NAME, type NAME TEXT, toggle NAME, slide NAME VALUE, press NAME, release, send OBJECT METHOD ARG, show [NAME], wait SECONDS, quit";
+        public const string CommandHelp = "commands: focus on|off, click NAME, type NAME TEXT, toggle NAME, slide NAME VALUE, press NAME, release [NAME], send OBJECT METHOD ARG, show [NAME], wait SECONDS, quit";
 
         /// <summary>Runs one typed command (DESIGN.md "The start"). Returns false for an unknown command (after printing the help).</summary>
         public static bool Command(string line)
@@ -268,7 +286,7 @@ namespace UnityEngine
                     return true;
                 }
                 case "press": Press(rest.Trim()); return true;
-                case "release": Release(); return true;
+                case "release": Release(rest.Trim()); return true;
                 case "type":
                 {
                     // TEXT is the rest of the line after NAME (may be empty)

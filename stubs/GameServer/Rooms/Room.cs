@@ -69,16 +69,29 @@ namespace GameServer
         public Connection Connection { get; internal set; }
         /// <summary>The user's running score in this room (CMD_S_PlayerScore); 0 before the first hand.</summary>
         public long Score { get; set; }
+        /// <summary>Taken by one of the stand-in's own players (TableGame), who has no connection and is never shown OFFLINE.</summary>
+        public bool IsStandIn { get; internal set; }
+        /// <summary>The last position the user sent (400/54 CMD_C_Position), echoed in CMD_S_Position.</summary>
+        public float PositionX { get; set; }
+        public float PositionY { get; set; }
+        /// <summary>The user's counts over the room's hands, for CMD_S_AllGameRoundsEnd.</summary>
+        public SeatTotals Totals { get; internal set; } = new SeatTotals();
 
         public Seat(int chair) { Chair = chair; }
 
         public bool IsFree => Account == null;
         public bool IsOnline => Connection != null && !Connection.IsClosed;
         /// <summary>The status the client is told: <see cref="Status"/>, or OFFLINE while the user's connection is gone.</summary>
-        public byte WireStatus => IsFree ? UserStatusCode.Null : IsOnline ? Status : UserStatusCode.Offline;
+        public byte WireStatus => IsFree ? UserStatusCode.Null : IsOnline || IsStandIn ? Status : UserStatusCode.Offline;
 
         public override string ToString() =>
-            IsFree ? $"chair {Chair}: free" : $"chair {Chair}: {Account.Nickname} ({Account.UserId}) {UserStatusCode.Name(WireStatus)}";
+            IsFree ? $"chair {Chair}: free" : $"chair {Chair}: {Account.Nickname} ({Account.UserId}{(IsStandIn ? ", stand-in" : "")}) {UserStatusCode.Name(WireStatus)}";
+    }
+
+    /// <summary>A seat's counts over a room's hands (CMD_S_AllGameRoundsEnd: dwPoCount, dwZiMOCount, dwFangPaoCount, dwHuTimes).</summary>
+    public sealed class SeatTotals
+    {
+        public uint Po, ZiMo, FangPao, Hu;
     }
 
     /// <summary>
@@ -103,6 +116,10 @@ namespace GameServer
         /// <summary>Set once the room is closed (dismissed): nobody may sit any more.</summary>
         public bool Closed { get; private set; }
         public IReadOnlyList<Seat> Seats { get; }
+        /// <summary>The hand being played, or the last one (Phase Ended); null before the first (Game/Hand.cs, Game/TableGame.cs).</summary>
+        public Hand Hand { get; set; }
+        /// <summary>The banker of the next hand: the owner's chair for round 1, then the last winner (kept after a draw).</summary>
+        public int NextBanker { get; set; }
 
         public Room(uint number, GameKindInfo kind, ushort tableId, RoomRules rules, uint ownerId)
         {
@@ -142,6 +159,7 @@ namespace GameServer
             seat.Status = UserStatusCode.Sit;
             seat.Connection = connection;
             seat.Score = 0;
+            seat.Totals = new SeatTotals();
             account.RoomNumber = Number;
         }
 
@@ -154,6 +172,9 @@ namespace GameServer
             seat.Connection = null;
             seat.Status = UserStatusCode.Null;
             seat.Score = 0;
+            seat.IsStandIn = false;
+            seat.PositionX = seat.PositionY = 0;
+            seat.Totals = new SeatTotals();
         }
 
         /// <summary>Frees every seat and closes the room.</summary>
@@ -180,6 +201,6 @@ namespace GameServer
         public string SeatsText() => string.Join(", ", Seats.Select(s => s.ToString()));
 
         public override string ToString() =>
-            $"room {Number} ({Kind.Name} {Kind.KindId}, table {TableId}{(Closed ? ", closed" : "")}): {Rules}; round {CurrentRound}/{Rules.Rounds}; {SeatsText()}";
+            $"room {Number} ({Kind.Name} {Kind.KindId}, table {TableId}{(Closed ? ", closed" : "")}): {Rules}; round {CurrentRound}/{Rules.Rounds}{(Hand != null && Hand.IsOn ? $" ({Hand.Phase})" : "")}; {SeatsText()}";
     }
 }

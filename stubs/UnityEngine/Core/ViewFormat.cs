@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine, written for this build: builds views (.prefab) and scenes (.scene) from the plain text format.
-//   Name: ComponentType, ComponentType {member=value, member2="text"} (inactive)
+//   Name: ComponentType, ComponentType {member=value, member2="text"} (inactive); also {tag=T}, {layer=N}, {localPosition=x y z}
 // two spaces of indent per level; '#' starts a comment line. See DESIGN.md "Views and scenes".
 using System;
 using System.Collections;
@@ -144,6 +144,7 @@ namespace UnityEngine
                 return;
             }
             if (member == "tag") go.tag = value;
+            else if (member == "localPosition") go.transform.localPosition = (Vector3)Convert(value, typeof(Vector3), go, roots, where);
             else if (member == "layer") go.layer = int.Parse(value, CultureInfo.InvariantCulture);
             else Debug.LogWarning(where + ": no component of " + go.name + " has a member " + member);
         }

@@ -347,7 +347,7 @@ public class UIDragDropItem : MonoBehaviour
     protected virtual void Update() { }
     protected virtual void OnPress(bool isPressed) { }
     protected virtual void OnDragStart() { StartDragging(); }
-    protected virtual void OnDrag(Vector2 delta) { }
+    protected virtual void OnDrag(Vector2 delta) { if (mDragging) OnDragDropMove(delta); }
     protected virtual void OnDragEnd() { StopDragging(UICamera.hoveredObject); }
     public virtual void StartDragging()
     {

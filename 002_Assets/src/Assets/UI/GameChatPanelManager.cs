@@ -48,6 +48,9 @@ public class GameChatPanelManager : MonoBehaviour
     private UIGrid m_EasyChatGrid;   //快捷语按钮，子节点上的 UILabel 显示文字
 
     [SerializeField]
+    private UIGrid m_EmotionGrid;    //表情按钮，第 i 个发 "{10+i}"（收到时 GameInfoPanelManager 放 Emotion{i}）
+
+    [SerializeField]
     private UIInput m_Input;
 
     [SerializeField]
@@ -100,6 +103,14 @@ public class GameChatPanelManager : MonoBehaviour
             };
         }
         m_EasyChatGrid.repositionNow = true;
+        for (int i = 0; m_EmotionGrid != null && i < m_EmotionGrid.transform.childCount; i++)
+        {
+            string code = "{" + (10 + i) + "}";
+            UIEventListener.Get(m_EmotionGrid.transform.GetChild(i).gameObject).onClick = delegate (GameObject go)
+            {
+                SendChat(code);
+            };
+        }
     }
 
     void SendChat(string content)

@@ -285,6 +285,7 @@ public class Game : MonoBehaviour,ICommand
         m_GameData.CurrentOutCard = outputPoint;
 
         SendOutCard(card);
+        CurrentActionUser = GameData.INVALID_CHAIR;
     }
     private string GetHuaCardCountLog(Dictionary<int, int> data)
     {

@@ -5,8 +5,8 @@ public partial class GameData
     public const int WIK_PENG = GameLogic.WIK_DUI;          //对
     public const int WIK_GANG = GameLogic.WIK_SAN_ZHAO;     //招
     public const int WIK_LEFT = GameLogic.WIK_SI_ZHAO;      //开放
-    public const int WIK_CENTER = GameLogic.WIK_GAN_TA;     //值未知：取 GameLogic 中未被其他 WIK_ 占用的位
-    public const int WIK_RIGHT = GameLogic.WIK_QI_TA;       //值未知：同上
+    public const int WIK_CENTER = GameLogic.WIK_SAN_ZHAO;   //与 WIK_LEFT 同判：对/招/开放都开操作面板
+    public const int WIK_RIGHT = GameLogic.WIK_DUI;
     public const int WIK_SI_GUI = GameLogic.WIK_SI_CANG;    //四藏
     public const int WIK_WU_GUI = GameLogic.WIK_WU_CANG;    //五藏
     public const int WIK_HU = GameLogic.WIK_CHI_HU;         //胡

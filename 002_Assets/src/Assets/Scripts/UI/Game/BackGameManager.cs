@@ -281,7 +281,7 @@ public class BackGameManager : MonoBehaviour, ICommand
 		}
 		PlayBackManager.Instance.isStart(false, DeltaTimes[SpeedIndex]);
 		SpeedIndex--;
-		PlayBackManager.Instance.isStart(true, DeltaTimes[SpeedIndex]);
+		PlayBackManager.Instance.isStart(isPause, DeltaTimes[SpeedIndex]);
 		SliderProgressBar.transform.FindChild("Label").GetComponent<UILabel>().text = DeltaTimesShow[SpeedIndex];
 	}
 
@@ -294,7 +294,7 @@ public class BackGameManager : MonoBehaviour, ICommand
 		}
 		PlayBackManager.Instance.isStart(false, DeltaTimes[SpeedIndex]);
 		SpeedIndex++;
-		PlayBackManager.Instance.isStart(true, DeltaTimes[SpeedIndex]);
+		PlayBackManager.Instance.isStart(isPause, DeltaTimes[SpeedIndex]);
 		SliderProgressBar.transform.FindChild("Label").GetComponent<UILabel>().text = DeltaTimesShow[SpeedIndex];
 	}
 
@@ -331,7 +331,7 @@ public class BackGameManager : MonoBehaviour, ICommand
 		ClearData();
 		GameEndPanel.SetActive(false);
 		SpeedIndex = 2;
-		PlayBackManager.Instance.isStart(true, 1f);
+		PlayBackManager.Instance.isStart(true, 2f);
 		PlayBackManager.Instance.PlayRound(Cur_Round);
 		btnLeftRightPanel.SetActive(true);
 		//得到回放第几局的数据

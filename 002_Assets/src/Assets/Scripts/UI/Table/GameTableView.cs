@@ -869,12 +869,8 @@ public class GameTableView : MonoBehaviour, ICommand
 
     void OnUserOutCard(byte value)
     {
-        if (Game.Instance.CurrentActionUser == m_GameData.meChairID)
-        {
-            Tooltip = "请等待其他玩家操作";
-            OutCardAreaAddCard(m_GameData.meChairID, value, true);
-            Game.Instance.CurrentActionUser = GameData.INVALID_CHAIR;
-        }
+        Tooltip = "请等待其他玩家操作";
+        OutCardAreaAddCard(m_GameData.meChairID, value, true);
     }
     /// <summary>
     /// 操作面板添加牌
