@@ -133,9 +133,13 @@ public class TableTests
         });
     }
 
-    static bool RoomSocketClosed(Boot boot)
+    /// The server no longer has the player's room connection.
+    static bool RoomSocketClosed(Room room)
     {
-        return boot.Log.ToArray().Any(l => l.Contains("] room ") && l.Contains("closed by client"));
+        lock (Boot.Server.StateLock)
+        {
+            return !room.SeatOf(DataManager.Instance.UserData.userID).IsOnline;
+        }
     }
 
     static IEnumerable<Card> HandCards()
@@ -444,13 +448,13 @@ public class TableTests
                 PlayAnyCard(room);
                 Assert.True(Boot.Until(() => boot.Logged("-> 400/105")));
                 Assert.True(ToMyTurn());
-                Assert.False(RoomSocketClosed(boot));
+                Assert.False(RoomSocketClosed(room));
 
                 Card lost = HandCards().Last();
                 lost.transform.parent.GetComponent<CardGroupView>().RemoveCard(lost.gameObject, true, true);
                 Host.Step();
                 PlayAnyCard(room);
-                Assert.True(Boot.Until(() => RoomSocketClosed(boot)));
+                Assert.True(Boot.Until(() => RoomSocketClosed(room)));
             }
             finally
             {
