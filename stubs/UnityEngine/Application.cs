@@ -68,7 +68,13 @@ namespace UnityEngine
 
         public static void Quit() { Debug.Log("Application.Quit"); Engine.s_QuitRequested = true; }
         public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }
-        [Obsolete] public static void CaptureScreenshot(string filename) { Debug.Log("Application.CaptureScreenshot " + filename); }
+        /// <summary>No screen here: writes a blank placeholder PNG (relative names under persistentDataPath, as on a device).</summary>
+        [Obsolete] public static void CaptureScreenshot(string filename)
+        {
+            string file = Path.Combine(persistentDataPath, filename);
+            File.WriteAllBytes(file, Texture2D.BlankPng(4, 4));
+            Debug.Log("Application.CaptureScreenshot " + filename + " -> " + file);
+        }
         [Obsolete] public static void CaptureScreenshot(string filename, int superSize) { CaptureScreenshot(filename); }
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)

@@ -78,7 +78,7 @@ namespace UnityEngine
         public void Apply(bool updateMipmaps) { }
         public bool Resize(int w, int h) { width = w; height = h; return true; }
 
-        static byte[] BlankPng(int w, int h)
+        internal static byte[] BlankPng(int w, int h)
         {
             MemoryStream raw = new MemoryStream();
             for (int y = 0; y < h; y++) { raw.WriteByte(0); raw.Write(new byte[w * 4], 0, w * 4); }
@@ -169,14 +169,14 @@ namespace UnityEngine
         public bool playOnAwake { get; set; } = true;
         public float time { get; set; }
         public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = clip != null; }
+        public void Play() { isPlaying = clip != null; if (clip != null) Debug.Log("[audio] play " + clip.name); }
         public void Play(ulong delay) { Play(); }
         public void PlayDelayed(float delay) { Play(); }
         public void Stop() { isPlaying = false; }
         public void Pause() { isPlaying = false; }
         public void UnPause() { isPlaying = clip != null; }
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
+        public void PlayOneShot(AudioClip clip) { if (clip != null) Debug.Log("[audio] play " + clip.name); }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { PlayOneShot(clip); }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
     }
 
@@ -340,7 +340,7 @@ namespace UnityEngine
             {
                 try { result = (Object)Activator.CreateInstance(type, true); }
                 catch (Exception e) { Debug.LogWarning("Resources.Load: cannot make a placeholder " + type.Name + ": " + e.Message); return null; }
-                result.name = LastPart(path);
+                result.name = type == typeof(AudioClip) ? path : LastPart(path);   // a sound is known by its Resources path
             }
             s_Cache[key] = result;
             return result;

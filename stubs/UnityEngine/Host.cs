@@ -48,6 +48,8 @@ namespace UnityEngine
             NGUIState.Reset();
             iTween.ResetState();
             s_Pressed = null;
+            Input.ResetTouch();
+            gotye.GotyeAPI.ResetState();
             s_LastFrameTicks = 0;
             SceneLoadCount = 0;
         }
@@ -176,6 +178,8 @@ namespace UnityEngine
             GameObject go = Find(name);
             if (go == null) { Console.Out.WriteLine("[Error] press: no active object " + name); return false; }
             s_Pressed = go;
+            Input.mousePosition = go.transform.position;
+            Input.QueueTouch(TouchPhase.Began);
             UICamera.BeginEvent(go);
             try { go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver); }
             finally { UICamera.EndEvent(); }
@@ -192,6 +196,8 @@ namespace UnityEngine
             if (go == null) { Console.Out.WriteLine("[Error] release: nothing is pressed"); return false; }
             if (target == null) { Console.Out.WriteLine("[Error] release: no active object " + over); return false; }
             s_Pressed = null;
+            Input.mousePosition = target.transform.position;
+            Input.QueueTouch(TouchPhase.Ended);
             UICamera.BeginEvent(go);
             try
             {
@@ -256,7 +262,7 @@ namespace UnityEngine
 
         static string Escape(string s) { return (s ?? "").Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\"", "\\\""); }
 
-        public const string CommandHelp = "commands: focus on|off, click NAME, type NAME TEXT, toggle NAME, slide NAME VALUE, press NAME, release [NAME], send OBJECT METHOD ARG, show [NAME], wait SECONDS, quit";
+        public const string CommandHelp = "commands: focus on|off, click NAME, type NAME TEXT, toggle NAME, slide NAME VALUE, press NAME, release [NAME], send OBJECT METHOD ARG, location LAT LON, show [NAME], wait SECONDS, quit";
 
         /// <summary>Runs one typed command (DESIGN.md "The start"). Returns false for an unknown command (after printing the help).</summary>
         public static bool Command(string line)
@@ -310,6 +316,15 @@ namespace UnityEngine
                     if (!float.TryParse(rest.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) seconds = 1f;
                     Run(seconds, true);
                     return true;
+                case "location":
+                {
+                    string[] parts = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    float lat, lon;
+                    if (parts.Length != 2 || !float.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out lat)
+                        || !float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out lon)) { Console.Out.WriteLine("[Error] location LAT LON"); return true; }
+                    SetLocation(lat, lon);
+                    return true;
+                }
                 case "quit": Quit(); return true;
                 default:
                     Console.Out.WriteLine(CommandHelp);

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine, written for this build: Input (no device: no keys, no touches) and the location service.
+// Stand-in for the Unity engine, written for this build: Input (no device: no keys; one touch, also seen as mouse button 0, from the host's press/release) and the location service.
 using System;
 
 namespace UnityEngine
@@ -61,9 +61,26 @@ namespace UnityEngine
         internal static readonly LocationService s_Location = new LocationService();
         public static LocationService location { get { return s_Location; } }
         public static Vector3 mousePosition { get; internal set; }
-        public static int touchCount { get { return 0; } }
-        public static Touch[] touches { get { return new Touch[0]; } }
-        public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
+
+        // The touch the host holds (press/release): Began the frame after the press, Stationary while held,
+        // Ended the frame after the release, then no touch.
+        static readonly System.Collections.Generic.Queue<TouchPhase> s_TouchQueue = new System.Collections.Generic.Queue<TouchPhase>();
+        static TouchPhase? s_Touch;
+        internal static void QueueTouch(TouchPhase phase) { s_TouchQueue.Enqueue(phase); }
+        internal static void ResetTouch() { s_TouchQueue.Clear(); s_Touch = null; }
+        internal static void NextFrame()
+        {
+            if (s_TouchQueue.Count > 0) s_Touch = s_TouchQueue.Dequeue();
+            else if (s_Touch == TouchPhase.Began) s_Touch = TouchPhase.Stationary;
+            else if (s_Touch == TouchPhase.Ended) s_Touch = null;
+        }
+        public static int touchCount { get { return s_Touch == null ? 0 : 1; } }
+        public static Touch[] touches { get { return s_Touch == null ? new Touch[0] : new[] { GetTouch(0) }; } }
+        public static Touch GetTouch(int index)
+        {
+            if (s_Touch == null || index != 0) throw new ArgumentException("Index out of bounds.");
+            return new Touch { fingerId = 0, phase = s_Touch.Value, position = new Vector2(mousePosition.x, mousePosition.y), tapCount = 1 };
+        }
         public static bool multiTouchEnabled { get; set; }
         public static bool anyKey { get { return false; } }
         public static bool anyKeyDown { get { return false; } }
@@ -73,9 +90,9 @@ namespace UnityEngine
         public static bool GetKey(string name) { return false; }
         public static bool GetKeyDown(string name) { return false; }
         public static bool GetKeyUp(string name) { return false; }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
+        public static bool GetMouseButton(int button) { return button == 0 && s_Touch != null && s_Touch != TouchPhase.Ended; }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && s_Touch == TouchPhase.Began; }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && s_Touch == TouchPhase.Ended; }
         public static float GetAxis(string axisName) { return 0f; }
         public static bool GetButtonDown(string buttonName) { return false; }
     }

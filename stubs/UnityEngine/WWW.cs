@@ -37,7 +37,9 @@ namespace UnityEngine
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             m_Url = url;
-            Task.Run(() => Fetch(url, postData, headers));
+            // a local file (file://) is read at once, as the player reads it from the device's storage
+            if (url != null && url.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) Fetch(url, postData, headers).Wait();
+            else Task.Run(() => Fetch(url, postData, headers));
         }
 
         async Task Fetch(string url, byte[] postData, Dictionary<string, string> headers)

@@ -233,8 +233,7 @@ public class LobbyTests
             Assert.Equal("main_bg_sysmail", GameObject.Find("MsgPanel/BG").GetComponent<UISprite>().spriteName);
             Host.Run(4.5f, false);
             Assert.NotNull(GameObject.Find("MsgPanel/BG"));
-            Host.Run(1f, false);
-            Assert.Null(GameObject.Find("MsgPanel/BG"));
+            Assert.True(Boot.Until(() => GameObject.Find("MsgPanel/BG") == null));
         }
     }
 

@@ -639,7 +639,9 @@ namespace GameServer
             {
                 room.Send(MDM_GF_GAME, GamePackets.SUB_S_ALL_GAME_ROUNDS_END, GamePackets.AllRoundsEnd(room));
                 Note(server, room, hand, $"all {room.Rules.Rounds} rounds played: " +
-                     string.Join(", ", room.Seats.Select(s => $"{Who(room, s.Chair)} {s.Score} ({s.Totals.Hu} hu, {s.Totals.ZiMo} zimo, {s.Totals.Po} po)")));
+                     string.Join(", ", room.Seats.Select(s => $"{Who(room, s.Chair)} {s.Score} ({s.Totals.Hu} hu, {s.Totals.ZiMo} zimo, {s.Totals.Po} po)")) +
+                     "; the room is over and its seats are freed");
+                room.Close();
             }
         }
 

@@ -398,6 +398,7 @@ namespace UnityEngine
             s_DeltaTime = dt * s_TimeScale;
             s_Time += s_DeltaTime;
 
+            Input.NextFrame();
             RunPendingStarts();
             for (int i = 0; i < 1000 && s_FixedTime + s_FixedDeltaTime <= s_Time + 1e-5f; i++)
             {

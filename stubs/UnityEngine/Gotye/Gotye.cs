@@ -1,5 +1,8 @@
 // Stand-in for the Gotye SDK (namespace gotye): the types the project's Gotye files use. There is no Gotye service here:
-// calls are logged, the API answers with status codes and stays offline, and no event is ever dispatched.
+// calls are logged and answered with status codes; the result events of the calls made (login, enter/leave room,
+// start/stop talk, send, play) come back a frame later through the project's gotye.DispatchEvents.onDispatchEvents,
+// as the SDK raises them. The stand-in's room has no other member: a message sent to a room is received back by the
+// sender as a member would receive it. No voice is recorded or played.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -492,12 +495,17 @@ namespace gotye
     }
 
     /// <summary>
-    /// The SDK entry point. Without a Gotye service it never goes online: requests are logged and accepted,
-    /// IsOnLine answers 0 (offline) and no result event follows.
+    /// The SDK entry point: the session state (user, rooms, recording) and the result events.
     /// </summary>
     public class GotyeAPI
     {
         private static GotyeAPI _instance;
+        private static System.Reflection.MethodInfo s_Dispatch;
+        private static System.Type s_UserStateType;
+
+        private GotyeUser m_User;
+        private readonly List<long> m_Rooms = new List<long>();
+        private GotyeChatTarget m_TalkTarget;
 
         public GotyeDelegateImp delegateImpl;
 
@@ -510,27 +518,39 @@ namespace gotye
             return _instance;
         }
 
+        /// <summary>Logged out, no rooms (a new session, for the host between runs).</summary>
+        public static void ResetState() { _instance = null; }
+
         /// <summary>1 online, 0 offline, -1 not logged in.</summary>
         public int IsOnLine()
         {
-            return 0;
+            return m_User == null ? -1 : 1;
         }
 
         public GotyeStatusCode Login(string username, string password)
         {
             GotyeLog.Write("Login " + username);
+            if (string.IsNullOrEmpty(username)) return GotyeStatusCode.CodeNotLoginYet;
+            m_User = new GotyeUser(username);
+            Raise(GotyeEventCode.Login, GotyeStatusCode.CodeOK, m_User);
             return GotyeStatusCode.CodeWaitingCallback;
         }
 
         public GotyeStatusCode EnterRoom(GotyeRoom room)
         {
             GotyeLog.Write("EnterRoom " + room);
+            if (m_User == null) return GotyeStatusCode.CodeNotLoginYet;
+            if (!m_Rooms.Contains(room.Id)) m_Rooms.Add(room.Id);
+            Raise(GotyeEventCode.EnterRoom, GotyeStatusCode.CodeOK, room);
             return GotyeStatusCode.CodeWaitingCallback;
         }
 
         public GotyeStatusCode LeaveRoom(GotyeRoom room)
         {
             GotyeLog.Write("LeaveRoom " + room);
+            if (m_User == null) return GotyeStatusCode.CodeNotLoginYet;
+            m_Rooms.Remove(room.Id);
+            Raise(GotyeEventCode.LeaveRoom, GotyeStatusCode.CodeOK, room);
             return GotyeStatusCode.CodeWaitingCallback;
         }
 
@@ -543,25 +563,80 @@ namespace gotye
         public GotyeStatusCode StartTalk(GotyeChatTarget target, bool realtime, int maxDurationMs)
         {
             GotyeLog.Write("StartTalk " + target + " realtime=" + realtime + " max=" + maxDurationMs);
-            return GotyeStatusCode.CodeNotLoginYet;
+            if (m_User == null) return GotyeStatusCode.CodeNotLoginYet;
+            if (target.Type == GotyeChatTargetType.Room && !m_Rooms.Contains(target.Id)) return GotyeStatusCode.CodeNotLoginYet;
+            m_TalkTarget = target;
+            Raise(GotyeEventCode.StartTalk, GotyeStatusCode.CodeOK, target, realtime);
+            return GotyeStatusCode.CodeWaitingCallback;
         }
 
+        /// <summary>Ends the recording: StopTalk event with the recorded message (not canceled).</summary>
         public GotyeStatusCode StopTalk()
         {
             GotyeLog.Write("StopTalk");
-            return GotyeStatusCode.CodeOK;
+            if (m_TalkTarget == null) return GotyeStatusCode.CodeOK;
+            GotyeMessage message = new GotyeMessage { Sender = m_User, Receiver = m_TalkTarget };
+            m_TalkTarget = null;
+            Raise(GotyeEventCode.StopTalk, GotyeStatusCode.CodeOK, false, message);
+            return GotyeStatusCode.CodeWaitingCallback;
         }
 
         public GotyeStatusCode SendMessage(GotyeMessage message)
         {
             GotyeLog.Write("SendMessage to " + message.Receiver);
-            return GotyeStatusCode.CodeNotLoginYet;
+            if (m_User == null) return GotyeStatusCode.CodeNotLoginYet;
+            Raise(GotyeEventCode.SendMessage, GotyeStatusCode.CodeOK, message);
+            if (message.Receiver != null && message.Receiver.Type == GotyeChatTargetType.Room && m_Rooms.Contains(message.Receiver.Id))
+            {
+                Raise(GotyeEventCode.ReceiveMessage, GotyeStatusCode.CodeOK, message);
+            }
+            return GotyeStatusCode.CodeWaitingCallback;
         }
 
         public GotyeStatusCode PlayMessage(GotyeMessage message)
         {
             GotyeLog.Write("PlayMessage from " + message.Sender);
+            Raise(GotyeEventCode.PlayStart, GotyeStatusCode.CodeOK, message);
             return GotyeStatusCode.CodeOK;
+        }
+
+        /// <summary>Next frame: gotye.DispatchEvents.onDispatchEvents(code, new WorkerUserState().SetArgs((int)status, args...)).</summary>
+        private static void Raise(GotyeEventCode eventCode, GotyeStatusCode status, params object[] args)
+        {
+            object[] all = new object[args.Length + 1];
+            all[0] = (int)status;
+            System.Array.Copy(args, 0, all, 1, args.Length);
+            HostSchedule.Schedule(0f, null, () => Dispatch(eventCode, all));
+        }
+
+        private static void Dispatch(GotyeEventCode eventCode, object[] args)
+        {
+            if (s_Dispatch == null)
+            {
+                foreach (System.Reflection.Assembly a in System.AppDomain.CurrentDomain.GetAssemblies())
+                {
+                    System.Type t = a.GetType("gotye.DispatchEvents");
+                    if (t == null) continue;
+                    s_Dispatch = t.GetMethod("onDispatchEvents");
+                    s_UserStateType = a.GetType("gotye.WorkerUserState");
+                    break;
+                }
+            }
+            if (s_Dispatch == null || s_UserStateType == null)
+            {
+                GotyeLog.Write("event " + eventCode + ": no gotye.DispatchEvents");
+                return;
+            }
+            object state = System.Activator.CreateInstance(s_UserStateType);
+            s_UserStateType.GetMethod("SetArgs").Invoke(state, new object[] { args });
+            try
+            {
+                s_Dispatch.Invoke(null, new object[] { eventCode, state });
+            }
+            catch (System.Reflection.TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
         }
     }
 }

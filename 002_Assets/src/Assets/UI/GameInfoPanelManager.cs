@@ -202,6 +202,11 @@ public class GameInfoPanelManager : MonoBehaviour, ICommand
                 
                 break;
             case "Game_Event_Get_User_Position":
+                if (GameObject.Find("UserLocationView(Clone)") == null && DataManager.Instance.GameData.GameStatus == 0)
+                {
+                    GameObject locView = NGUITools.AddChild(gameObject, Resources.Load("Prefabs/UI/Game/UserLocationView") as GameObject);
+                    locView.GetComponent<UserLocationView>().GetUserDistance((byte[])msg.Body);
+                }
                 break;
             default:
                 break;

@@ -1187,6 +1187,7 @@ public class Game : MonoBehaviour,ICommand
         info.szPass = MD5Tool.Encrypt(DataManager.Instance.UserData.password).ToString();
         SocketManage.Instance.SendData(((ushort)CMDID.MDM_GF_FRAME), ((ushort)CMDID.MDM_GF_FRAME_SUB_GF_INFO),
             info.ToArray(), true);
+        MessageEvent.Instance.SendMessage("Game_Event_Send_User_Position");
     }
     /// <summary>
     /// 发送出牌Command

@@ -59,7 +59,7 @@ public class GameSettlementView : MonoBehaviour,ICommand
             case "Game_Event_Game_End":
                
                 gameObject.SetActive(true);
-                GameEndVO playInfo = new GameEndVO(((ArrayList)message.Body)[0], (TablePlayer[])((ArrayList)message.Body)[2]);
+                GameEndVO playInfo = (GameEndVO)message.Body;
                 StartCoroutine(Show(3f, playInfo));
                 break;
         }

@@ -103,6 +103,7 @@ public class LoginManager : MonoBehaviour,ICommand {
 			});
 		}
 
+		GetUserLocation();
 		//自动登录
 		CheckLogin();
 	}

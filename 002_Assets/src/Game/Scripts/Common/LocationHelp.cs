@@ -18,10 +18,7 @@ public class LocationHelp : MonoBehaviour
 
     void Awake()
     {
-        if (_instance == null)
-        {
-            _instance = this;
-        }
+        _instance = this;
     }
 
     public void GetLocation(Action<LocationInfo> callback)

@@ -141,7 +141,9 @@ public class GameTableView : MonoBehaviour, ICommand
                               "MDM_GF_GAME_SUB_S_GAME_STARTCANG",
                               "MDM_GF_GAME_SUB_S_SHARE_SERVER_ID",
                               "Game_Event_Game_Card_Decr",
+                              "MDM_GF_GAME_SUB_S_ALL_GAME_ROUNDS_END",
 	                      };
+    ArrayList m_AllRoundsEnd;   // 总成绩：等本局结算面板打开后发 "All_Rounds_Panel"
 
     private static GameTableView _instance;
     public static GameTableView Instance
@@ -259,6 +261,8 @@ public class GameTableView : MonoBehaviour, ICommand
                 CmdBaofang.CMD_S_AllGameRoundsEnd roundEnd = new CmdBaofang.CMD_S_AllGameRoundsEnd();
                 roundEnd.Init((byte[])message.Body);
                 m_GameData.UseStatusExit = false;
+                m_AllRoundsEnd = new ArrayList { roundEnd, Array.IndexOf(roundEnd.dwZiMOCount, roundEnd.dwZiMOCount.Max()), Array.IndexOf(roundEnd.dwFangPaoCount, roundEnd.dwFangPaoCount.Max()) };
+                PlayerPrefs.SetInt("RoomID", (int)m_GameData.RoomID);
                 break;
             case "MDM_GF_GAME_SUB_S_SHARE_SERVER_ID":
                 CmdBaofang.CMD_S_ShareServerID cmd1 = new CmdBaofang.CMD_S_ShareServerID();
@@ -345,6 +349,7 @@ public class GameTableView : MonoBehaviour, ICommand
         yield return new WaitForSeconds(1.3f);
         var panel = ShowGameEndPanel();
         panel.GetComponent<HuaPaiGameEndView>().SetGameEndInfo(data[0], (uint)data[1], (TablePlayer[])data[2]);
+        if (m_AllRoundsEnd != null) MessageEvent.Instance.SendMessage("All_Rounds_Panel", m_AllRoundsEnd);
         if (Global.isSBG)
         {
             CmdHuapaiSBG.CMD_S_GameEnd endData = (CmdHuapaiSBG.CMD_S_GameEnd)data[0];

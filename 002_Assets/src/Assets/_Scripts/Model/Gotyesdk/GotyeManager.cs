@@ -32,10 +32,7 @@ public class GotyeManager : MonoBehaviour
 
     void Awake()
     {
-        if (_instance == null)
-        {
-            _instance = this;
-        }
+        _instance = this;
         api.delegateImpl = new VoiceDelegate();
     }
 
