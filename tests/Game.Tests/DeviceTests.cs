@@ -4,33 +4,13 @@ using System.Linq;
 using GameServer;
 using UnityEngine;
 using Xunit;
+using static TableTests;
 using static CmdBaofang;
 
 /// Voice, GPS distances, the head-image crop, the Android callbacks and the rest of the tree (issue 9 jobs 1-5),
 /// from the Player's commands against the server stand-in and the Gotye stand-in.
 public class DeviceTests
 {
-    static readonly TimeSpan s_StandInDelay = Boot.Server.Options.StandInDelay;
-
-    static void Do(params string[] commands)
-    {
-        LobbyTests.Do(commands);
-    }
-
-    static bool AtTable()
-    {
-        return Host.LoadedScene == "Game" && GameObject.Find("GameTable") != null;
-    }
-
-    static Room RoomOf(string user)
-    {
-        uint id = Boot.Server.Accounts.ByName(user).UserId;
-        lock (Boot.Server.StateLock)
-        {
-            return Boot.Server.AllRooms().FirstOrDefault(r => !r.Closed && r.SeatOf(id) != null);
-        }
-    }
-
     static Room CreateRoom(Boot boot, string user)
     {
         LobbyTests.LogIn(boot, user);
@@ -39,15 +19,6 @@ public class DeviceTests
         Assert.True(Boot.Until(AtTable));
         Assert.True(Boot.Until(() => GameObject.Find("m_BtnReady") != null));
         return RoomOf(user);
-    }
-
-    static void Close(Room room)
-    {
-        Boot.Server.Options.StandInDelay = s_StandInDelay;
-        if (room != null)
-        {
-            Boot.Server.CloseRoom((int)room.Number, "");
-        }
     }
 
     static int Count(Boot boot, string part)

@@ -6,6 +6,7 @@ using System.Linq;
 using GameServer;
 using UnityEngine;
 using Xunit;
+using static TableTests;
 
 /// The end of a hand and of the room (issue 7): the round result (HuaPaiGameEndView on Prefabs/UI/Game/GameEndView),
 /// the next round, the room totals (allGameEndManager on Prefabs/UI/Game/AllGameRoundEndPrefabs), leaving, sharing.
@@ -13,63 +14,6 @@ using Xunit;
 /// draw (the stand-in's hu is always self-drawn), an empty wall ends the hand in a draw.
 public class ResultTests
 {
-    static void Do(params string[] commands)
-    {
-        LobbyTests.Do(commands);
-    }
-
-    static Room RoomOf(string user)
-    {
-        uint id = Boot.Server.Accounts.ByName(user).UserId;
-        lock (Boot.Server.StateLock)
-        {
-            return Boot.Server.AllRooms().FirstOrDefault(r => !r.Closed && r.SeatOf(id) != null);
-        }
-    }
-
-    static IEnumerable<Card> HandCards()
-    {
-        return Enumerable.Range(1, 10).SelectMany(i => GameObject.Find("CardGroup_" + i).GetComponentsInChildren<Card>());
-    }
-
-    static bool MyTurn()
-    {
-        GameData data = DataManager.Instance.GameData;
-        return Game.Instance.CurrentActionUser == data.meChairID && data.GameStatus == GameData.GAMESTATUS_PLAY
-            && GameObject.Find("OperatePanel") == null && GameObject.Find("HuOperatePanel") == null && Boot.Text("ui_Tooltip") == "请出牌";
-    }
-
-    /// Waits for the condition, letting go (过) whatever is offered on the way.
-    static bool Passing(Func<bool> condition)
-    {
-        return Boot.Until(() =>
-        {
-            if (GameObject.Find("OperatePanel/Warp/Grid/BtnClose") != null) Host.Click("OperatePanel/Warp/Grid/BtnClose");
-            else if (GameObject.Find("HuOperatePanel/UI_BtnClose") != null) Host.Click("HuOperatePanel/UI_BtnClose");
-            return condition();
-        });
-    }
-
-    /// Plays a card by dragging it onto the table; the first card of a column whose value may be discarded.
-    static void PlayAnyCard(Room room)
-    {
-        for (int i = 1; i <= 10; i++)
-        {
-            Transform column = GameObject.Find("CardGroup_" + i).transform;
-            if (column.childCount == 0) continue;
-            byte value = column.GetChild(0).GetComponent<Card>().Value;
-            lock (Boot.Server.StateLock)
-            {
-                if (!room.Hand[DataManager.Instance.GameData.meChairID].MayDiscard(value)) continue;
-            }
-            int count = HandCards().Count();
-            Do("press CardGroup_" + i + "/Card(Clone)", "release GameTable");
-            Assert.True(Boot.Until(() => HandCards().Count() == count - 1));
-            return;
-        }
-        throw new InvalidOperationException("no card to play");
-    }
-
     /// Logs in, creates a room of the kind with the given number of rounds (the stand-in's rule, set before the
     /// first deal so CMD_S_RoundData tells the client), readies and waits for the deal.
     static Room Ready(Boot boot, string user, string kind, int rounds = 0)
@@ -90,17 +34,6 @@ public class ResultTests
         Do("click m_BtnReady");
         Assert.True(Boot.Until(() => HandCards().Count() >= 25));
         return room;
-    }
-
-    static readonly TimeSpan s_StandInDelay = Boot.Server.Options.StandInDelay;
-
-    static void Close(Room room)
-    {
-        Boot.Server.Options.StandInDelay = s_StandInDelay;
-        if (room != null)
-        {
-            Boot.Server.CloseRoom((int)room.Number, "");
-        }
     }
 
     /// Plays the hand to its end: a self-drawn hu (accepted on my last draw) or a draw (the wall emptied).

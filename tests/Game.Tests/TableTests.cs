@@ -11,17 +11,17 @@ using Xunit;
 /// cards are swapped between seats and the wall, so the deck stays whole) or its wall before the client sees them.
 public class TableTests
 {
-    static void Do(params string[] commands)
+    internal static void Do(params string[] commands)
     {
         LobbyTests.Do(commands);
     }
 
-    static bool AtTable()
+    internal static bool AtTable()
     {
         return Host.LoadedScene == "Game" && GameObject.Find("GameTable") != null;
     }
 
-    static Room RoomOf(string user)
+    internal static Room RoomOf(string user)
     {
         uint id = Boot.Server.Accounts.ByName(user).UserId;
         lock (Boot.Server.StateLock)
@@ -107,7 +107,7 @@ public class TableTests
     static readonly TimeSpan s_StandInDelay = Boot.Server.Options.StandInDelay;
 
     /// Closes the room (if any) and gives the stand-in's players their usual pace back.
-    static void Close(Room room)
+    internal static void Close(Room room)
     {
         Boot.Server.Options.StandInDelay = s_StandInDelay;
         if (room != null)
@@ -117,13 +117,13 @@ public class TableTests
     }
 
     /// Waits for my turn to discard, letting go (过) whatever is offered on the way.
-    static bool ToMyTurn()
+    internal static bool ToMyTurn()
     {
         return Passing(MyTurn);
     }
 
     /// Waits for the condition, letting go (过) whatever is offered on the way.
-    static bool Passing(Func<bool> condition)
+    internal static bool Passing(Func<bool> condition)
     {
         return Boot.Until(() =>
         {
@@ -142,12 +142,12 @@ public class TableTests
         }
     }
 
-    static IEnumerable<Card> HandCards()
+    internal static IEnumerable<Card> HandCards()
     {
         return Enumerable.Range(1, 10).SelectMany(i => GameObject.Find("CardGroup_" + i).GetComponentsInChildren<Card>());
     }
 
-    static bool MyTurn()
+    internal static bool MyTurn()
     {
         GameData data = DataManager.Instance.GameData;
         return Game.Instance.CurrentActionUser == data.meChairID && data.GameStatus == GameData.GAMESTATUS_PLAY
@@ -169,7 +169,7 @@ public class TableTests
     }
 
     /// Plays a card by dragging it onto the table; the first card of a column whose value may be discarded.
-    static byte PlayAnyCard(Room room, byte except = 0)
+    internal static byte PlayAnyCard(Room room, byte except = 0)
     {
         for (int i = 1; i <= 10; i++)
         {
