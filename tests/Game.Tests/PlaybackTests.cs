@@ -195,6 +195,19 @@ public class PlaybackTests
             Assert.Equal("胡数: 27 坡数: 3", Label("GameEndTitle"));
             Assert.Equal("[BF5B5BFF]测试三号   30[-]", Label("GameEndScore/Score2"));
 
+            // round 1's end stops it with the round buttons; 下一局 and 开始 play round 2 on a clean table
+            Assert.True(Play(() => GameObject.Find("btn_OperatePanel") != null, 3));
+            Assert.Null(GameObject.Find("btn_Right"));
+            int ended = Lines(boot);
+            Host.Run(5, false);
+            Assert.Equal(ended, Lines(boot));
+            Assert.Equal("1 / 2", Label("ServerInfo/Round"));
+            LobbyTests.Do("click btn_After", "click btn_Start");
+            Assert.Null(GameObject.Find("GameEndTitle"));
+            Assert.Null(GameObject.Find("UIGrid2/OperateAreaCards(Clone)"));
+            Assert.True(Play(() => GameObject.Find("CardGroups2").GetComponentsInChildren<Card>().Length == 25, 10));
+            Assert.Equal("2 / 2", Label("ServerInfo/Round"));
+
             // the room totals stop it; the start panel comes back
             Assert.True(Play(() => Label("Seat1/m_Score") == "30", 30));
             Assert.Equal("-20", Label("Seat0/m_Score"));
@@ -203,6 +216,8 @@ public class PlaybackTests
             int stopped = Lines(boot);
             Host.Run(5, false);
             Assert.Equal(stopped, Lines(boot));
+            LobbyTests.Do("click btn_Before");
+            Assert.Equal("1 / 2", Label("ServerInfo/Round"));
 
             LobbyTests.Do("click btn_Exit");
             Assert.True(Boot.Until(() => Host.LoadedScene == "Main"));

@@ -331,7 +331,7 @@ public class BackGameManager : MonoBehaviour, ICommand
 		ClearData();
 		GameEndPanel.SetActive(false);
 		SpeedIndex = 2;
-		PlayBackManager.Instance.isStart(true, 2f);
+		PlayBackManager.Instance.isStart(true, DeltaTimes[SpeedIndex]);
 		PlayBackManager.Instance.PlayRound(Cur_Round);
 		btnLeftRightPanel.SetActive(true);
 		//得到回放第几局的数据
@@ -1302,6 +1302,14 @@ public class BackGameManager : MonoBehaviour, ICommand
 		else
 		{
 			GameEndTitle.GetComponent<UILabel>().text = " 黄牌";
+		}
+		//不是最后一局：停在本局结算，由玩家选上一局、开始或下一局
+		if (Cur_Round < PlayBackManager.Instance.HaveRealRound)
+		{
+			PlayBackManager.Instance.isStart(false, 1);
+			StartCoroutine(setOperatePanel());
+			btnLeftRightPanel.SetActive(false);
+			ProgressIndex = 0;
 		}
 	}
 	IEnumerator setOperatePanel()
