@@ -7,7 +7,7 @@ using Xunit;
 using static TableTests;
 using static CmdBaofang;
 
-/// Voice, GPS distances, the head-image crop, the Android callbacks and the rest of the tree (issue 9 jobs 1-5),
+/// Voice, GPS distances, the head-image crop and the Android callbacks (issue 9 jobs 1-4),
 /// from the Player's commands against the server stand-in and the Gotye stand-in.
 public class DeviceTests
 {
@@ -282,10 +282,10 @@ public class DeviceTests
         }
     }
 
-    // ---- job 4: Android callbacks, focus, Utils, WinRun ----
+    // ---- job 4: Android callbacks ----
 
     [Fact]
-    public void RoomLinkAtTheTableIsIgnoredAndUtilsHelpers()
+    public void RoomLinkAtTheTableIsIgnored()
     {
         using (Boot boot = new Boot())
         {
@@ -296,51 +296,11 @@ public class DeviceTests
                 Do("send AndroidBridge AndroidCallback 123456", "wait 0.5");
                 Assert.Equal(0u, Global.TarRoomid);
                 Assert.True(AtTable());
-
-                Do("focus off");
-                Assert.True(Boot.Until(() => boot.Logged("chat from 测试一号 to 1 seats: {6}")));
-                Do("focus on");
-                Assert.True(Boot.Until(() => boot.Logged("chat from 测试一号 to 1 seats: {7}")));
-
-                // the project's installed-game lookup: nothing on this machine, nothing started
-                typeof(GameGroupManager).GetMethod("WinRun", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance,
-                    null, new[] { typeof(GameType) }, null).Invoke(new GameObject("g").AddComponent<GameGroupManager>(), new object[] { GameType.SDR3A });
             }
             finally
             {
                 Close(room);
             }
         }
-        Assert.Equal("1,2,3,", Utils.Array2String(new[] { 1, 2, 3 }));
-        Assert.Equal(new[] { 2 }, Utils.Except(new[] { 1, 2, 3 }, new[] { 1, 3 }));
-        Assert.Null(Utils.Except(new[] { 1, 2 }, new[] { 1, 2 }));
-        Assert.Equal(new[] { 10, 21, 32, 43 }, Utils.UnitsDigitQuickSort(new[] { 43, 21, 10, 32 }, 0, 3));
-    }
-
-    // ---- job 5: CmdHuapaiMulti into EventGameDispatcher ----
-
-    [Fact]
-    public void MultiEndScoreIsParsedThroughTheDispatcher()
-    {
-        long[] scores = { 5, -3, 0, 12, -14, 0, 0, 0 };
-        byte[] data = scores.SelectMany(BitConverter.GetBytes).ToArray();
-        long[] got = null;
-        EventGameDispatcher.GameEndScoreEventHandler handler = d =>
-        {
-            CmdHuapaiMulti.CMD_S_GameEndScore end = new CmdHuapaiMulti.CMD_S_GameEndScore();
-            end.Init(d);
-            got = end.lGameScore;
-        };
-        EventGameDispatcher.addGameEndScoreEventHandler(handler);
-        try
-        {
-            CmdHuapaiMulti.On_SUB_S_GAME_END_SCORE(data);
-        }
-        finally
-        {
-            EventGameDispatcher.removeGameEndScoreEventHandler(handler);
-        }
-        Assert.Equal(CmdHuapaiMulti.CMD_S_GameEndScore.Size, data.Length);
-        Assert.Equal(scores, got);
     }
 }

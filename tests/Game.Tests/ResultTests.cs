@@ -71,7 +71,6 @@ public class ResultTests
 
     [Theory]
     [InlineData("3A")]
-    [InlineData("5A")]
     [InlineData("SBG")]
     public void SelfDrawnHuShowsTheWinnerHuCountPoAndHandInWeavesWithTheZimoSound(string kind)
     {

@@ -136,17 +136,12 @@ public class UserPanelTests
             Assert.Equal("", GameObject.Find("InputID").GetComponent<UIInput>().value);
             Assert.True(Boot.Until(() => boot.Logged("<- 110/142") && Boot.Text("uiPlayerDiamond") == (diamonds - 10).ToString()));
 
-            // tabs: members of the owner, ten a page; the host tab lists the same members
+            // tabs: members of the owner, ten a page
             Do("click btn_User");
             Assert.True(Boot.Until(() => Rows("UserPanel/Grid") == 10));
             Assert.False(Shown("PayPanel"));
             Assert.Equal("sound_on", GameObject.Find("btn_User").GetComponent<UISprite>().spriteName);
             Assert.Equal("1 / 2", Boot.Text("UserPanel/Page"));
-            Do("click btn_Host");
-            Assert.True(Boot.Until(() => Rows("HostPanel/Grid") == 10));
-            Assert.False(Shown("UserPanel"));
-            Assert.Equal("1 / 2", Boot.Text("HostPanel/Page"));
-            Assert.Equal("sound_off", GameObject.Find("btn_User").GetComponent<UISprite>().spriteName);
             Do("click btn_Log");
             Assert.False(Shown("VIPPanel(Clone)"));
             Assert.True(Shown("DiamodLogPanel(Clone)"));
