@@ -20,19 +20,7 @@ public class GameChatPanelManager : MonoBehaviour
         "不好意思，刚才接了个电话",
     };
 
-    public static string[] easychat_female = new string[]
-    {
-        "快点吧，我等到花儿都谢了",
-        "大家好，很高兴见到各位",
-        "不要走，决战到天亮",
-        "你的牌打得太好了",
-        "又断线了，网络怎么这么差",
-        "和你合作真是太愉快了",
-        "我先离开一下",
-        "我回来了",
-        "下次再玩吧，我要走了",
-        "不好意思，刚才接了个电话",
-    };
+    public static string[] easychat_female = easychat_male;   //女声的快捷语文字与男声相同
 
     private static GameChatPanelManager _instance;
 

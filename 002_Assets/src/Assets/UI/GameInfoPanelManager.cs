@@ -202,7 +202,7 @@ public class GameInfoPanelManager : MonoBehaviour, ICommand
                 
                 break;
             case "Game_Event_Get_User_Position":
-                if (GameObject.Find("UserLocationView(Clone)") == null && DataManager.Instance.GameData.GameStatus == 0)
+                if (GameObject.Find("UserLocationView(Clone)") == null && (GAME_STATUS)DataManager.Instance.GameData.GameStatus == GAME_STATUS.GAME_SCENE_FREE)
                 {
                     GameObject locView = NGUITools.AddChild(gameObject, Resources.Load("Prefabs/UI/Game/UserLocationView") as GameObject);
                     locView.GetComponent<UserLocationView>().GetUserDistance((byte[])msg.Body);

@@ -32,7 +32,6 @@ public enum GameGender
 public enum CardPatternType
 {
     Normal,
-    Salix,  //柳叶子牌面
 }
 
 public enum MailKind

@@ -349,7 +349,10 @@ public class GameTableView : MonoBehaviour, ICommand
         yield return new WaitForSeconds(1.3f);
         var panel = ShowGameEndPanel();
         panel.GetComponent<HuaPaiGameEndView>().SetGameEndInfo(data[0], (uint)data[1], (TablePlayer[])data[2]);
-        if (m_AllRoundsEnd != null) MessageEvent.Instance.SendMessage("All_Rounds_Panel", m_AllRoundsEnd);
+        if (m_AllRoundsEnd != null)
+        {
+            MessageEvent.Instance.SendMessage("All_Rounds_Panel", m_AllRoundsEnd);
+        }
         if (Global.isSBG)
         {
             CmdHuapaiSBG.CMD_S_GameEnd endData = (CmdHuapaiSBG.CMD_S_GameEnd)data[0];
