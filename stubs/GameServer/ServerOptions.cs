@@ -21,6 +21,11 @@ namespace GameServer
         public uint? ForceVersion { get; set; }
         /// <summary>Backup login-server addresses served (DES-encrypted) as /357/login.txt: "ip" or "ip1|ip2|...".</summary>
         public string BackupIps { get; set; } = "127.0.0.1";
+        /// <summary>
+        /// Login-port addresses whose connects neither succeed nor fail (a listener with a full backlog): "ip" or "ip1|ip2"; null: none.
+        /// The login server listens on 127.0.0.1 and on each loopback address of BackupIps, less these. Read when the server starts.
+        /// </summary>
+        public string Stall { get; set; }
         /// <summary>The seed accounts file; null: Data/accounts.txt next to the program. Read when the server is made.</summary>
         public string AccountsFile { get; set; }
         /// <summary>Interval of the 0/1 keep-alive sent to login connections.</summary>
@@ -30,7 +35,7 @@ namespace GameServer
         /// <summary>Where log lines go (already prefixed "[server] "); standard output by default.</summary>
         public Action<string> Log { get; set; } = Console.WriteLine;
 
-        /// <summary>Reads --login-port N, --room-port N, --web-port N, --version N, --force-version N, --backup-ips a|b, --accounts FILE, --stand-in-delay MS.</summary>
+        /// <summary>Reads --login-port N, --room-port N, --web-port N, --version N, --force-version N, --backup-ips a|b, --stall a|b, --accounts FILE, --stand-in-delay MS.</summary>
         public static ServerOptions Parse(string[] args)
         {
             var options = new ServerOptions();
@@ -45,7 +50,8 @@ namespace GameServer
                     case "--web-port": options.WebPort = int.Parse(value); break;
                     case "--version": options.Version = uint.Parse(value); break;
                     case "--force-version": options.ForceVersion = uint.Parse(value); break;
-                    case "--backup-ips": options.BackupIps = ParseIpList(value); break;
+                    case "--backup-ips": options.BackupIps = ParseIpList(name, value); break;
+                    case "--stall": options.Stall = ParseIpList(name, value); break;
                     case "--accounts": options.AccountsFile = value; break;
                     case "--stand-in-delay": options.StandInDelay = TimeSpan.FromMilliseconds(int.Parse(value)); break;
                     default: throw new ArgumentException("unknown option " + name);
@@ -56,18 +62,18 @@ namespace GameServer
         }
 
         /// <summary>"a|b|c": each part an address the client can connect to (an IP, or a host name); blanks around parts are dropped.</summary>
-        static string ParseIpList(string value)
+        static string ParseIpList(string name, string value)
         {
             string[] parts = value.Split('|');
             for (int i = 0; i < parts.Length; i++)
             {
                 parts[i] = parts[i].Trim();
                 if (parts[i].Length == 0 || parts[i].Any(char.IsWhiteSpace))
-                    throw new ArgumentException($"--backup-ips: '{value}' is not an address list (expected ip or ip1|ip2)");
+                    throw new ArgumentException($"{name}: '{value}' is not an address list (expected ip or ip1|ip2)");
             }
             return string.Join("|", parts);
         }
 
-        public const string Usage = "usage: GameServer [--login-port N] [--room-port N] [--web-port N] [--version N] [--force-version N] [--backup-ips ip1|ip2] [--accounts FILE] [--stand-in-delay MS]";
+        public const string Usage = "usage: GameServer [--login-port N] [--room-port N] [--web-port N] [--version N] [--force-version N] [--backup-ips ip1|ip2] [--stall ip1|ip2] [--accounts FILE] [--stand-in-delay MS]";
     }
 }

@@ -206,6 +206,32 @@ public class LoginTests
     }
 
     [Fact]
+    public void StalledMainAndFirstBackupFallOverToSecondBackup()
+    {
+        // a stand-in whose login port stalls on 127.0.0.1 and 127.0.0.2 and answers on 127.0.0.3; login.txt lists 127.0.0.2|127.0.0.3
+        int port = Boot.FreePort();
+        string backupIps = Boot.Server.Options.BackupIps;
+        using (GameServer.Server backups = new GameServer.Server(new GameServer.ServerOptions { LoginPort = port, RoomPort = 0, WebPort = 0, Log = null, BackupIps = "127.0.0.2|127.0.0.3", Stall = "127.0.0.1|127.0.0.2" }).Start())
+        using (Boot boot = new Boot())
+        {
+            try
+            {
+                Boot.Server.Options.BackupIps = "127.0.0.2|127.0.0.3";
+                Global.Login_Port = port;
+                PlayerPrefs.SetString("username", "test01");
+                PlayerPrefs.SetString("password", "123456");
+                boot.Load("Login");
+                Assert.True(Boot.Until(InLobby, 30));
+                Assert.Equal("127.0.0.3", Global.Login_IP);
+            }
+            finally
+            {
+                Boot.Server.Options.BackupIps = backupIps;
+            }
+        }
+    }
+
+    [Fact]
     public void LoginTxtNeedsAnEightCharacterKey()
     {
         string text = galbeto.CryptoHelper.EncryptDes("127.0.0.1|127.0.0.3", "CHANGEME");

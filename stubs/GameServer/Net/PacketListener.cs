@@ -25,13 +25,15 @@ namespace GameServer
         readonly int m_requestedPort;
         readonly TimeSpan m_keepAlive;
         readonly bool m_freePortWhenBusy;
-        TcpListener m_listener;
+        readonly List<TcpListener> m_listeners = new List<TcpListener>();
         int m_nextId;
 
         public Server Server { get; }
         public string Name { get; }
         /// <summary>The port listened on (the chosen one after Start when 0 was asked).</summary>
         public int Port { get; private set; }
+        /// <summary>The addresses listened on, all on <see cref="Port"/> (the first one picks it); set before Start.</summary>
+        public IPAddress[] Addresses { get; set; } = { IPAddress.Loopback };
 
         /// <summary>Called (under the state lock) when a client connects / when its connection ends.</summary>
         public event Action<Connection> Connected;
@@ -59,23 +61,28 @@ namespace GameServer
 
         public void Start()
         {
-            m_listener = new TcpListener(IPAddress.Loopback, m_requestedPort);
-            try { m_listener.Start(); }
-            catch (SocketException e) when (m_freePortWhenBusy && m_requestedPort != 0 && e.SocketErrorCode == SocketError.AddressAlreadyInUse)
+            Port = m_requestedPort;
+            foreach (IPAddress address in Addresses)
             {
-                Server.Log($"{Name} port {m_requestedPort} is in use: taking a free port");
-                m_listener = new TcpListener(IPAddress.Loopback, 0);
-                m_listener.Start();
+                var listener = new TcpListener(address, Port);
+                try { listener.Start(); }
+                catch (SocketException e) when (m_freePortWhenBusy && Port != 0 && e.SocketErrorCode == SocketError.AddressAlreadyInUse)
+                {
+                    Server.Log($"{Name} port {Port} is in use: taking a free port");
+                    listener = new TcpListener(address, 0);
+                    listener.Start();
+                }
+                Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                Server.Log($"{Name} server listening on {address}:{Port}");
+                m_listeners.Add(listener);
+                _ = AcceptLoopAsync(listener);
             }
-            Port = ((IPEndPoint)m_listener.LocalEndpoint).Port;
-            Server.Log($"{Name} server listening on 127.0.0.1:{Port}");
-            _ = AcceptLoopAsync(m_listener);
         }
 
         public void Stop()
         {
-            m_listener?.Stop();
-            m_listener = null;
+            m_listeners.ForEach(listener => listener.Stop());
+            m_listeners.Clear();
             foreach (Connection connection in Connections)
                 connection.Close("closed: server stopping");
         }

@@ -49,7 +49,7 @@ namespace GameNetWork.Socket
         //服务器域名IP
         private string strIpDomain;
 
-        private static ManualResetEvent m_mreConnectDone = new ManualResetEvent(false);
+        private ManualResetEvent m_mreConnectDone = new ManualResetEvent(false);
 
         private bool m_bIsConnectsuccessful;
 
