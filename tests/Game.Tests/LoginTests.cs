@@ -248,8 +248,9 @@ public class LoginTests
             Assert.True(Boot.Until(boot.LoginScreen));
             Do("click btn_UserAgreeMent");
             Assert.True(Boot.Until(() => GameObject.Find("UserAgreePanel(Clone)") != null));
-            UITextList text = GameObject.Find("problem_textlist").GetComponent<UITextList>();
-            Assert.Contains(" 八、协议的变更和生效", text.paragraphs);
+            string text = Boot.Text("problem_textlist/textLabel");
+            Assert.StartsWith("一、协议定义\n", text);
+            Assert.Contains("\n 八、协议的变更和生效\n", text);
             Do("click btn_Exit");
             Assert.True(Boot.Until(() => GameObject.Find("UserAgreePanel(Clone)") == null));
         }
