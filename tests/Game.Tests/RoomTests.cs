@@ -208,10 +208,9 @@ public class RoomTests
         Boot.Server.CloseRoom((int)room.Number, "");
     }
 
-    [Fact]
-    public void UnreachableRoomHostFallsBackToTheListAddress()
+    /// 127.0.0.2 on the 3A room port stalls: a listener whose backlog is full.
+    static TcpListener StallRoomPort()
     {
-        // the host GetGameServerHost names stalls: a listener whose backlog is full
         TcpListener stalled = new TcpListener(IPAddress.Parse("127.0.0.2"), Boot.Server.RoomPortOf(301));
         stalled.Start(1);
         for (int i = 0; i < 4; i++)
@@ -219,6 +218,14 @@ public class RoomTests
             new TcpClient().ConnectAsync(IPAddress.Parse("127.0.0.2"), Boot.Server.RoomPortOf(301));
         }
         System.Threading.Thread.Sleep(300);
+        return stalled;
+    }
+
+    [Fact]
+    public void UnreachableRoomHostFallsBackToTheListAddress()
+    {
+        // the host GetGameServerHost names stalls
+        TcpListener stalled = StallRoomPort();
         try
         {
             using (Boot boot = new Boot())
@@ -227,6 +234,34 @@ public class RoomTests
                 Global.Login_IP = "127.0.0.2";
                 Do("click iconBtnCow", "click m_goCreateGame", "click 3ACheckbox/Checkbox", "click btnCreate");
                 Assert.True(Boot.Until(AtTable, 30));
+                Assert.Equal("127.0.0.1", Global.GameRoomIP);
+                Boot.Server.CloseRoom((int)RoomOf("member10").Number, "");
+            }
+        }
+        finally
+        {
+            stalled.Stop();
+        }
+    }
+
+    [Fact]
+    public void UnreachableHostAndListAddressFallBackToTheServerFile()
+    {
+        // the room host and the server list's address both stall; gameserver_11.txt lists 127.0.0.1
+        TcpListener stalled = StallRoomPort();
+        try
+        {
+            using (Boot boot = new Boot())
+            {
+                EnterLobby(boot, "member10");
+                Global.Login_IP = "127.0.0.2";
+                foreach (tagGameServer server in DataManager.Instance.listGameServer[301])
+                {
+                    server.dwServerAddr = GameCatalog.IpToDword(127, 0, 0, 2);
+                }
+                Do("click iconBtnCow", "click m_goCreateGame", "click 3ACheckbox/Checkbox", "click btnCreate");
+                Assert.True(Boot.Until(AtTable, 30));
+                Assert.True(boot.Logged("gameserver_11"));
                 Assert.Equal("127.0.0.1", Global.GameRoomIP);
                 Boot.Server.CloseRoom((int)RoomOf("member10").Number, "");
             }

@@ -524,7 +524,7 @@ public class GameGroupView : MonoBehaviour, ICommand
         yield return www;
 
         Log.Debug("gameserver_" + serverNum + ":" + www.text);
-        string dectyip = CryptoHelper.DecryptDes(www.text, "DES_KEY_PLACEHOLDER");
+        string dectyip = CryptoHelper.DecryptDes(www.text, "CHANGEME");
 
         string ip = string.Empty;
         if (dectyip.Contains("|"))
