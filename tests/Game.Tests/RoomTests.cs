@@ -325,6 +325,20 @@ public class RoomTests
     }
 
     [Fact]
+    public void RoomMessageScrollsAtTheTable()
+    {
+        using (Boot boot = new Boot())
+        {
+            Room room = CreateRoom(boot, "member13");
+            Assert.True(Boot.Until(() => boot.Logged("<- 201/200")));
+            Assert.Equal(1, Boot.Server.SendRoomMessage((int)room.Number, SystemMessages.SMT_EJECT, "本局结束后房间维护"));
+            Assert.True(Boot.Until(() => GameObject.Find("MsgPanel/BG") != null));
+            Assert.Equal("本局结束后房间维护", Boot.Text("MsgPanel/BG/curMsg"));
+            Boot.Server.CloseRoom((int)room.Number, "");
+        }
+    }
+
+    [Fact]
     public void RoomManagerKeepsThePlayersAndForwardsTableStatuses()
     {
         Room room = RoomLeftBy("test03");
