@@ -95,6 +95,46 @@ public class LobbyTests
         }
     }
 
+    static string Sprite(string name)
+    {
+        return GameObject.Find(name).GetComponent<UISprite>().spriteName;
+    }
+
+    /// The sex buttons of the user panel, each way and for two accounts: the server's answer ends the loading, sets
+    /// the user's gender and ticks the button; a refused change shows the server's text.
+    [Theory]
+    [InlineData("test02")]
+    [InlineData("test03")]
+    public void SexButtonsChangeGenderOrAlertTheError(string user)
+    {
+        using (Boot boot = new Boot())
+        {
+            LogIn(boot, user);
+            Do("click HeadImg");
+            Assert.True(Boot.Until(() => GameObject.Find("UserPanel(Clone)") != null));
+            GameGender sex = DataManager.Instance.UserData.gender;
+            foreach (GameGender to in new[] { sex ^ GameGender.FEMALE, sex })
+            {
+                Do(to == GameGender.FEMALE ? "click btn_SexWomen" : "click btn_SexMen");
+                Assert.True(Boot.Until(() => GameObject.Find("Mask(Clone)") == null, 5));
+                Assert.Equal(to, DataManager.Instance.UserData.gender);
+                Assert.Equal((byte)to, AccountOf(user).Gender);
+                Assert.Equal("Userinfo_Checked", Sprite(to == GameGender.FEMALE ? "btn_SexWomen" : "btn_SexMen"));
+                Assert.Equal("Userinfo_Uncheck", Sprite(to == GameGender.FEMALE ? "btn_SexMen" : "btn_SexWomen"));
+            }
+
+            DataManager.Instance.UserData.password = "654321";
+            Do(sex == GameGender.FEMALE ? "click btn_SexMen" : "click btn_SexWomen");
+            Assert.True(Boot.Until(() => GameObject.Find("Alert(Clone)/alertContent") != null, 5));
+            Assert.Equal("密码错误，修改失败。", Boot.Text("Alert(Clone)/alertContent"));
+            Assert.Null(GameObject.Find("Mask(Clone)"));
+            Assert.Equal(sex, DataManager.Instance.UserData.gender);
+
+            // closed, so that its subscription ends with it (the boot's reset runs no OnDestroy)
+            Object.Destroy(GameObject.Find("UserPanel(Clone)"));
+        }
+    }
+
     [Fact]
     public void LobbyButtonsOpenTheirPanels()
     {

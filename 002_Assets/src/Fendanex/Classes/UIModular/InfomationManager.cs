@@ -131,11 +131,28 @@ public class InfomationManager : MonoBehaviour {
 
         ResetUserInfo();
 
+        EventDispatcher.addEventModifyIndividualResult(OnModifyIndividualResult);
+
         SocketManage.Instance.CloseSoket();
     }
 
     void OnDestroy()
     { 
+        EventDispatcher.removeEventModifyIndividualResult(OnModifyIndividualResult);
+    }
+
+    void OnModifyIndividualResult(CMD_GP_ModifyIndividualResult result)
+    {
+        UIManage.Instance.HideLoading();
+        if (result.cbOperateSuccess != 0)
+        {
+            DataManager.Instance.UserData.gender = (GameGender)gender;
+            ResetUserInfo();
+        }
+        else
+        {
+            UIManage.Instance.ShowAlert("提示", Utility.GetPlatfromEncodingString(result.szErrorDescribe), true, "确定", null);
+        }
     }
 
     void ExchangeNameCallBack(GameObject btn)
