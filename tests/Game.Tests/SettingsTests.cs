@@ -1,7 +1,8 @@
 using UnityEngine;
 using Xunit;
 
-/// The settings panel opened from the lobby: volume sliders, card face, switch account, quit.
+/// The settings panel opened from the lobby: volume sliders and the lobby music, music and sound switches, card face,
+/// switch account, quit.
 public class SettingsTests
 {
     static UISlider Slider(string control)
@@ -35,6 +36,49 @@ public class SettingsTests
             Assert.Equal(0.6f, Slider("MusicControl").value, 3);
             Assert.Equal(0.25f, Slider("SoundControl").value, 3);
             Assert.Equal(0.6f, SoundManager.Instance.MusicVolume, 3);
+        }
+    }
+
+    /// The music (0) or the sound (1): AppManager adds their sources in that order.
+    static AudioSource Source(int index)
+    {
+        return SoundManager.Instance.GetComponents<AudioSource>()[index];
+    }
+
+    [Fact]
+    public void LobbyPlaysItsMusic()
+    {
+        using (Boot boot = new Boot())
+        {
+            LobbyTests.LogIn(boot);
+            Assert.True(Source(0).isPlaying);
+            Assert.True(boot.Logged("[audio] play Sound/BgMusic"));
+        }
+    }
+
+    [Fact]
+    public void SwitchesMuteMusicAndSoundAndAreKeptOnNextStart()
+    {
+        using (Boot boot = new Boot())
+        {
+            LobbyTests.LogIn(boot);
+            LobbyTests.Do("click btnSetting", "click musicbtnonoff");
+            Assert.True(Source(0).mute);
+            Assert.False(Source(1).mute);
+            Assert.Equal("sound_off", Sprite("musicbtnonoff"));
+            LobbyTests.Do("click soundbtnonoff", "click musicbtnonoff");
+            Assert.False(Source(0).mute);
+            Assert.True(Source(1).mute);
+
+            // the next start: the sound stays off, the music on
+            SocketManage.Instance.CloseSoket();
+            Host.Reset();
+            LobbyTests.LogIn(boot);
+            Assert.True(Source(1).mute);
+            Assert.False(Source(0).mute);
+            LobbyTests.Do("click btnSetting");
+            Assert.Equal("sound_off", Sprite("soundbtnonoff"));
+            Assert.Equal("sound_on", Sprite("musicbtnonoff"));
         }
     }
 

@@ -39,6 +39,16 @@ public class SoundManager : MonoBehaviour
         }
         MusicVolume = PlayerPrefs.GetFloat("MusicVolume");
         SoundVolume = PlayerPrefs.GetFloat("SoundVolume");
+        UpdateMute();
+    }
+
+    /// <summary>
+    /// 按设置面板的开关静音：PlayerPrefs "BgSound"、"EfSound" 为 -1 即关
+    /// </summary>
+    public void UpdateMute()
+    {
+        m_Music.mute = PlayerPrefs.GetInt("BgSound") == -1;
+        m_Sound.mute = PlayerPrefs.GetInt("EfSound") == -1;
     }
 
     /// <summary>

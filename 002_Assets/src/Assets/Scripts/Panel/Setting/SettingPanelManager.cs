@@ -39,6 +39,7 @@ public class SettingPanelManager : MonoBehaviour
         {
             UIEventListener.Get(soundbtnonoff).onClick = SoundBtnOnOff;
         }
+        SetSoundButtonState();
         if (btn_DisGame != null)
         {
             UIEventListener.Get(btn_DisGame).onClick = DisGameEvent;
@@ -209,12 +210,15 @@ public class SettingPanelManager : MonoBehaviour
         if (btnSound.State == UIOnOffSwitchButtonState.OFF)
         {
             Debug.Log("关闭音效");
+            PlayerPrefs.SetInt("EfSound", -1);
             
         }
         if (btnSound.State == UIOnOffSwitchButtonState.ON)
         {
             Debug.Log("打开音效");
+            PlayerPrefs.SetInt("EfSound", 0);
         }
+        SoundManager.Instance.UpdateMute();
     }
 
     void ExitEvent(GameObject btn)
@@ -231,11 +235,14 @@ public class SettingPanelManager : MonoBehaviour
         if (btnSound.State == UIOnOffSwitchButtonState.OFF)
         {
             Debug.Log("关闭背景音乐");
+            PlayerPrefs.SetInt("BgSound", -1);
         }
         if (btnSound.State == UIOnOffSwitchButtonState.ON)
         {
             Debug.Log("打开背景音乐");
+            PlayerPrefs.SetInt("BgSound", 0);
         }
+        SoundManager.Instance.UpdateMute();
     }
 
     void SetSoundButtonState()
