@@ -314,6 +314,7 @@ namespace UnityEngine
             {
                 string text = FileFor(path, ".txt", ".bytes", ".json");
                 if (type == typeof(Object) && text != null) result = new TextAsset { name = LastPart(path), m_Bytes = File.ReadAllBytes(text) };
+                else if (type == typeof(Object) && FileFor(path, ".png", ".jpg") != null) result = Load(path, typeof(Texture2D), true);
                 else
                 {
                     Debug.LogWarning("Resources.Load: no view " + path);

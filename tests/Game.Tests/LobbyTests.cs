@@ -101,7 +101,7 @@ public class LobbyTests
     }
 
     /// The sex buttons of the user panel, each way and for two accounts: the server's answer ends the loading, sets
-    /// the user's gender and ticks the button; a refused change shows the server's text.
+    /// the user's gender, ticks the button and shows that sex's default head; a refused change shows the server's text.
     [Theory]
     [InlineData("test02")]
     [InlineData("test03")]
@@ -121,6 +121,8 @@ public class LobbyTests
                 Assert.Equal((byte)to, AccountOf(user).Gender);
                 Assert.Equal("Userinfo_Checked", Sprite(to == GameGender.FEMALE ? "btn_SexWomen" : "btn_SexMen"));
                 Assert.Equal("Userinfo_Uncheck", Sprite(to == GameGender.FEMALE ? "btn_SexMen" : "btn_SexWomen"));
+                Texture head = GameObject.Find("btn_HeadImge").GetComponent<UITexture>().mainTexture;
+                Assert.Equal((to == GameGender.FEMALE ? "WT0" : "MT0") + DataManager.Instance.UserData.faceID, head.name);
             }
 
             DataManager.Instance.UserData.password = "654321";
