@@ -109,6 +109,9 @@ public class LobbyTests
     {
         using (Boot boot = new Boot())
         {
+            // the user panels earlier tests left open went without OnDestroy (the boot's reset runs none): so their handlers
+            typeof(EventDispatcher).GetField("ModifyIndividualResultCallbackEvent",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             LogIn(boot, user);
             Do("click HeadImg");
             Assert.True(Boot.Until(() => GameObject.Find("UserPanel(Clone)") != null));
@@ -131,9 +134,6 @@ public class LobbyTests
             Assert.Equal("密码错误，修改失败。", Boot.Text("Alert(Clone)/alertContent"));
             Assert.Null(GameObject.Find("Mask(Clone)"));
             Assert.Equal(sex, DataManager.Instance.UserData.gender);
-
-            // closed, so that its subscription ends with it (the boot's reset runs no OnDestroy)
-            Object.Destroy(GameObject.Find("UserPanel(Clone)"));
         }
     }
 
