@@ -57,7 +57,7 @@ public sealed class Boot : IDisposable
     /// The server saw the client close its connection.
     public bool SocketClosed()
     {
-        return Logged("closed by client") || Logged("connection lost");
+        return Logged("closed by client") || Logged("connection lost") || Logged("send failed");
     }
 
     public static string Text(string path)
