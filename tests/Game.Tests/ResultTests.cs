@@ -10,8 +10,8 @@ using static TableTests;
 
 /// The end of a hand and of the room (issue 7): the round result (HuaPaiGameEndView on Prefabs/UI/Game/GameEndView),
 /// the next round, the room totals (allGameEndManager on Prefabs/UI/Game/AllGameRoundEndPrefabs), leaving, sharing.
-/// Hands are ended quickly by cutting the server stand-in's wall in-process: a wall of 4 gives me the hu on my last
-/// draw (the stand-in's hu is always self-drawn), an empty wall ends the hand in a draw.
+/// Hands are ended quickly by cutting the server stand-in's wall in-process: a wall of 5 gives me the hu on my last
+/// draw (no discard before it leaves fewer than three, when hu on it is offered), an empty wall ends the hand in a draw.
 public class ResultTests
 {
     /// Logs in, creates a room of the kind with the given number of rounds (the stand-in's rule, set before the
@@ -42,7 +42,7 @@ public class ResultTests
         Assert.True(Passing(MyTurn));
         lock (Boot.Server.StateLock)
         {
-            room.Hand.Wall.RemoveRange(win ? 4 : 0, room.Hand.Wall.Count - (win ? 4 : 0));
+            room.Hand.Wall.RemoveRange(win ? 5 : 0, room.Hand.Wall.Count - (win ? 5 : 0));
         }
         PlayAnyCard(room);
         if (win)

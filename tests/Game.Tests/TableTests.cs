@@ -55,7 +55,8 @@ public class TableTests
         };
     }
 
-    /// Swaps cards of the value into the seat from the other seats and the wall until it holds count of them.
+    /// Swaps cards of the value into the seat from the other seats and the wall until it holds count of them
+    /// (giving up cards it holds one of, so what an earlier call gave stays).
     static void Give(Hand hand, int chair, byte value, int count)
     {
         List<byte> mine = hand[chair].Cards;
@@ -63,7 +64,7 @@ public class TableTests
         {
             for (int i = 0; i < other.Count && mine.Count(c => c == value) < count; i++)
             {
-                int j = mine.FindIndex(c => c != value);
+                int j = mine.FindIndex(c => c != value && mine.Count(m => m == c) < 2);
                 if (other[i] == value)
                 {
                     other[i] = mine[j];
@@ -225,15 +226,17 @@ public class TableTests
         }
     }
 
-    [Fact]
-    public void ReadySeatsStandInsAndDealsTheHandIntoColumns()
+    [Theory]
+    [InlineData("3A")]
+    [InlineData("SBG")]
+    public void ReadySeatsStandInsAndDealsTheHandIntoColumns(string kind)
     {
         using (Boot boot = new Boot())
         {
             Room room = null;
             try
             {
-                room = Ready(boot, "test02");
+                room = Ready(boot, "test02", kind);
                 Assert.True(boot.Logged("<- 401/2"));
                 Assert.Null(GameObject.Find("m_BtnReady"));
                 Assert.Null(GameObject.Find("m_TableBtnGroup"));
@@ -247,6 +250,32 @@ public class TableTests
                 Assert.True(Boot.Until(() => Boot.Text("ui_CardCount") == "剩余牌:" + room.Hand.Wall.Count));
                 Assert.Contains(Boot.Text("ui_Tooltip"), new[] { "请出牌", "请藏牌", "等待其他玩家藏牌" });
                 Assert.Equal("1/" + room.Rules.Rounds, Boot.Text("m_LbRound"));
+            }
+            finally
+            {
+                Close(room);
+            }
+        }
+    }
+
+    [Theory]
+    [InlineData("5A", 2u, "赶踏胡")]
+    [InlineData("SBG", 1u, "不漂")]
+    public void RulesLabelShowsGanTaHuOnlyInA5ARoomWhoseCreatorTickedIt(string kind, uint ganTa, string label)
+    {
+        using (Boot boot = new Boot())
+        {
+            Room room = null;
+            try
+            {
+                room = CreateRoom(boot, "test01", kind);
+                lock (Boot.Server.StateLock)
+                {
+                    room.Rules.GanTa = ganTa;
+                }
+                Do("click m_BtnReady");
+                Assert.True(Boot.Until(() => HandCards().Count() >= 25 && Boot.Text("ui_Piao") == label));
+                Assert.Equal(kind == "5A" ? "赶踏胡" : "", PlayerPrefs.GetString("GanTa"));
             }
             finally
             {
@@ -274,6 +303,39 @@ public class TableTests
                 Assert.Single(Enumerable.Range(1, 10), i => GameObject.Find("CardGroup_" + i).GetComponent<CardGroupView>().GetCardCount(12) > 0);
                 Assert.True(Boot.Until(() => Boot.Text("Player0/m_Wrap/CangInfo/m_CangNumber") == "1"));
                 Assert.True(ToMyTurn());
+            }
+            finally
+            {
+                Close(room);
+            }
+        }
+    }
+
+    [Fact]
+    public void ALaiziUsedInASiCangIsNotOfferedAgainForAWuCang()
+    {
+        using (Boot boot = new Boot())
+        {
+            // SBG: three 七 and one laizi; the si-cang 七 uses the laizi up
+            Room room = null;
+            try
+            {
+                room = Ready(boot, "test02", "SBG", hand =>
+                {
+                    Give(hand, 0, 0x07, 3);
+                    Give(hand, 0, 0x17, 0);
+                    Give(hand, 0, 0x31, 1);
+                });
+                Assert.True(Boot.Until(() => GameObject.Find("Operate_16_7") != null));
+                Do("click Operate_16_7");
+                Assert.True(Boot.Until(() => boot.Logged("si-cang 七 with 1 laizi")));
+                lock (Boot.Server.StateLock)
+                {
+                    HandSeat me = room.Hand[0];
+                    // a wu-cang still offered to me can only be of five of a card held
+                    Assert.True(room.Hand.Wait != HandWait.Cang || room.Hand.ActionUser != 0 || (room.Hand.ActionMask & HuaCards.WIK_WU_CANG) == 0
+                        || Enumerable.Range(0, 22).Any(i => me.CountOf((byte)i) == 5));
+                }
             }
             finally
             {
@@ -410,7 +472,7 @@ public class TableTests
                 Assert.True(ToMyTurn());
                 lock (Boot.Server.StateLock)
                 {
-                    room.Hand.Wall.RemoveRange(4, room.Hand.Wall.Count - 4);
+                    room.Hand.Wall.RemoveRange(5, room.Hand.Wall.Count - 5);
                 }
                 PlayAnyCard(room);
                 Assert.True(Boot.Until(() =>
@@ -425,6 +487,47 @@ public class TableTests
                 Assert.True(Boot.Until(() => !room.Hand.IsOn));
                 Assert.True(boot.Logged("<- 400/3 (2 bytes)"));
                 Assert.Equal(0, room.Hand.Winner);
+            }
+            finally
+            {
+                Close(room);
+            }
+        }
+    }
+
+    [Fact]
+    public void HuOnAStandInsDiscardEndsWithItsMakerAsProviderAndTheMainJingHeldMostOf()
+    {
+        using (Boot boot = new Boot())
+        {
+            // 五精: I hold three 九 (a jing only there); a wall of 3 at my discard: the next seat's discard is offered to me as hu
+            Room room = null;
+            try
+            {
+                room = Ready(boot, "test02", "5A", hand => Give(hand, 0, 0x09, 3));
+                Assert.True(ToMyTurn());
+                lock (Boot.Server.StateLock)
+                {
+                    room.Hand.Wall.RemoveRange(3, room.Hand.Wall.Count - 3);
+                }
+                PlayAnyCard(room, 0x09);
+                Assert.True(Boot.Until(() => GameObject.Find("HuOperatePanel") != null));
+                Assert.Equal(HandWait.Claim, room.Hand.Wait);
+                Assert.Null(GameObject.Find("HuOperatePanel/UI_NoGoldCard"));
+                Do("click UI_BtnOK");
+                Assert.True(Boot.Until(() => GameObject.Find("GameEndPanel") != null));
+                Assert.Equal(0, room.Hand.Winner);
+                Assert.Equal(1, room.Hand.Provider);
+                Assert.Equal("diaopao", GameObject.Find("GameEndPanel/Seats/Seat1/WinTag").GetComponent<UISprite>().spriteName);
+                Assert.Equal("主精", Boot.Text("GameEndPanel/Seats/Seat0/GoldCard/Tip"));
+                byte gold = HuaCards.Index(GameObject.Find("GameEndPanel/Seats/Seat0/GoldCard/GoldCard").GetComponent<Card>().Value);
+                lock (Boot.Server.StateLock)
+                {
+                    Func<int, int> held = i => room.Hand[0].CountOf((byte)i);
+                    Assert.Contains((int)gold, new[] { 0, 2, 4, 6, 8 });
+                    Assert.Equal(new[] { 0, 2, 4, 6, 8 }.Max(held), held(gold));
+                    Assert.Equal((1u, 0u, 1u), (room.Seats[0].Totals.Hu, room.Seats[0].Totals.ZiMo, room.Seats[1].Totals.FangPao));
+                }
             }
             finally
             {

@@ -108,7 +108,7 @@ namespace GameServer
         public byte[] CenterCard = new byte[8];   // indices; 0xFF for an unused slot
         public byte[] HuaCount = new byte[8];
         public byte HuPoint, HuScore;
-        public byte GoldCard;                     // an index; 0xFF: no 主精 ("无主精")
+        public byte GoldCard;                     // an index: the jing held most of; 0xFF: none held ("无主精")
         public byte[] LzReplace = { 0xFF, 0xFF };
         /// <summary>The hu points before the byte cut (lHuPoint of the hand end).</summary>
         public int Points;
@@ -136,11 +136,10 @@ namespace GameServer
     {
         public const int MinHuPoints = 17;
 
-        public static HuItem Read(IReadOnlyList<byte> hand, IReadOnlyList<Weave> weaves, IEnumerable<byte> siCang, IEnumerable<byte> wuCang, byte[] lzReplace)
+        public static HuItem Read(IReadOnlyList<byte> hand, IReadOnlyList<Weave> weaves, IEnumerable<byte> siCang, IEnumerable<byte> wuCang, byte[] lzReplace, bool fiveJing = false)
         {
             var item = new HuItem();
             for (int i = 0; i < 8; i++) item.CenterCard[i] = 0xFF;
-            item.GoldCard = 0xFF;
             if (lzReplace != null) item.LzReplace = (byte[])lzReplace.Clone();
             var parts = new List<string>();
             int slot = 0, points = 0;
@@ -169,6 +168,8 @@ namespace GameServer
                 if (HuaCards.IsHua(card)) hua[HuaCards.Index(card)]++;
             }
             int TakeHua(int index, int n) { int h = Math.Min(hua[index], n); hua[index] -= h; return h; }
+            int Held(byte index) => count[index] + weaves.Where(w => HuaCards.Index(w.Card) == index).Sum(w => w.CardCount);
+            item.GoldCard = (fiveJing ? new byte[] { 0, 2, 4, 6, 8 } : new byte[] { 2, 4, 6 }).Where(i => Held(i) > 0).OrderByDescending(Held).FirstOrDefault((byte)0xFF);
 
             foreach (byte index in wuCang.Distinct())
                 if (count[index] >= 5) { count[index] -= 5; Add(HuaCards.WIK_WU_CANG, index, TakeHua(index, 5), 12, "wu-cang " + HuaCards.Name(HuaCards.Value(index))); }

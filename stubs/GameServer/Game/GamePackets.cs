@@ -195,11 +195,11 @@ namespace GameServer
         public static byte[] GameEnd(Hand hand, byte chiHuCard, HuItem hu)
         {
             bool won = hand.Winner < Room.ChairCount;
-            var w = new PacketWriter().WriteByte(won ? chiHuCard : (byte)0).WriteWord(won ? (ushort)hand.Winner : Invalid);
+            var w = new PacketWriter().WriteByte(won ? chiHuCard : (byte)0).WriteWord(won ? (ushort)hand.Provider : Invalid);
             foreach (long s in hand.Scores) w.WriteInt64(s);
             w.WriteBytes(hand.Seats.Select(s => (byte)Math.Min(36, s.Cards.Count)).ToArray(), 3);
             foreach (HandSeat s in hand.Seats) w.WriteBytes(Fixed(s.Cards, 36), 36);
-            w.WriteByte(won ? (byte)0xFF : (byte)0)     // bGoldCard: 0xFF "无主精" (the stand-in turns no 主精)
+            w.WriteByte(won ? hu.GoldCard == 0xFF ? (byte)0xFF : HuaCards.Value(hu.GoldCard) : (byte)0)   // bGoldCard: the 主精's card, 0xFF "无主精"
              .WriteInt64(0)                            // lTax
              .WriteWord(won ? (ushort)1 : (ushort)0)   // wChiHuUserCount
              .WriteBool(false)                         // bIsQuit
@@ -218,11 +218,12 @@ namespace GameServer
 
         /// <summary>
         /// CMD_S_RoundData: cbTotalRound, cbCurrentRound, dwPiao, dwScoreType, dwGanTa, dwZhuJinJianBan — the 18 bytes Init reads
-        /// (its Size says 10; PolishingStruct pads to Size only, so all 18 are sent).
+        /// (its Size says 10; PolishingStruct pads to Size only, so all 18 are sent). dwGanTa as the table and playback read it:
+        /// 五精 only, 1 赶踏胡 (the creator's 2), 2 赶踏不胡 (the creator's 1); 0 in the other kinds.
         /// </summary>
         public static byte[] RoundData(Room room) =>
             Checked(new PacketWriter().WriteByte(room.Rules.Rounds).WriteByte((byte)room.CurrentRound).WriteDWord(room.Rules.Piao)
-                .WriteDWord(room.Rules.ScoreKind).WriteDWord(room.Rules.GanTa).WriteDWord(room.Rules.JianBan), 18, "CMD_S_RoundData");
+                .WriteDWord(room.Rules.ScoreKind).WriteDWord(room.Kind.KindId == 333 ? 3 - room.Rules.GanTa : 0).WriteDWord(room.Rules.JianBan), 18, "CMD_S_RoundData");
 
         /// <summary>CMD_S_ShareServerID (4): the room number.</summary>
         public static byte[] ShareServerId(Room room) => Checked(new PacketWriter().WriteDWord(room.Number), 4, "CMD_S_ShareServerID");

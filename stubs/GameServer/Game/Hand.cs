@@ -43,7 +43,7 @@ namespace GameServer
         public bool IsCang(byte index) => SiCang.Contains(index) || WuCang.Contains(index);
         public int CountOf(byte index) => Cards.Count(c => c != HuaCards.Laizi && HuaCards.Index(c) == index);
         public int LaiziCount => Cards.Count(c => c == HuaCards.Laizi);
-        public int UnusedLaizi => Math.Min(LaiziCount, LzReplace.Count(r => r == 0xFF));
+        public int UnusedLaizi => LaiziCount - LzReplace.Count(r => r != 0xFF);
         public int CangCount => SiCang.Union(WuCang).Count();
 
         /// <summary>A card this seat may discard: held, not the laizi, not of a cang'd index (Card.cs refuses those too).</summary>
@@ -60,6 +60,8 @@ namespace GameServer
 
         public int Round;
         public bool Sbg;
+        /// <summary>五精: the jing are 乙 三 五 七 九, else 三 五 七 (the 主精 is the one the winner holds most of).</summary>
+        public bool FiveJing;
         public int Banker;
         public DateTime Started = DateTime.Now;
         public List<byte> Wall = new List<byte>();
@@ -77,8 +79,8 @@ namespace GameServer
         public int LastOutUser = RoomHandlers.InvalidChair;
         /// <summary>Bumped at every step: a stand-in's delayed move only runs while the serial it was planned at is current.</summary>
         public int Serial;
-        /// <summary>The result once ended: the winner (INVALID_CHAIR for a draw) and each seat's score.</summary>
-        public int Winner = RoomHandlers.InvalidChair;
+        /// <summary>The result once ended: the winner (INVALID_CHAIR for a draw), who provided the hu card (the winner when self-drawn) and each seat's score.</summary>
+        public int Winner = RoomHandlers.InvalidChair, Provider = RoomHandlers.InvalidChair;
         public long[] Scores = new long[Room.ChairCount];
         /// <summary>What happened, one line per deal, draw, discard, operate, cang, hu and end: for a future replay file.</summary>
         public List<string> Events = new List<string>();

@@ -20,10 +20,10 @@ namespace GameServer
     /// <item>Play: the current seat discards (400/101); a player holding two / three / four of that card is offered
     /// dui 0x01 / san-zhao 0x02 / si-zhao 0x04 (400/103) and, on taking it (400/104), discards next; otherwise the next seat
     /// draws (400/102). A player's draw offers si-cang / wu-cang when it completes four / five of a card, gan-ta (0x20) when it
-    /// is the fifth card of a san-zhao weave, and hu (0x80) when it is their last draw from the wall (fewer than three cards
-    /// left after it). Cang'd cards and the laizi cannot be discarded.</item>
-    /// <item>End: a player's hu (self-drawn) or the empty wall (a draw, 荒庄). Hu points and 坡 come from <see cref="HandReader"/>;
-    /// each other seat pays the winner the hu points (胡计分) or the 坡 (坡计分).</item>
+    /// is the fifth card of a san-zhao weave, and hu (0x80) when fewer than three cards are left in the wall after it; a stand-in's
+    /// discard offers a player hu (400/103) when fewer than three are left too. Cang'd cards and the laizi cannot be discarded.</item>
+    /// <item>End: a player's hu (self-drawn or on the discard, whose maker is the provider, 放炮) or the empty wall (a draw, 荒庄).
+    /// Hu points, 坡 and the 主精 come from <see cref="HandReader"/>; each other seat pays the winner the hu points (胡计分) or the 坡 (坡计分).</item>
     /// <item>Stand-in seats ("机器人1", "机器人2"): take the empty chairs when a player readies, ready with them, cang what they
     /// hold, never claim, never hu, and discard the card they drew (else a random single card), each move after
     /// ServerOptions.StandInDelay.</item>
@@ -152,6 +152,7 @@ namespace GameServer
             {
                 Round = room.CurrentRound,
                 Sbg = room.Kind.KindId == 303,
+                FiveJing = room.Kind.KindId == 333,
                 Banker = banker,
                 Seats = room.Seats.Select(s => new HandSeat { Chair = s.Chair, StandIn = s.IsStandIn }).ToArray(),
             };
@@ -414,14 +415,15 @@ namespace GameServer
                 int c = (chair + k) % Room.ChairCount;
                 HandSeat t = hand[c];
                 if (t.StandIn) continue;
-                byte mask = ClaimMask(t, card);
+                byte mask = (byte)(ClaimMask(t, card) | (s.StandIn && hand.Wall.Count < Room.ChairCount ? HuaCards.WIK_CHI_HU : 0));
                 if (mask == 0) continue;
                 hand.Wait = HandWait.Claim;
                 hand.ActionUser = c;
                 hand.ActionMask = mask;
                 hand.ActionCard = card;
-                SendTo(room, c, GamePackets.SUB_S_OPERATE_NOTIFY, GamePackets.OperateNotify(hand.Sbg, chair, mask, card, null));
-                Note(server, room, hand, $"{Who(room, c)} may {MaskText(mask)} the {HuaCards.Name(card)}");
+                HuItem hu = (mask & HuaCards.WIK_CHI_HU) != 0 ? HandReader.Read(t.Cards.Append(card).ToList(), t.Weaves, t.SiCang, t.WuCang, t.LzReplace, hand.FiveJing) : null;
+                SendTo(room, c, GamePackets.SUB_S_OPERATE_NOTIFY, GamePackets.OperateNotify(hand.Sbg, chair, mask, card, hu));
+                Note(server, room, hand, $"{Who(room, c)} may {MaskText(mask)} the {HuaCards.Name(card)}" + (hu != null ? $" [{hu.Text}]" : ""));
                 return;
             }
             Draw(server, room, hand, Hand.Next(chair));
@@ -446,7 +448,7 @@ namespace GameServer
             if (hand.Wall.Count == 0)
             {
                 Note(server, room, hand, "the wall is empty");
-                End(server, room, hand, Invalid, 0);
+                End(server, room, hand, Invalid, 0, Invalid);
                 return;
             }
             hand.Serial++;
@@ -462,7 +464,7 @@ namespace GameServer
                 if (last) mask |= HuaCards.WIK_CHI_HU;
                 mask |= DrawCangMask(s, card);
             }
-            HuItem hu = (mask & HuaCards.WIK_CHI_HU) != 0 ? HandReader.Read(s.Cards, s.Weaves, s.SiCang, s.WuCang, s.LzReplace) : null;
+            HuItem hu = (mask & HuaCards.WIK_CHI_HU) != 0 ? HandReader.Read(s.Cards, s.Weaves, s.SiCang, s.WuCang, s.LzReplace, hand.FiveJing) : null;
             hand.ActionUser = chair;
             hand.ActionCard = card;
             hand.ActionMask = mask;
@@ -532,11 +534,18 @@ namespace GameServer
                     Draw(server, room, hand, Hand.Next(provider));
                     return;
                 }
+                List<byte> pile = hand[provider].Discards;
+                if (pile.Count > 0 && pile[^1] == discard) pile.RemoveAt(pile.Count - 1);
+                if (op == HuaCards.WIK_CHI_HU)
+                {
+                    s.Cards.Add(discard);
+                    Note(server, room, hand, $"{Who(room, chair)} hu on {Who(room, provider)}'s {HuaCards.Name(discard)}");
+                    End(server, room, hand, chair, discard, provider);
+                    return;
+                }
                 byte index = HuaCards.Index(discard);
                 int need = op == HuaCards.WIK_DUI ? 2 : op == HuaCards.WIK_SAN_ZHAO ? 3 : 4;
                 int hua = RemoveOf(s, index, need) + (HuaCards.IsHua(discard) ? 1 : 0);
-                List<byte> pile = hand[provider].Discards;
-                if (pile.Count > 0 && pile[^1] == discard) pile.RemoveAt(pile.Count - 1);
                 var weave = new Weave { Kind = op, Card = HuaCards.Value(index), HuaCount = (byte)hua, Provider = provider };
                 s.Weaves.Add(weave);
                 hand.Serial++;
@@ -551,7 +560,7 @@ namespace GameServer
             if (op == HuaCards.WIK_CHI_HU)
             {
                 Note(server, room, hand, $"{Who(room, chair)} hu on {HuaCards.Name(hand.ActionCard)} (self-drawn)");
-                End(server, room, hand, chair, hand.ActionCard);
+                End(server, room, hand, chair, hand.ActionCard, chair);
                 return;
             }
             if (op == 0)
@@ -601,18 +610,19 @@ namespace GameServer
 
         // ---- the end ----
 
-        /// <summary>Ends the hand: winner (self-drawn hu) or a draw (INVALID_CHAIR); scores, statuses, running scores, all-rounds end.</summary>
-        static void End(Server server, Room room, Hand hand, int winner, byte huCard)
+        /// <summary>Ends the hand: winner and provider (the winner when self-drawn) or a draw (INVALID_CHAIR); scores, statuses, running scores, all-rounds end.</summary>
+        static void End(Server server, Room room, Hand hand, int winner, byte huCard, int provider)
         {
             hand.Serial++;
             hand.Phase = HandPhase.Ended;
             hand.Wait = HandWait.None;
             hand.Winner = winner;
+            hand.Provider = provider;
             HuItem hu = null;
             if (winner < Room.ChairCount)
             {
                 HandSeat w = hand[winner];
-                hu = HandReader.Read(w.Cards, w.Weaves, w.SiCang, w.WuCang, w.LzReplace);
+                hu = HandReader.Read(w.Cards, w.Weaves, w.SiCang, w.WuCang, w.LzReplace, hand.FiveJing);
                 long unit = (room.Rules.ScoreKind == 2 ? hu.Points : hu.HuScore) * GamePackets.CellScore;
                 for (int c = 0; c < Room.ChairCount; c++)
                     if (c != winner) { hand.Scores[c] -= unit; hand.Scores[winner] += unit; }
@@ -625,9 +635,10 @@ namespace GameServer
                 if (seat.Chair == winner)
                 {
                     seat.Totals.Hu++;
-                    seat.Totals.ZiMo++;
+                    if (provider == winner) seat.Totals.ZiMo++;
                     seat.Totals.Po += hu.HuScore;
                 }
+                else if (seat.Chair == provider) seat.Totals.FangPao++;
                 if (!seat.IsFree) seat.Status = UserStatusCode.Sit;
             }
             foreach (Seat seat in room.Taken) SendStatus(room, seat);
@@ -668,7 +679,7 @@ namespace GameServer
                 return (GamePackets.GS_CANG, GamePackets.StatusCang(hand, chair));
             HandSeat s = hand[chair];
             HuItem hu = hand.ActionUser == chair && hand.Wait == HandWait.DrawChoice && (hand.ActionMask & HuaCards.WIK_CHI_HU) != 0
-                ? HandReader.Read(s.Cards, s.Weaves, s.SiCang, s.WuCang, s.LzReplace) : null;
+                ? HandReader.Read(s.Cards, s.Weaves, s.SiCang, s.WuCang, s.LzReplace, hand.FiveJing) : null;
             return (GamePackets.GS_PLAY, GamePackets.StatusPlay(hand, chair, hu));
         }
 

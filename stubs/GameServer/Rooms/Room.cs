@@ -25,7 +25,7 @@ namespace GameServer
 
     /// <summary>
     /// The rules the host chose (CMD_GR_TableHostSitReq): cbRoundNumber, cbPiao and dwGameInfoArray
-    /// {score kind, gan-ta rule, zhu-jin jian-ban}. Echoed in CMD_S_RoundData (dwScoreType, dwPiao, dwGanTa, dwZhuJinJianBan).
+    /// {score kind, gan-ta rule, zhu-jin jian-ban}. Sent in CMD_S_RoundData (dwScoreType, dwPiao, dwGanTa, dwZhuJinJianBan).
     /// </summary>
     public sealed class RoomRules
     {
@@ -35,7 +35,7 @@ namespace GameServer
         public byte Piao { get; set; }
         /// <summary>2 胡计分, 1 坡计分.</summary>
         public uint ScoreKind { get; set; }
-        /// <summary>赶踏胡 (五精): 2 when chosen, 1 otherwise (CMD_S_RoundData.dwGanTa reads 1 "赶踏胡", 2 "赶踏不胡").</summary>
+        /// <summary>赶踏胡 (五精): 2 when chosen, 1 otherwise (CMD_S_RoundData.dwGanTa turns it into 1 "赶踏胡", 2 "赶踏不胡").</summary>
         public uint GanTa { get; set; }
         /// <summary>主精减半: 2 when chosen (桌面精不算主精), 1 otherwise.</summary>
         public uint JianBan { get; set; }

@@ -576,10 +576,6 @@ public class Game : MonoBehaviour,ICommand
         m_GameData.BankerUser = cgsp.wBankerUser;
         OnGameStart(cgsp.wBankerUser, cgsp.wCurrentUser, cgsp.cbCardData);
         //发完牌桌面可用牌数
-        if (Global.isSBG)
-        {
-            m_GameData.TableCardCount += 2;
-        }
         m_GameData.TableCardCount = m_GameData.TableCardCount - 76;
 
         Log4netHelper.GetLogger().WriteLog(cgsp.ToString());
@@ -611,7 +607,6 @@ public class Game : MonoBehaviour,ICommand
             wFirstCurrentUser = cgsc1.wFirstCurrentUser;
             cbCardData = cgsc1.cbCardData;
             cbFirstCurrentAction = cgsc1.cbFirstCurrentAction;
-            m_GameData.TableCardCount += 2;
             cgsc = cgsc1;
         }
         else
