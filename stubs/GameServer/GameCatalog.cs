@@ -62,9 +62,6 @@ namespace GameServer
             new GameKindInfo(303, 3, "双别杠", "SDRSBG.exe", stationId: 3, serverNumber: 13),
         };
 
-        public static GameKindInfo ByKind(int kindId) => Kinds.FirstOrDefault(k => k.KindId == kindId);
-        public static GameKindInfo ByServerId(int serverId) => Kinds.FirstOrDefault(k => k.ServerId == serverId);
-
         /// <summary>The kind whose server a room number belongs to, or null.</summary>
         public static GameKindInfo ByRoom(uint roomNumber) => Kinds.FirstOrDefault(k => k.OwnsRoom(roomNumber));
 

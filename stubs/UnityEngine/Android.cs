@@ -32,14 +32,9 @@ namespace UnityEngine
 
         public void Call(string methodName, params object[] args) { Debug.Log("[Android] " + m_ClassName + "." + methodName + "(" + Args(args) + ")"); }
         public T Call<T>(string methodName, params object[] args) { Call(methodName, args); return Answer<T>(methodName); }
-        public void CallStatic(string methodName, params object[] args) { Debug.Log("[Android] static " + m_ClassName + "." + methodName + "(" + Args(args) + ")"); }
-        public T CallStatic<T>(string methodName, params object[] args) { CallStatic(methodName, args); return Answer<T>(methodName); }
         public T Get<T>(string fieldName) { Debug.Log("[Android] get " + m_ClassName + "." + fieldName); return Answer<T>(fieldName); }
         public void Set<T>(string fieldName, T val) { Debug.Log("[Android] set " + m_ClassName + "." + fieldName + " = " + val); }
         public T GetStatic<T>(string fieldName) { Debug.Log("[Android] get static " + m_ClassName + "." + fieldName); return Answer<T>(fieldName); }
-        public void SetStatic<T>(string fieldName, T val) { Debug.Log("[Android] set static " + m_ClassName + "." + fieldName + " = " + val); }
-        public IntPtr GetRawObject() { return IntPtr.Zero; }
-        public IntPtr GetRawClass() { return IntPtr.Zero; }
         public void Dispose() { }
     }
 
@@ -47,11 +42,5 @@ namespace UnityEngine
     {
         public AndroidJavaClass(string className) : base(className, true) { }
         internal AndroidJavaClass(string className, bool quiet) : base(className, true) { }
-    }
-
-    public class AndroidJavaProxy
-    {
-        public readonly string javaInterfaceName;
-        public AndroidJavaProxy(string javaInterface) { javaInterfaceName = javaInterface; }
     }
 }

@@ -27,19 +27,11 @@ namespace UnityEngine
         internal static int s_TargetFrameRate = -1;
 
         public static RuntimePlatform platform { get { return s_Platform; } }
-        public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return s_Platform == RuntimePlatform.Android || s_Platform == RuntimePlatform.IPhonePlayer; } }
-        public static bool runInBackground { get; set; }
         public static int targetFrameRate { get { return s_TargetFrameRate; } set { s_TargetFrameRate = value; } }
         public static string version { get { return "3.1.5"; } }
-        public static string unityVersion { get { return "5.6.0f3"; } }
         public static string identifier { get { return "com.britenor.huapai"; } }
         [Obsolete] public static string bundleIdentifier { get { return identifier; } }
-        public static string productName { get { return "Huapai"; } }
-        public static string companyName { get { return "britenor"; } }
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.ChineseSimplified; } }
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
         public static string persistentDataPath
         {
@@ -55,9 +47,7 @@ namespace UnityEngine
                 return path;
             }
         }
-        public static string temporaryCachePath { get { string p = Path.Combine(persistentDataPath, "cache"); Directory.CreateDirectory(p); return p; } }
         public static string dataPath { get { return Host.ResourcesRoot != null ? Path.GetDirectoryName(Path.GetFullPath(Host.ResourcesRoot)) : AppContext.BaseDirectory; } }
-        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
 
         [Obsolete] public static string loadedLevelName { get { return Engine.s_LoadedLevelName; } }
         [Obsolete] public static int loadedLevel { get { return Engine.s_LoadedLevelIndex; } }
@@ -90,22 +80,13 @@ namespace UnityEngine
     {
         public static float time { get { return Engine.s_Time; } }
         public static float deltaTime { get { return Engine.s_InFixedUpdate ? Engine.s_FixedDeltaTime : Engine.s_DeltaTime; } }
-        public static float unscaledTime { get { return Engine.s_UnscaledTime; } }
-        public static float unscaledDeltaTime { get { return Engine.s_UnscaledDeltaTime; } }
-        public static float fixedTime { get { return Engine.s_FixedTime; } }
-        public static float fixedDeltaTime { get { return Engine.s_FixedDeltaTime; } set { Engine.s_FixedDeltaTime = Math.Max(0.0001f, value); } }
-        public static float timeScale { get { return Engine.s_TimeScale; } set { Engine.s_TimeScale = Math.Max(0f, value); } }
-        public static int frameCount { get { return Engine.s_FrameCount; } }
         public static float realtimeSinceStartup { get { return (float)Engine.s_Clock.Elapsed.TotalSeconds; } }
-        public static float timeSinceLevelLoad { get { return Engine.s_Time; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
     }
 
     public static class Debug
     {
         static readonly object s_Lock = new object();
-        public static bool isDebugBuild { get { return true; } }
 
         static void Write(string prefix, string message, LogType type, string stack)
         {
@@ -116,22 +97,14 @@ namespace UnityEngine
 
         public static void Log(object message) { Write("", Text(message), LogType.Log, null); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogFormat(Object context, string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Write("[Warning] ", Text(message), LogType.Warning, null); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Write("[Error] ", Text(message), LogType.Error, null); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception) { Write("[Exception] ", exception.GetType().Name + ": " + exception.Message, LogType.Exception, exception.StackTrace); if (exception.StackTrace != null) lock (s_Lock) Console.Out.WriteLine(exception.StackTrace); }
         public static void LogException(Exception exception, Object context) { LogException(exception); }
         public static void Assert(bool condition) { if (!condition) Write("[Assert] ", "Assertion failed", LogType.Assert, null); }
         public static void Assert(bool condition, object message) { if (!condition) Write("[Assert] ", Text(message), LogType.Assert, null); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void Break() { }
     }
 
     public class UnityException : Exception
@@ -142,7 +115,6 @@ namespace UnityEngine
 
     public static class SleepTimeout
     {
-        public const int NeverSleep = -1;
         public const int SystemSetting = -2;
     }
 
@@ -150,15 +122,8 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1280;
         public static int height { get; set; } = 720;
-        public static float dpi { get { return 320f; } }
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static bool fullScreen { get; set; } = true;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static bool autorotateToPortrait { get; set; }
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; } = true;
-        public static bool autorotateToLandscapeRight { get; set; } = true;
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
 
     public static class SystemInfo
@@ -179,11 +144,5 @@ namespace UnityEngine
             }
         }
         public static string deviceModel { get { return "Stand-in Android Device"; } }
-        public static string deviceName { get { return Environment.MachineName; } }
-        public static string operatingSystem { get { return "Android OS 7.0 / API-24 (stand-in on " + Environment.OSVersion + ")"; } }
-        public static int systemMemorySize { get { return 2048; } }
-        public static int processorCount { get { return Environment.ProcessorCount; } }
-        public static string graphicsDeviceName { get { return "Stand-in GPU"; } }
-        public static int graphicsMemorySize { get { return 512; } }
     }
 }

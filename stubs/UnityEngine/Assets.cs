@@ -15,8 +15,6 @@ namespace UnityEngine
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     public class Texture2D : Texture
@@ -59,7 +57,6 @@ namespace UnityEngine
             return false;
         }
         public bool LoadImage(byte[] data, bool markNonReadable) { return LoadImage(data); }
-        public void LoadRawTextureData(byte[] data) { m_Data = data; }
 
         /// <summary>The PNG bytes the texture was loaded from, or a blank PNG of its size.</summary>
         public byte[] EncodeToPNG()
@@ -69,14 +66,9 @@ namespace UnityEngine
         }
         public byte[] EncodeToJPG() { return EncodeToPNG(); }
         public byte[] EncodeToJPG(int quality) { return EncodeToPNG(); }
-        public void SetPixel(int x, int y, Color color) { }
-        public Color GetPixel(int x, int y) { return Color.clear; }
-        public Color[] GetPixels() { return new Color[width * height]; }
-        public void SetPixels(Color[] colors) { }
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
-        public bool Resize(int w, int h) { width = w; height = h; return true; }
 
         internal static byte[] BlankPng(int w, int h)
         {
@@ -110,7 +102,6 @@ namespace UnityEngine
         }
     }
 
-    public class RenderTexture : Texture { public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; } }
     public class Sprite : Object
     {
         public Texture2D texture { get; internal set; }
@@ -126,13 +117,9 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public Texture mainTexture { get; set; }
         public Color color { get; set; } = Color.white;
-        public void SetColor(string name, Color value) { color = value; }
-        public void SetTexture(string name, Texture value) { mainTexture = value; }
         public void SetFloat(string name, float value) { }
     }
     public class Font : Object { }
-    public class Mesh : Object { }
-    public class AnimationClip : Object { public float length { get; set; } }
 
     public class TextAsset : Object
     {
@@ -154,8 +141,6 @@ namespace UnityEngine
         {
             return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
         }
-        public bool GetData(float[] data, int offsetSamples) { return true; }
-        public bool SetData(float[] data, int offsetSamples) { return true; }
     }
 
     /// <summary>No sound device: the source keeps its state only.</summary>
@@ -165,25 +150,18 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public float time { get; set; }
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = clip != null; if (clip != null) Debug.Log("[audio] play " + clip.name); }
         public void Play(ulong delay) { Play(); }
-        public void PlayDelayed(float delay) { Play(); }
         public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
-        public void UnPause() { isPlaying = clip != null; }
         public void PlayOneShot(AudioClip clip) { if (clip != null) Debug.Log("[audio] play " + clip.name); }
         public void PlayOneShot(AudioClip clip, float volumeScale) { PlayOneShot(clip); }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
     }
 
     public class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 
     public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
@@ -192,24 +170,10 @@ namespace UnityEngine
     {
         public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
         public static Camera current { get { return main; } }
-        public float orthographicSize { get; set; } = 1f;
-        public bool orthographic { get; set; } = true;
-        public float fieldOfView { get; set; } = 60f;
         public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; }
-        public CameraClearFlags clearFlags { get; set; }
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
         public Vector3 ScreenToWorldPoint(Vector3 p) { return p; }
         public Vector3 WorldToScreenPoint(Vector3 p) { return p; }
-        public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
-        public Vector3 ViewportToWorldPoint(Vector3 p) { return p; }
-        public Vector3 WorldToViewportPoint(Vector3 p) { return p; }
-        public Ray ScreenPointToRay(Vector3 p) { return new Ray(p, Vector3.forward); }
     }
 
     public struct Ray
@@ -221,36 +185,18 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
     }
     public class BoxCollider : Collider
     {
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
     }
-    public class Renderer : Component
-    {
-        public bool enabled { get; set; } = true;
-        public Material material { get; set; }
-        public Material sharedMaterial { get { return material; } set { material = value; } }
-        public int sortingOrder { get; set; }
-    }
-    public class Rigidbody : Component { public bool isKinematic { get; set; } }
     public class Animation : Behaviour
     {
         public bool Play() { return true; }
         public bool Play(string animation) { return true; }
         public void Stop() { }
         public bool isPlaying { get { return false; } }
-    }
-    public class Animator : Behaviour
-    {
-        public void Play(string stateName) { }
-        public void SetTrigger(string name) { }
-        public void SetBool(string name, bool value) { }
-        public void SetInteger(string name, int value) { }
-        public void SetFloat(string name, float value) { }
-        public float speed { get; set; } = 1f;
     }
 
     public static class Resources
@@ -260,14 +206,7 @@ namespace UnityEngine
         public static Object Load(string path) { return Load(path, typeof(Object), false); }
         public static Object Load(string path, Type systemTypeInstance) { return Load(path, systemTypeInstance, false); }
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T), true) as T; }
-        public static Object[] LoadAll(string path) { return new Object[0]; }
-        public static Object[] LoadAll(string path, Type type) { return (Object[])Array.CreateInstance(type, 0); }
-        public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { m_IsDone = true }; }
-        public static void UnloadAsset(Object assetToUnload) { }
-        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-        public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest { m_Asset = Load(path, type), m_IsDone = true }; }
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return new ResourceRequest { m_Asset = Load<T>(path), m_IsDone = true }; }
 
         internal static void Clear()
         {

@@ -19,7 +19,6 @@ namespace UnityEngine
         /// <summary>Build order of the scenes (for Application.LoadLevel(int) and OnLevelWasLoaded(index)).</summary>
         public static List<string> SceneNames { get; } = new List<string> { "Login", "Loading", "Main", "Game", "BackGame" };
 
-        public static RuntimePlatform Platform { get { return Application.s_Platform; } set { Application.s_Platform = value; } }
         public static bool IsQuit { get { return Engine.s_IsQuit; } }
         /// <summary>Raised after each scene load (the start included), with the scene name.</summary>
         public static event Action<string> SceneLoaded;

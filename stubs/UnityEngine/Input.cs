@@ -18,7 +18,6 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
         public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
@@ -32,10 +31,6 @@ namespace UnityEngine
         internal double m_Timestamp;
         public float latitude { get { return m_Latitude; } }
         public float longitude { get { return m_Longitude; } }
-        public float altitude { get { return m_Altitude; } }
-        public float horizontalAccuracy { get { return m_HorizontalAccuracy; } }
-        public float verticalAccuracy { get { return m_VerticalAccuracy; } }
-        public double timestamp { get { return m_Timestamp; } }
     }
 
     /// <summary>The device has no GPS here: the service runs and reports the location the host set (Host.SetLocation), 0/0 by default.</summary>
@@ -75,25 +70,12 @@ namespace UnityEngine
             else if (s_Touch == TouchPhase.Ended) s_Touch = null;
         }
         public static int touchCount { get { return s_Touch == null ? 0 : 1; } }
-        public static Touch[] touches { get { return s_Touch == null ? new Touch[0] : new[] { GetTouch(0) }; } }
         public static Touch GetTouch(int index)
         {
             if (s_Touch == null || index != 0) throw new ArgumentException("Index out of bounds.");
             return new Touch { fingerId = 0, phase = s_Touch.Value, position = new Vector2(mousePosition.x, mousePosition.y), tapCount = 1 };
         }
-        public static bool multiTouchEnabled { get; set; }
-        public static bool anyKey { get { return false; } }
-        public static bool anyKeyDown { get { return false; } }
-        public static bool GetKey(KeyCode key) { return false; }
-        public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetKeyUp(KeyCode key) { return false; }
-        public static bool GetKey(string name) { return false; }
-        public static bool GetKeyDown(string name) { return false; }
-        public static bool GetKeyUp(string name) { return false; }
-        public static bool GetMouseButton(int button) { return button == 0 && s_Touch != null && s_Touch != TouchPhase.Ended; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && s_Touch == TouchPhase.Began; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && s_Touch == TouchPhase.Ended; }
-        public static float GetAxis(string axisName) { return 0f; }
-        public static bool GetButtonDown(string buttonName) { return false; }
     }
 }

@@ -52,8 +52,6 @@ namespace UnityEngine
         public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static float GetFloat(string key, float defaultValue) { string v = Get(key, "float"); return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture); }
         public static bool HasKey(string key) { lock (s_Lock) return Data.ContainsKey(key); }
-        public static void DeleteKey(string key) { lock (s_Lock) { Data.Remove(key); Save(); } }
-        public static void DeleteAll() { lock (s_Lock) { Data.Clear(); Save(); } }
         public static void Save()
         {
             lock (s_Lock)

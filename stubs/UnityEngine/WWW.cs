@@ -89,11 +89,8 @@ namespace UnityEngine
         public string url { get { return m_Url; } }
         public bool isDone { get { return m_Done; } }
         public float progress { get { return m_Done ? 1f : 0f; } }
-        public float uploadProgress { get { return m_Done ? 1f : 0f; } }
         public string error { get { return m_Done ? m_Error : null; } }
         public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
-        public int bytesDownloaded { get { return bytes.Length; } }
-        public Dictionary<string, string> responseHeaders { get { return m_ResponseHeaders; } }
         public string text
         {
             get
@@ -116,16 +113,11 @@ namespace UnityEngine
                 return m_Texture;
             }
         }
-        public Texture2D textureNonReadable { get { return texture; } }
         public AudioClip audioClip { get { return new AudioClip { name = m_Url }; } }
-        public AudioClip GetAudioClip(bool threeD) { return audioClip; }
-        public void LoadImageIntoTexture(Texture2D tex) { if (m_Done) tex.LoadImage(m_Bytes); }
         public void Dispose() { }
 
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? "").Replace("%20", "+"); }
         public static string EscapeURL(string s, Encoding e) { return EscapeURL(s); }
-        public static string UnEscapeURL(string s) { return Uri.UnescapeDataString((s ?? "").Replace('+', ' ')); }
-        public static string UnEscapeURL(string s, Encoding e) { return UnEscapeURL(s); }
     }
 
     public class WWWForm
@@ -143,14 +135,6 @@ namespace UnityEngine
             m_Names.Add(fieldName); m_Values.Add(e.GetBytes(value ?? "")); m_FileNames.Add(null); m_Types.Add("text/plain; charset=\"utf-8\"");
         }
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-        public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, null, null); }
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents, fileName, null); }
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
-        {
-            m_Multipart = true;
-            m_Names.Add(fieldName); m_Values.Add(contents ?? new byte[0]);
-            m_FileNames.Add(fileName ?? (fieldName + ".dat")); m_Types.Add(mimeType ?? "application/octet-stream");
-        }
 
         public Dictionary<string, string> headers
         {

@@ -62,7 +62,6 @@ namespace GameServer
 
         public static bool IsHua(byte value) => value != 0 && (value & 0xF0) == 0x10;
         /// <summary>The indices that have hua copies (乙 三 五 七 九: ZPAgain).</summary>
-        public static bool HasHua(int index) => index < 10 && index % 2 == 0;
 
         public static string Name(byte value) =>
             value == 0 ? "-" : value == 0xFF ? "?" : Index(value) < IndexCount ? Names[Index(value)] + (IsHua(value) ? "花" : "") : $"0x{value:X2}";

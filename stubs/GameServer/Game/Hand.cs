@@ -61,7 +61,6 @@ namespace GameServer
         public int Round;
         public bool Sbg;
         public int Banker;
-        public DateTime Started = DateTime.Now;
         public List<byte> Wall = new List<byte>();
         public HandSeat[] Seats;
         public HandPhase Phase;

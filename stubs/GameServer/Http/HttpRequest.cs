@@ -43,7 +43,5 @@ namespace GameServer
                 fields[name] = value;
             }
         }
-
-        public string BodyText => Encoding.UTF8.GetString(Body);
     }
 }

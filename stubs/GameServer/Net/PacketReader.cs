@@ -25,12 +25,9 @@ namespace GameServer
         }
 
         public byte ReadByte() => ReadBytes(1)[0];
-        public bool ReadBool() => ReadByte() != 0;
         public ushort ReadWord() => BitConverter.ToUInt16(ReadBytes(2), 0);
-        public short ReadShort() => BitConverter.ToInt16(ReadBytes(2), 0);
         public uint ReadDWord() => BitConverter.ToUInt32(ReadBytes(4), 0);
         public int ReadInt() => BitConverter.ToInt32(ReadBytes(4), 0);
-        public long ReadInt64() => BitConverter.ToInt64(ReadBytes(8), 0);
 
         /// <summary>A fixed-width GBK string, cut at the first zero byte.</summary>
         public string ReadString(int size)

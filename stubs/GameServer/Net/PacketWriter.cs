@@ -28,7 +28,6 @@ namespace GameServer
         public PacketWriter WriteByte(byte value) { m_stream.WriteByte(value); return this; }
         public PacketWriter WriteBool(bool value) => WriteByte(value ? (byte)1 : (byte)0);
         public PacketWriter WriteWord(ushort value) => WriteBytes(BitConverter.GetBytes(value));
-        public PacketWriter WriteShort(short value) => WriteBytes(BitConverter.GetBytes(value));
         public PacketWriter WriteDWord(uint value) => WriteBytes(BitConverter.GetBytes(value));
         public PacketWriter WriteInt(int value) => WriteBytes(BitConverter.GetBytes(value));
         public PacketWriter WriteInt64(long value) => WriteBytes(BitConverter.GetBytes(value));

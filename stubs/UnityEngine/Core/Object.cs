@@ -18,8 +18,6 @@ namespace UnityEngine
         internal virtual string GetName() { return m_Name; }
         internal virtual void SetName(string value) { m_Name = value ?? ""; }
 
-        public HideFlags hideFlags { get; set; }
-
         internal Object ShallowCopy()
         {
             Object copy = (Object)MemberwiseClone();
@@ -27,7 +25,6 @@ namespace UnityEngine
             copy.m_Destroyed = false;
             return copy;
         }
-        public int GetInstanceID() { return m_InstanceID; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         internal static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
@@ -71,8 +68,6 @@ namespace UnityEngine
             if (IsNull(obj)) return;
             Engine.DestroyNow(obj);
         }
-        public static void DestroyObject(Object obj) { Destroy(obj); }
-        public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 
         public static void DontDestroyOnLoad(Object target)
         {

@@ -79,14 +79,7 @@ namespace LitJson
             return (string)data.m_Value;
         }
 
-        public JsonType GetJsonType() { return m_Type; }
         public bool IsArray { get { return m_Type == JsonType.Array; } }
-        public bool IsObject { get { return m_Type == JsonType.Object; } }
-        public bool IsString { get { return m_Type == JsonType.String; } }
-        public bool IsInt { get { return m_Type == JsonType.Int; } }
-        public bool IsLong { get { return m_Type == JsonType.Long; } }
-        public bool IsDouble { get { return m_Type == JsonType.Double; } }
-        public bool IsBoolean { get { return m_Type == JsonType.Boolean; } }
 
         void EnsureObject()
         {
@@ -164,14 +157,6 @@ namespace LitJson
             EnsureArray();
             m_Array.Add(value as JsonData ?? new JsonData(value));
             return m_Array.Count - 1;
-        }
-        public void SetJsonType(JsonType type)
-        {
-            if (type == m_Type) return;
-            m_Type = JsonType.None; m_Value = null; m_Object = null; m_Array = null;
-            if (type == JsonType.Object) EnsureObject();
-            else if (type == JsonType.Array) EnsureArray();
-            else m_Type = type;
         }
         public void Clear()
         {

@@ -15,8 +15,8 @@ public class UIEventListener : MonoBehaviour
     public delegate void KeyCodeDelegate(GameObject go, KeyCode key);
 
     public object parameter;
-    public VoidDelegate onSubmit, onClick, onDoubleClick, onDragStart, onDragEnd, onDragOver, onDragOut;
-    public BoolDelegate onHover, onPress, onSelect, onTooltip;
+    public VoidDelegate onSubmit, onClick, onDoubleClick;
+    public BoolDelegate onHover, onPress, onSelect;
     public FloatDelegate onScroll;
     public VectorDelegate onDrag;
     public ObjectDelegate onDrop;
@@ -47,21 +47,16 @@ public class UIButtonColor : UIWidgetContainer
     public GameObject tweenTarget;
     public Color hover = new Color(225f / 255f, 200f / 255f, 150f / 255f, 1f);
     public Color pressed = new Color(183f / 255f, 163f / 255f, 123f / 255f, 1f);
-    public Color disabledColor = Color.grey;
     public float duration = 0.2f;
     protected State mState = State.Normal;
     public State state { get { return mState; } set { SetState(value, false); } }
     public virtual void SetState(State state, bool instant) { mState = state; }
-    public Color defaultColor { get; set; } = Color.white;
-    public void ResetDefaultColor() { }
-    public void UpdateColor(bool instant) { }
 }
 
 public class UIButton : UIButtonColor
 {
     public static UIButton current;
-    public bool dragHighlight;
-    public string hoverSprite, pressedSprite, disabledSprite;
+    public string hoverSprite;
     public List<EventDelegate> onClick = new List<EventDelegate>();
     [SerializeField] bool mIsEnabled = true;
     [SerializeField] string mNormalSprite = "";
@@ -82,7 +77,6 @@ public class UIButton : UIButtonColor
             if (sprite != null && mState == State.Normal) sprite.spriteName = value;
         }
     }
-    public void SetSprite(string sp) { UISprite s = GetComponent<UISprite>(); if (s != null) s.spriteName = sp; }
 
     protected virtual void OnClick()
     {
@@ -93,13 +87,6 @@ public class UIButton : UIButtonColor
     }
 }
 
-public class UIImageButton : MonoBehaviour
-{
-    public UISprite target;
-    public string normalSprite, hoverSprite, pressedSprite, disabledSprite;
-    public bool isEnabled { get; set; } = true;
-}
-
 public class UIToggle : UIWidgetContainer
 {
     public static BetterList<UIToggle> list = new BetterList<UIToggle>();
@@ -107,9 +94,7 @@ public class UIToggle : UIWidgetContainer
 
     public int group;
     public UIWidget activeSprite;
-    public Animation activeAnimation;
     public bool startsActive;
-    public bool instantTween;
     public bool optionCanBeNone;
     public List<EventDelegate> onChange = new List<EventDelegate>();
     public delegate bool Validate(bool choice);
@@ -127,14 +112,7 @@ public class UIToggle : UIWidgetContainer
             else if (group == 0 || value || optionCanBeNone || !mStarted) Set(value, true);
         }
     }
-    public bool isColliderEnabled { get { return true; } }
     [Obsolete] public bool isChecked { get { return value; } set { this.value = value; } }
-
-    public static UIToggle GetActiveToggle(int group)
-    {
-        foreach (UIToggle t in list) if (t != null && t.group == group && t.mIsActive) return t;
-        return null;
-    }
 
     void OnEnable() { list.Add(this); }
     void OnDisable() { list.Remove(this); }
@@ -190,18 +168,10 @@ public class UIInput : MonoBehaviour
 
     public UILabel label;
     public InputType inputType = InputType.Standard;
-    public OnReturnKey onReturnKey = OnReturnKey.Default;
-    public KeyboardType keyboardType = KeyboardType.Default;
-    public bool hideInput;
-    public Validation validation = Validation.None;
     public int characterLimit;
     public string savedAs;
-    public Color activeTextColor = Color.white;
-    public Color caretColor = new Color(1f, 1f, 1f, 0.8f);
-    public Color selectionColor = new Color(1f, 223f / 255f, 141f / 255f, 0.5f);
     public List<EventDelegate> onSubmit = new List<EventDelegate>();
     public List<EventDelegate> onChange = new List<EventDelegate>();
-    public OnValidate onValidate;
     [SerializeField] protected string mValue = "";
     [SerializeField] protected string mDefaultText = "";
 
@@ -219,10 +189,6 @@ public class UIInput : MonoBehaviour
         }
     }
     [Obsolete] public string text { get { return value; } set { this.value = value; } }
-    public string defaultText { get { return mDefaultText; } set { mDefaultText = value ?? ""; UpdateLabel(); } }
-    public bool isSelected { get { return selection == this; } set { selection = value ? this : (selection == this ? null : selection); } }
-    public int cursorPosition { get { return mValue.Length; } set { } }
-    public void RemoveFocus() { if (selection == this) selection = null; }
     public void SaveValue() { if (!string.IsNullOrEmpty(savedAs)) PlayerPrefs.SetString(savedAs, mValue); }
     public void LoadValue() { if (!string.IsNullOrEmpty(savedAs) && PlayerPrefs.HasKey(savedAs)) value = PlayerPrefs.GetString(savedAs); }
 
@@ -273,8 +239,6 @@ public class UIProgressBar : UIWidgetContainer
     public delegate void OnDragFinished();
 
     public static UIProgressBar current;
-    public OnDragFinished onDragFinished;
-    public Transform thumb;
     [SerializeField] protected UIWidget mBG;
     [SerializeField] protected UIWidget mFG;
     [SerializeField] protected float mValue = 1f;
@@ -282,9 +246,6 @@ public class UIProgressBar : UIWidgetContainer
     public int numberOfSteps;
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
-    public UIWidget foregroundWidget { get { return mFG; } set { mFG = value; } }
-    public UIWidget backgroundWidget { get { return mBG; } set { mBG = value; } }
-    public FillDirection fillDirection { get { return mFill; } set { mFill = value; } }
     public float value
     {
         get { return numberOfSteps > 1 ? Mathf.Round(mValue * (numberOfSteps - 1)) / (numberOfSteps - 1) : mValue; }
@@ -325,17 +286,9 @@ public class UISlider : UIProgressBar
     [Obsolete] public float sliderValue { get { return value; } set { this.value = value; } }
 }
 
-public class UIScrollBar : UISlider
-{
-    public float barSize { get; set; } = 1f;
-}
-
 public class UIDragDropItem : MonoBehaviour
 {
     public enum Restriction { None, Horizontal, Vertical, PressAndHold }
-    public Restriction restriction = Restriction.None;
-    public bool cloneOnDrag;
-    public float pressAndHoldDelay = 1f;
     public bool interactable = true;
     [NonSerialized] protected Transform mTrans;
     [NonSerialized] protected Transform mParent;
@@ -368,8 +321,3 @@ public class UIDragDropItem : MonoBehaviour
     protected virtual void OnDragDropEnd() { }
 }
 
-public class UIDragScrollView : MonoBehaviour { public UIScrollView scrollView; }
-public class UIDragObject : MonoBehaviour { public Transform target; }
-public class UIButtonMessage : MonoBehaviour { public GameObject target; public string functionName; }
-public class UIButtonScale : MonoBehaviour { public Transform tweenTarget; public Vector3 hover = new Vector3(1.1f, 1.1f, 1.1f); public Vector3 pressed = new Vector3(1.05f, 1.05f, 1.05f); public float duration = 0.2f; }
-public class UIPlaySound : MonoBehaviour { public AudioClip audioClip; public float volume = 1f; public float pitch = 1f; }

@@ -127,7 +127,6 @@ public class EventDelegate
 
 public static class NGUITools
 {
-    public static float soundVolume { get; set; } = 1f;
     public static Vector2 screenSize { get { return new Vector2(Screen.width, Screen.height); } }
 
     public static GameObject AddChild(GameObject parent) { return AddChild(parent, true); }
@@ -172,12 +171,6 @@ public static class NGUITools
         return go.AddComponent<T>();
     }
     public static T AddChild<T>(GameObject parent, bool undo) where T : Component { return AddChild<T>(parent); }
-    public static T AddWidget<T>(GameObject go) where T : UIWidget { return AddChild<T>(go); }
-    public static T AddWidget<T>(GameObject go, int depth) where T : UIWidget { T w = AddChild<T>(go); w.depth = depth; return w; }
-    public static T AddMissingComponent<T>(this GameObject go) where T : Component { return go.GetComponent<T>() ?? go.AddComponent<T>(); }
-    public static BoxCollider AddWidgetCollider(GameObject go) { return go.GetComponent<BoxCollider>() ?? go.AddComponent<BoxCollider>(); }
-    public static BoxCollider AddWidgetCollider(GameObject go, bool considerInactive) { return AddWidgetCollider(go); }
-    public static void UpdateWidgetCollider(GameObject go) { }
 
     /// <summary>As NGUI: a GameObject (or a Transform's object) is taken out of its parent at once, then destroyed at the end of the frame.</summary>
     public static void Destroy(UnityEngine.Object obj)
@@ -192,56 +185,19 @@ public static class NGUITools
         else UnityEngine.Object.Destroy(obj);
     }
     public static void DestroyImmediate(UnityEngine.Object obj) { if (obj) UnityEngine.Object.DestroyImmediate(obj); }
-    public static void DestroyChildren(this Transform t)
-    {
-        foreach (Transform child in t) Destroy(child.gameObject);
-    }
 
     public static void SetActive(GameObject go, bool state) { SetActive(go, state, true); }
     public static void SetActive(GameObject go, bool state, bool compatibilityMode) { if (go) go.SetActive(state); }
-    public static void SetActiveSelf(GameObject go, bool state) { if (go) go.SetActive(state); }
-    public static void SetActiveChildren(GameObject go, bool state)
-    {
-        if (!go) return;
-        foreach (Transform child in go.transform) child.gameObject.SetActive(state);
-    }
-    public static bool GetActive(GameObject go) { return go && go.activeInHierarchy; }
-    public static bool GetActive(Behaviour mb) { return mb && mb.enabled && mb.gameObject.activeInHierarchy; }
     public static void SetLayer(GameObject go, int layer)
     {
         foreach (Transform t in go.transform.AllInTree()) t.gameObject.layer = layer;
     }
-    public static void SetChildLayer(Transform t, int layer)
-    {
-        foreach (Transform child in t) SetLayer(child.gameObject, layer);
-    }
-    public static T FindInParents<T>(GameObject go) where T : Component { return go == null ? null : go.GetComponentInParent<T>(); }
-    public static T FindInParents<T>(Transform trans) where T : Component { return trans == null ? null : trans.GetComponentInParent<T>(); }
-    public static GameObject GetRoot(GameObject go) { return go == null ? null : go.transform.root.gameObject; }
-    public static string GetHierarchy(GameObject obj)
-    {
-        if (obj == null) return "";
-        string path = obj.name;
-        for (Transform t = obj.transform.parent; t != null; t = t.parent) path = t.name + "\\" + path;
-        return path;
-    }
     public static void MarkParentAsChanged(GameObject go) { }
-    public static void ImmediatelyCreateDrawCalls(GameObject root) { }
-    public static int NormalizeDepths() { return 0; }
-    public static void NormalizeWidgetDepths() { }
-    public static void NormalizePanelDepths() { }
-    public static int AdjustDepth(GameObject go, int adjustment) { return 0; }
-    public static void BringForward(GameObject go) { }
-    public static void PushBack(GameObject go) { }
-    public static int CalculateNextDepth(GameObject go) { return 0; }
-    public static int CalculateRaycastDepth(GameObject go) { return 0; }
-    public static Camera FindCameraForLayer(int layer) { return Camera.main; }
     public static AudioSource PlaySound(AudioClip clip) { return null; }
     public static AudioSource PlaySound(AudioClip clip, float volume) { return null; }
     public static AudioSource PlaySound(AudioClip clip, float volume, float pitch) { return null; }
     public static void Broadcast(string funcName) { foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>()) go.SendMessage(funcName, SendMessageOptions.DontRequireReceiver); }
     public static void Broadcast(string funcName, object param) { foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>()) go.SendMessage(funcName, param, SendMessageOptions.DontRequireReceiver); }
-    public static string clipboard { get; set; }
 }
 
 /// <summary>NGUI's event camera: here it only keeps the statics the scripts read during an event.</summary>
@@ -253,14 +209,10 @@ public class UICamera : MonoBehaviour
 
     public class MouseOrTouch
     {
-        public Vector2 pos, lastPos, delta, totalDelta;
-        public Camera pressedCam;
-        public GameObject last, current, pressed, dragged;
-        public float pressTime, clickTime;
-        public ClickNotification clickNotification = ClickNotification.Always;
-        public bool touchBegan = true, pressStarted, dragStarted;
-        public int ignoreDelta;
-        public bool isOverUI { get { return current != null; } }
+        public Vector2 pos, delta;
+        public GameObject last, current, pressed;
+        public float pressTime;
+        public bool pressStarted, dragStarted;
     }
 
     public delegate void VoidDelegate(GameObject go);
@@ -269,9 +221,7 @@ public class UICamera : MonoBehaviour
     public static Camera currentCamera;
     public static MouseOrTouch currentTouch;
     public static int currentTouchID = -100;
-    public static ControlScheme currentScheme = ControlScheme.Touch;
     public static Vector2 lastTouchPosition = Vector2.zero;
-    public static Vector3 lastWorldPosition = Vector3.zero;
     public static GameObject hoveredObject;
     public static GameObject selectedObject;
     public static GameObject fallThrough;
@@ -280,22 +230,10 @@ public class UICamera : MonoBehaviour
     public static bool isDragging;
     public static UICamera current;
     public static int touchCount { get { return 0; } }
-    public static bool disableController;
     public static VoidDelegate onClick;
     public static BoolDelegate onPress;
 
-    public EventType eventType = EventType.UI_2D;
-    public bool useMouse = true, useTouch = true, useKeyboard = true, useController = true, allowMultiTouch = true;
-    public LayerMask eventReceiverMask = -1;
-
-    public static bool IsPressed(GameObject go) { return currentTouch != null && currentTouch.pressed == go; }
-    public static void Notify(GameObject go, string funcName, object obj)
-    {
-        if (go == null || !go.activeInHierarchy) return;
-        if (obj == null) go.SendMessage(funcName, SendMessageOptions.DontRequireReceiver);
-        else go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
-    }
-    public static GameObject Raycast(Vector3 inPos) { return hoveredObject; }
+    public bool useTouch = true, useKeyboard = true, useController = true, allowMultiTouch = true;
 
     /// <summary>Called by the host around a click/press/type so scripts see UICamera.currentTouch etc.</summary>
     internal static void BeginEvent(GameObject go)

@@ -6,11 +6,6 @@ using UnityEngine;
 public abstract class UIRect : MonoBehaviour
 {
     public abstract float alpha { get; set; }
-    public virtual float CalculateFinalAlpha(int frameID) { return alpha; }
-    public virtual void Invalidate(bool includeChildren) { }
-    public void UpdateAnchors() { }
-    public virtual void SetAnchor(Transform t) { }
-    public void ResetAnchors() { }
 }
 
 public class UIWidget : UIRect
@@ -22,8 +17,6 @@ public class UIWidget : UIRect
     [SerializeField] protected int mWidth = 100;
     [SerializeField] protected int mHeight = 100;
     [SerializeField] protected int mDepth;
-    public bool autoResizeBoxCollider;
-    public bool hideIfOffScreen;
     public UIPanel panel;
 
     public Color color { get { return mColor; } set { mColor = value; } }
@@ -32,26 +25,15 @@ public class UIWidget : UIRect
     public virtual int width { get { return mWidth; } set { mWidth = value; } }
     public virtual int height { get { return mHeight; } set { mHeight = value; } }
     public int depth { get { return mDepth; } set { mDepth = value; } }
-    public Vector2 localSize { get { return new Vector2(mWidth, mHeight); } }
     public bool isVisible { get { return enabled && gameObject.activeInHierarchy && mColor.a > 0.001f; } }
-    public Vector3[] localCorners { get { return new Vector3[4]; } }
-    public Vector3[] worldCorners { get { return new Vector3[4]; } }
     public virtual Material material { get; set; }
     public virtual Texture mainTexture { get; set; }
-
-    public void SetDimensions(int w, int h) { mWidth = w; mHeight = h; }
-    public virtual void MarkAsChanged() { }
-    public void ResizeCollider() { }
-    public virtual void MakePixelPerfect() { }
-    public void CheckLayer() { }
-    public void ParentHasChanged() { }
 }
 
 public class UILabel : UIWidget
 {
     public enum Effect { None, Shadow, Outline, Outline8 }
     public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
-    public enum Crispness { Never, OnDesktop, Always }
 
     [SerializeField] string mText = "";
     [SerializeField] int mFontSize = 16;
@@ -61,28 +43,9 @@ public class UILabel : UIWidget
     [SerializeField] Overflow mOverflow = Overflow.ShrinkContent;
     [SerializeField] bool mEncoding = true;
     [SerializeField] int mSpacingX, mSpacingY;
-    public UIFont bitmapFont;
-    public Font trueTypeFont;
 
     public string text { get { return mText; } set { mText = value ?? ""; } }
-    public int fontSize { get { return mFontSize; } set { mFontSize = value; } }
-    public int defaultFontSize { get { return mFontSize; } }
-    public int maxLineCount { get { return mMaxLineCount; } set { mMaxLineCount = value; } }
-    public Effect effectStyle { get { return mEffectStyle; } set { mEffectStyle = value; } }
-    public Color effectColor { get { return mEffectColor; } set { mEffectColor = value; } }
-    public Overflow overflowMethod { get { return mOverflow; } set { mOverflow = value; } }
-    public bool supportEncoding { get { return mEncoding; } set { mEncoding = value; } }
-    public int spacingX { get { return mSpacingX; } set { mSpacingX = value; } }
-    public int spacingY { get { return mSpacingY; } set { mSpacingY = value; } }
-    public bool multiLine { get { return mMaxLineCount != 1; } set { mMaxLineCount = value ? 0 : 1; } }
-    public string processedText { get { return mText; } }
     public Vector2 printedSize { get { return new Vector2(mText.Length * mFontSize, mFontSize); } }
-    public Vector2 localSizeNoOverflow { get { return printedSize; } }
-    public void ProcessText() { }
-    public void UpdateNGUIText() { }
-    public void AssumeNaturalSize() { }
-    public string GetUrlAtPosition(Vector3 worldPos) { return null; }
-    public string GetWordAtPosition(Vector3 worldPos) { return null; }
     public bool Wrap(string text, out string final) { final = text; return true; }
 }
 
@@ -99,11 +62,7 @@ public class UIBasicSprite : UIWidget
     [SerializeField] protected Flip mFlip = Flip.Nothing;
 
     public virtual Type type { get { return mType; } set { mType = value; } }
-    public FillDirection fillDirection { get { return mFillDirection; } set { mFillDirection = value; } }
     public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); } }
-    public bool invert { get { return mInvert; } set { mInvert = value; } }
-    public Flip flip { get { return mFlip; } set { mFlip = value; } }
-    public bool centerType;
 }
 
 public class UISprite : UIBasicSprite
@@ -114,7 +73,6 @@ public class UISprite : UIBasicSprite
     public UIAtlas atlas { get { return mAtlas; } set { mAtlas = value; } }
     public string spriteName { get { return mSpriteName; } set { mSpriteName = value ?? ""; } }
     public bool isValid { get { return !string.IsNullOrEmpty(mSpriteName); } }
-    public UISpriteData GetAtlasSprite() { return mAtlas != null ? mAtlas.GetSprite(mSpriteName) : new UISpriteData { name = mSpriteName }; }
     public override Material material { get { return mAtlas != null ? mAtlas.spriteMaterial : null; } }
 }
 
@@ -128,13 +86,6 @@ public class UITexture : UIBasicSprite
     public override Texture mainTexture { get { return mTexture; } set { mTexture = value; } }
     public override Material material { get { return mMat; } set { mMat = value; } }
     public Shader shader { get { return mShader; } set { mShader = value; } }
-    public Rect uvRect { get { return mRect; } set { mRect = value; } }
-}
-
-public class UI2DSprite : UIBasicSprite
-{
-    public Sprite sprite2D { get; set; }
-    public Sprite nextSprite { get; set; }
 }
 
 [Serializable]
@@ -142,8 +93,8 @@ public class UISpriteData
 {
     public string name = "Sprite";
     public int x, y, width, height;
-    public int borderLeft, borderRight, borderTop, borderBottom;
-    public int paddingLeft, paddingRight, paddingTop, paddingBottom;
+    public int borderLeft;
+    public int paddingLeft;
 }
 
 public class UIAtlas : MonoBehaviour
@@ -152,24 +103,15 @@ public class UIAtlas : MonoBehaviour
     [SerializeField] List<UISpriteData> mSprites = new List<UISpriteData>();
     public Material spriteMaterial { get { return material; } set { material = value; } }
     public Texture texture { get { return material != null ? material.mainTexture : null; } }
-    public List<UISpriteData> spriteList { get { return mSprites; } set { mSprites = value; } }
     public UISpriteData GetSprite(string name)
     {
         foreach (UISpriteData s in mSprites) if (s.name == name) return s;
         return new UISpriteData { name = name };
     }
-    public BetterList<string> GetListOfSprites()
-    {
-        BetterList<string> list = new BetterList<string>();
-        foreach (UISpriteData s in mSprites) list.Add(s.name);
-        return list;
-    }
-    public void MarkAsChanged() { }
 }
 
 public class UIFont : MonoBehaviour
 {
-    public int defaultSize = 16;
     public UIAtlas atlas;
 }
 

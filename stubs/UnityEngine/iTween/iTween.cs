@@ -6,10 +6,6 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-    public enum EaseType { easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic, easeInQuart, easeOutQuart, easeInOutQuart, easeInQuint, easeOutQuint, easeInOutQuint, easeInSine, easeOutSine, easeInOutSine, easeInExpo, easeOutExpo, easeInOutExpo, easeInCirc, easeOutCirc, easeInOutCirc, linear, spring, easeInBounce, easeOutBounce, easeInOutBounce, easeInBack, easeOutBack, easeInOutBack, easeInElastic, easeOutElastic, easeInOutElastic, punch }
-    public enum LoopType { none, loop, pingPong }
-    public enum NamedValueColor { _Color, _SpecColor, _Emission, _ReflectColor }
-
     public string id, type, method;
     public float time, delay;
     public bool isRunning;
@@ -92,8 +88,6 @@ public class iTween : MonoBehaviour
         else t.position = Target(args, "position", t.position, false);
         Finish(target, args, "move", null);
     }
-    public static void MoveFrom(GameObject target, Hashtable args) { Finish(target, args, "move", null); }
-    public static void MoveFrom(GameObject target, Vector3 position, float time) { Finish(target, Hash("time", time), "move", null); }
     public static void MoveBy(GameObject target, Vector3 amount, float time) { MoveBy(target, Hash("amount", amount, "time", time)); }
     public static void MoveBy(GameObject target, Hashtable args)
     {
@@ -105,9 +99,6 @@ public class iTween : MonoBehaviour
         else t.position += amount;
         Finish(target, args, "move", null);
     }
-    public static void MoveAdd(GameObject target, Hashtable args) { MoveBy(target, args); }
-    public static void MoveUpdate(GameObject target, Hashtable args) { MoveTo(target, args); }
-    public static void MoveUpdate(GameObject target, Vector3 position, float time) { MoveTo(target, position, time); }
 
     // ---- scale ----
     public static void ScaleTo(GameObject target, Vector3 scale, float time) { ScaleTo(target, Hash("scale", scale, "time", time)); }
@@ -125,71 +116,10 @@ public class iTween : MonoBehaviour
         t.localScale = s;
         Finish(target, args, "scale", null);
     }
-    public static void ScaleFrom(GameObject target, Hashtable args) { Finish(target, args, "scale", null); }
-    public static void ScaleBy(GameObject target, Hashtable args)
-    {
-        if (target == null || args == null) return;
-        Vector3 amount = args.Contains("amount") && args["amount"] is Vector3 a ? a : Vector3.one;
-        target.transform.localScale = Vector3.Scale(target.transform.localScale, amount);
-        Finish(target, args, "scale", null);
-    }
-    public static void ScaleUpdate(GameObject target, Hashtable args) { ScaleTo(target, args); }
 
     // ---- rotation ----
-    public static void RotateTo(GameObject target, Vector3 rotation, float time) { RotateTo(target, Hash("rotation", rotation, "time", time)); }
-    public static void RotateTo(GameObject target, Hashtable args)
-    {
-        if (target == null || args == null) return;
-        Transform t = target.transform;
-        bool local = B(args, "islocal", false);
-        Vector3 e = local ? t.localEulerAngles : t.eulerAngles;
-        if (args.Contains("rotation"))
-        {
-            if (args["rotation"] is Transform rt) e = local ? rt.localEulerAngles : rt.eulerAngles;
-            else if (args["rotation"] is Vector3 v) e = v;
-        }
-        e.x = F(args, "x", e.x); e.y = F(args, "y", e.y); e.z = F(args, "z", e.z);
-        if (local) t.localEulerAngles = e; else t.eulerAngles = e;
-        Finish(target, args, "rotate", null);
-    }
-    public static void RotateBy(GameObject target, Hashtable args)
-    {
-        if (target == null || args == null) return;
-        Vector3 amount = args.Contains("amount") && args["amount"] is Vector3 a ? a : Vector3.zero;
-        target.transform.localEulerAngles += amount * 360f;
-        Finish(target, args, "rotate", null);
-    }
-    public static void RotateAdd(GameObject target, Hashtable args)
-    {
-        if (target == null || args == null) return;
-        Vector3 amount = args.Contains("amount") && args["amount"] is Vector3 a ? a : Vector3.zero;
-        target.transform.localEulerAngles += amount;
-        Finish(target, args, "rotate", null);
-    }
-    public static void RotateFrom(GameObject target, Hashtable args) { Finish(target, args, "rotate", null); }
 
     // ---- values, colors, shakes ----
-    public static void ValueTo(GameObject target, Hashtable args)
-    {
-        if (target == null || args == null) return;
-        object to = args.Contains("to") ? args["to"] : null;
-        Finish(target, args, "value", to);
-    }
-    public static void FadeTo(GameObject target, float alpha, float time) { FadeTo(target, Hash("alpha", alpha, "time", time)); }
-    public static void FadeTo(GameObject target, Hashtable args) { Finish(target, args, "fade", null); }
-    public static void FadeFrom(GameObject target, Hashtable args) { Finish(target, args, "fade", null); }
-    public static void ColorTo(GameObject target, Hashtable args) { Finish(target, args, "color", null); }
-    public static void ColorFrom(GameObject target, Hashtable args) { Finish(target, args, "color", null); }
-    public static void PunchScale(GameObject target, Vector3 amount, float time) { Finish(target, Hash("time", time), "punch", null); }
-    public static void PunchScale(GameObject target, Hashtable args) { Finish(target, args, "punch", null); }
-    public static void PunchPosition(GameObject target, Hashtable args) { Finish(target, args, "punch", null); }
-    public static void PunchPosition(GameObject target, Vector3 amount, float time) { Finish(target, Hash("time", time), "punch", null); }
-    public static void PunchRotation(GameObject target, Hashtable args) { Finish(target, args, "punch", null); }
-    public static void ShakePosition(GameObject target, Vector3 amount, float time) { Finish(target, Hash("time", time), "shake", null); }
-    public static void ShakePosition(GameObject target, Hashtable args) { Finish(target, args, "shake", null); }
-    public static void ShakeScale(GameObject target, Hashtable args) { Finish(target, args, "shake", null); }
-    public static void ShakeRotation(GameObject target, Hashtable args) { Finish(target, args, "shake", null); }
-    public static void AudioTo(GameObject target, Hashtable args) { Finish(target, args, "audio", null); }
 
     // ---- stop ----
     public static void Stop()
@@ -214,10 +144,6 @@ public class iTween : MonoBehaviour
     {
         if (target == null) return;
         foreach (iTween t in target.GetComponents<iTween>()) if (t.type == type) StopTween(t);
-    }
-    public static void StopByName(string name)
-    {
-        foreach (iTween t in FindObjectsOfType<iTween>()) if (t.id == name) StopTween(t);
     }
     static void StopTween(iTween t)
     {
