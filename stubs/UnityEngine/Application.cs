@@ -12,16 +12,13 @@ namespace UnityEngine
         OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
         LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
     }
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
     public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
-    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
 
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
         public static event LogCallback logMessageReceivedThreaded;
-        [Obsolete] public static void RegisterLogCallback(LogCallback handler) { logMessageReceived += handler; }
 
         internal static RuntimePlatform s_Platform = RuntimePlatform.Android;
         internal static int s_TargetFrameRate = -1;
@@ -31,7 +28,6 @@ namespace UnityEngine
         public static int targetFrameRate { get { return s_TargetFrameRate; } set { s_TargetFrameRate = value; } }
         public static string version { get { return "3.1.5"; } }
         public static string identifier { get { return "com.britenor.huapai"; } }
-        [Obsolete] public static string bundleIdentifier { get { return identifier; } }
 
         public static string persistentDataPath
         {
@@ -47,10 +43,8 @@ namespace UnityEngine
                 return path;
             }
         }
-        public static string dataPath { get { return Host.ResourcesRoot != null ? Path.GetDirectoryName(Path.GetFullPath(Host.ResourcesRoot)) : AppContext.BaseDirectory; } }
 
         [Obsolete] public static string loadedLevelName { get { return Engine.s_LoadedLevelName; } }
-        [Obsolete] public static int loadedLevel { get { return Engine.s_LoadedLevelIndex; } }
         [Obsolete] public static void LoadLevel(string name) { Engine.RequestSceneLoad(name); }
         [Obsolete] public static void LoadLevel(int index) { Engine.RequestSceneLoad(Host.SceneName(index)); }
         [Obsolete] public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestSceneLoad(name); }
@@ -73,8 +67,6 @@ namespace UnityEngine
             try { logMessageReceivedThreaded?.Invoke(condition, stackTrace, type); } catch { }
         }
     }
-
-    public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
 
     public static class Time
     {
@@ -123,7 +115,6 @@ namespace UnityEngine
         public static int width { get; set; } = 1280;
         public static int height { get; set; } = 720;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static bool fullScreen { get; set; } = true;
     }
 
     public static class SystemInfo

@@ -8,8 +8,6 @@ using System.Text;
 namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, ETC_RGB4 = 34 }
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 
     public class Texture : Object
     {
@@ -119,7 +117,6 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
         public void SetFloat(string name, float value) { }
     }
-    public class Font : Object { }
 
     public class TextAsset : Object
     {
@@ -164,8 +161,6 @@ namespace UnityEngine
         public static float volume { get; set; } = 1f;
     }
 
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public class Camera : Behaviour
     {
         public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
@@ -176,12 +171,6 @@ namespace UnityEngine
         public Vector3 WorldToScreenPoint(Vector3 p) { return p; }
     }
 
-    public struct Ray
-    {
-        public Vector3 origin, direction;
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
-    }
-
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
@@ -190,13 +179,6 @@ namespace UnityEngine
     {
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
-    }
-    public class Animation : Behaviour
-    {
-        public bool Play() { return true; }
-        public bool Play(string animation) { return true; }
-        public void Stop() { }
-        public bool isPlaying { get { return false; } }
     }
 
     public static class Resources
@@ -293,11 +275,5 @@ namespace UnityEngine
         }
 
         static string LastPart(string path) { int i = path.LastIndexOf('/'); return i < 0 ? path : path.Substring(i + 1); }
-    }
-
-    public class ResourceRequest : AsyncOperation
-    {
-        internal Object m_Asset;
-        public Object asset { get { return m_Asset; } }
     }
 }

@@ -114,7 +114,6 @@ namespace UnityEngine
         {
             Input.s_Location.m_Last.m_Latitude = latitude;
             Input.s_Location.m_Last.m_Longitude = longitude;
-            Input.s_Location.m_Last.m_Timestamp = (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
         }
 
         // ------------------------------------------------------------ NGUI input

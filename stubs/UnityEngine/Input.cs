@@ -27,8 +27,7 @@ namespace UnityEngine
 
     public struct LocationInfo
     {
-        internal float m_Latitude, m_Longitude, m_Altitude, m_HorizontalAccuracy, m_VerticalAccuracy;
-        internal double m_Timestamp;
+        internal float m_Latitude, m_Longitude;
         public float latitude { get { return m_Latitude; } }
         public float longitude { get { return m_Longitude; } }
     }
@@ -46,7 +45,6 @@ namespace UnityEngine
         public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters)
         {
             m_Status = isEnabledByUser ? LocationServiceStatus.Running : LocationServiceStatus.Failed;
-            m_Last.m_Timestamp = (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
         }
         public void Stop() { m_Status = LocationServiceStatus.Stopped; }
     }

@@ -113,7 +113,6 @@ namespace UnityEngine
                 return m_Texture;
             }
         }
-        public AudioClip audioClip { get { return new AudioClip { name = m_Url }; } }
         public void Dispose() { }
 
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? "").Replace("%20", "+"); }

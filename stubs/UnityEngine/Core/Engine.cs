@@ -36,7 +36,6 @@ namespace UnityEngine
         // ---------------------------------------------------------------- tree and lifecycle
 
         internal static void AddRoot(GameObject go) { if (!s_Roots.Contains(go)) s_Roots.Add(go); }
-        internal static int RootIndex(GameObject go) { return s_Roots.IndexOf(go); }
 
         internal static void OnParentChanged(GameObject go, Transform oldParent)
         {

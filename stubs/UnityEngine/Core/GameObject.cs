@@ -5,7 +5,6 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
     public sealed class GameObject : Object
     {
@@ -54,11 +53,6 @@ namespace UnityEngine
         {
             if (m_ActiveSelf == value) return;
             m_ActiveSelf = value;
-            Engine.RefreshTree(this);
-        }
-        [Obsolete] public void SetActiveRecursively(bool state)
-        {
-            foreach (Transform t in m_Transform.AllInTree()) t.m_GameObject.m_ActiveSelf = state;
             Engine.RefreshTree(this);
         }
 
@@ -165,11 +159,6 @@ namespace UnityEngine
 
         // ---- finding ----
         public static GameObject Find(string name) { return Engine.FindActive(name); }
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.AllLiveObjects(true)) if (go.m_Tag == tag) return go;
-            return null;
-        }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             List<GameObject> list = new List<GameObject>();

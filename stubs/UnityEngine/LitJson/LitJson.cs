@@ -117,7 +117,6 @@ namespace LitJson
             }
         }
         public bool ContainsKey(string key) { EnsureObject(); return m_Object.Exists(p => p.Key == key); }
-        [Obsolete] public bool Keys_Contains(string key) { return ContainsKey(key); }
 
         public JsonData this[string prop_name]
         {

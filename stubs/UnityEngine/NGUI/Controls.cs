@@ -45,9 +45,7 @@ public class UIButtonColor : UIWidgetContainer
 {
     public enum State { Normal, Hover, Pressed, Disabled }
     public GameObject tweenTarget;
-    public Color hover = new Color(225f / 255f, 200f / 255f, 150f / 255f, 1f);
     public Color pressed = new Color(183f / 255f, 163f / 255f, 123f / 255f, 1f);
-    public float duration = 0.2f;
     protected State mState = State.Normal;
     public State state { get { return mState; } set { SetState(value, false); } }
     public virtual void SetState(State state, bool instant) { mState = state; }
@@ -56,26 +54,14 @@ public class UIButtonColor : UIWidgetContainer
 public class UIButton : UIButtonColor
 {
     public static UIButton current;
-    public string hoverSprite;
     public List<EventDelegate> onClick = new List<EventDelegate>();
     [SerializeField] bool mIsEnabled = true;
-    [SerializeField] string mNormalSprite = "";
 
     /// <summary>NGUI: whether the button can be clicked (its collider); disabling shows the disabled state.</summary>
     public virtual bool isEnabled
     {
         get { return enabled && mIsEnabled; }
         set { mIsEnabled = value; SetState(value ? State.Normal : State.Disabled, false); }
-    }
-    public string normalSprite
-    {
-        get { return mNormalSprite; }
-        set
-        {
-            mNormalSprite = value;
-            UISprite sprite = (tweenTarget != null ? tweenTarget : gameObject).GetComponent<UISprite>();
-            if (sprite != null && mState == State.Normal) sprite.spriteName = value;
-        }
     }
 
     protected virtual void OnClick()
@@ -112,7 +98,6 @@ public class UIToggle : UIWidgetContainer
             else if (group == 0 || value || optionCanBeNone || !mStarted) Set(value, true);
         }
     }
-    [Obsolete] public bool isChecked { get { return value; } set { this.value = value; } }
 
     void OnEnable() { list.Add(this); }
     void OnDisable() { list.Remove(this); }
@@ -158,10 +143,6 @@ public class UIToggle : UIWidgetContainer
 public class UIInput : MonoBehaviour
 {
     public enum InputType { Standard, AutoCorrect, Password }
-    public enum Validation { None, Integer, Float, Alphanumeric, Username, Name, Filename }
-    public enum KeyboardType { Default = 0, ASCIICapable = 1, NumbersAndPunctuation = 2, URL = 3, NumberPad = 4, PhonePad = 5, NamePhonePad = 6, EmailAddress = 7 }
-    public enum OnReturnKey { Default, Submit, NewLine }
-    public delegate char OnValidate(string text, int charIndex, char addedChar);
 
     public static UIInput current;
     public static UIInput selection;
@@ -236,13 +217,11 @@ public class UIInput : MonoBehaviour
 public class UIProgressBar : UIWidgetContainer
 {
     public enum FillDirection { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
-    public delegate void OnDragFinished();
 
     public static UIProgressBar current;
     [SerializeField] protected UIWidget mBG;
     [SerializeField] protected UIWidget mFG;
     [SerializeField] protected float mValue = 1f;
-    [SerializeField] protected FillDirection mFill = FillDirection.LeftToRight;
     public int numberOfSteps;
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
@@ -283,17 +262,14 @@ public class UIProgressBar : UIWidgetContainer
 
 public class UISlider : UIProgressBar
 {
-    [Obsolete] public float sliderValue { get { return value; } set { this.value = value; } }
 }
 
 public class UIDragDropItem : MonoBehaviour
 {
-    public enum Restriction { None, Horizontal, Vertical, PressAndHold }
     public bool interactable = true;
     [NonSerialized] protected Transform mTrans;
     [NonSerialized] protected Transform mParent;
     [NonSerialized] protected bool mDragging;
-    [NonSerialized] protected GameObject mDropTarget;
 
     protected virtual void Awake() { mTrans = transform; }
     protected virtual void Start() { mTrans = transform; }
@@ -318,6 +294,5 @@ public class UIDragDropItem : MonoBehaviour
     protected virtual void OnDragDropStart() { }
     protected virtual void OnDragDropMove(Vector2 delta) { mTrans.localPosition += (Vector3)delta; }
     protected virtual void OnDragDropRelease(GameObject surface) { }
-    protected virtual void OnDragDropEnd() { }
 }
 

@@ -188,10 +188,6 @@ public static class NGUITools
 
     public static void SetActive(GameObject go, bool state) { SetActive(go, state, true); }
     public static void SetActive(GameObject go, bool state, bool compatibilityMode) { if (go) go.SetActive(state); }
-    public static void SetLayer(GameObject go, int layer)
-    {
-        foreach (Transform t in go.transform.AllInTree()) t.gameObject.layer = layer;
-    }
     public static void MarkParentAsChanged(GameObject go) { }
     public static AudioSource PlaySound(AudioClip clip) { return null; }
     public static AudioSource PlaySound(AudioClip clip, float volume) { return null; }
@@ -203,16 +199,11 @@ public static class NGUITools
 /// <summary>NGUI's event camera: here it only keeps the statics the scripts read during an event.</summary>
 public class UICamera : MonoBehaviour
 {
-    public enum ControlScheme { Mouse, Touch, Controller }
-    public enum ClickNotification { None, Always, BasedOnDelta }
-    public enum EventType { World_3D, UI_3D, World_2D, UI_2D }
-
     public class MouseOrTouch
     {
         public Vector2 pos, delta;
         public GameObject last, current, pressed;
-        public float pressTime;
-        public bool pressStarted, dragStarted;
+        public bool pressStarted;
     }
 
     public delegate void VoidDelegate(GameObject go);
@@ -232,8 +223,6 @@ public class UICamera : MonoBehaviour
     public static int touchCount { get { return 0; } }
     public static VoidDelegate onClick;
     public static BoolDelegate onPress;
-
-    public bool useTouch = true, useKeyboard = true, useController = true, allowMultiTouch = true;
 
     /// <summary>Called by the host around a click/press/type so scripts see UICamera.currentTouch etc.</summary>
     internal static void BeginEvent(GameObject go)

@@ -5,7 +5,6 @@ using UnityEngine;
 
 public class UIPanel : UIRect
 {
-    public enum RenderQueue { Automatic, StartAt, Explicit }
     public static List<UIPanel> list = new List<UIPanel>();
     [SerializeField] float mAlpha = 1f;
     [SerializeField] int mDepth;
@@ -18,10 +17,9 @@ public class UIPanel : UIRect
 
 public class UIRoot : MonoBehaviour
 {
-    public enum Scaling { Flexible, Constrained, ConstrainedOnMobiles }
     public static List<UIRoot> list = new List<UIRoot>();
     public int manualHeight = 720;
-    public bool fitWidth, adjustByDPI, shrinkPortraitUI;
+    public bool fitWidth;
     public int activeHeight { get { return manualHeight; } }
     public static void Broadcast(string funcName) { foreach (UIRoot r in list) if (r != null) r.BroadcastMessage(funcName, SendMessageOptions.DontRequireReceiver); }
     public static void Broadcast(string funcName, object param) { foreach (UIRoot r in list) if (r != null) r.BroadcastMessage(funcName, param, SendMessageOptions.DontRequireReceiver); }
@@ -89,18 +87,12 @@ public class UIGrid : UIWidgetContainer
 public class UIScrollView : MonoBehaviour
 {
     public enum Movement { Horizontal, Vertical, Unrestricted, Custom }
-    public enum DragEffect { None, Momentum, MomentumAndSpring }
-    public enum ShowCondition { Always, OnlyIfNeeded, WhenDragging }
     public delegate void OnDragNotification();
 
     public static List<UIScrollView> list = new List<UIScrollView>();
     public Movement movement = Movement.Horizontal;
-    public UIProgressBar horizontalScrollBar;
-    public OnDragNotification onDragStarted;
     public UIPanel panel { get { return GetComponent<UIPanel>(); } }
     public bool isDragging { get { return false; } }
-    public bool canMoveHorizontally { get { return movement != Movement.Vertical; } }
-    public bool canMoveVertically { get { return movement != Movement.Horizontal; } }
     public Bounds bounds { get { return new Bounds(); } }
 
     public void Press(bool pressed) { }
@@ -108,7 +100,6 @@ public class UIScrollView : MonoBehaviour
 
 public class UITextList : MonoBehaviour
 {
-    public enum Style { Text, Chat }
     public UILabel textLabel;
     public int paragraphHistory = 100;
     [NonSerialized] readonly List<string> mParagraphs = new List<string>();

@@ -25,7 +25,6 @@ public class UIWidget : UIRect
     public virtual int width { get { return mWidth; } set { mWidth = value; } }
     public virtual int height { get { return mHeight; } set { mHeight = value; } }
     public int depth { get { return mDepth; } set { mDepth = value; } }
-    public bool isVisible { get { return enabled && gameObject.activeInHierarchy && mColor.a > 0.001f; } }
     public virtual Material material { get; set; }
     public virtual Texture mainTexture { get; set; }
 }
@@ -45,7 +44,6 @@ public class UILabel : UIWidget
     [SerializeField] int mSpacingX, mSpacingY;
 
     public string text { get { return mText; } set { mText = value ?? ""; } }
-    public Vector2 printedSize { get { return new Vector2(mText.Length * mFontSize, mFontSize); } }
     public bool Wrap(string text, out string final) { final = text; return true; }
 }
 
@@ -56,10 +54,7 @@ public class UIBasicSprite : UIWidget
     public enum Flip { Nothing, Horizontally, Vertically, Both }
 
     [SerializeField] protected Type mType = Type.Simple;
-    [SerializeField] protected FillDirection mFillDirection = FillDirection.Radial360;
     [SerializeField] protected float mFillAmount = 1f;
-    [SerializeField] protected bool mInvert;
-    [SerializeField] protected Flip mFlip = Flip.Nothing;
 
     public virtual Type type { get { return mType; } set { mType = value; } }
     public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); } }
@@ -93,8 +88,6 @@ public class UISpriteData
 {
     public string name = "Sprite";
     public int x, y, width, height;
-    public int borderLeft;
-    public int paddingLeft;
 }
 
 public class UIAtlas : MonoBehaviour
@@ -103,16 +96,6 @@ public class UIAtlas : MonoBehaviour
     [SerializeField] List<UISpriteData> mSprites = new List<UISpriteData>();
     public Material spriteMaterial { get { return material; } set { material = value; } }
     public Texture texture { get { return material != null ? material.mainTexture : null; } }
-    public UISpriteData GetSprite(string name)
-    {
-        foreach (UISpriteData s in mSprites) if (s.name == name) return s;
-        return new UISpriteData { name = name };
-    }
-}
-
-public class UIFont : MonoBehaviour
-{
-    public UIAtlas atlas;
 }
 
 /// <summary>NGUI's list type.</summary>

@@ -88,17 +88,6 @@ public class iTween : MonoBehaviour
         else t.position = Target(args, "position", t.position, false);
         Finish(target, args, "move", null);
     }
-    public static void MoveBy(GameObject target, Vector3 amount, float time) { MoveBy(target, Hash("amount", amount, "time", time)); }
-    public static void MoveBy(GameObject target, Hashtable args)
-    {
-        if (target == null || args == null) return;
-        Vector3 amount = args.Contains("amount") && args["amount"] is Vector3 a ? a : Vector3.zero;
-        amount.x = F(args, "x", amount.x); amount.y = F(args, "y", amount.y); amount.z = F(args, "z", amount.z);
-        Transform t = target.transform;
-        if (B(args, "islocal", false) || !args.Contains("space")) t.localPosition += t.localRotation * amount;
-        else t.position += amount;
-        Finish(target, args, "move", null);
-    }
 
     // ---- scale ----
     public static void ScaleTo(GameObject target, Vector3 scale, float time) { ScaleTo(target, Hash("scale", scale, "time", time)); }
