@@ -32,8 +32,6 @@ namespace UnityEngine
 
         public void Call(string methodName, params object[] args) { Debug.Log("[Android] " + m_ClassName + "." + methodName + "(" + Args(args) + ")"); }
         public T Call<T>(string methodName, params object[] args) { Call(methodName, args); return Answer<T>(methodName); }
-        public T Get<T>(string fieldName) { Debug.Log("[Android] get " + m_ClassName + "." + fieldName); return Answer<T>(fieldName); }
-        public void Set<T>(string fieldName, T val) { Debug.Log("[Android] set " + m_ClassName + "." + fieldName + " = " + val); }
         public T GetStatic<T>(string fieldName) { Debug.Log("[Android] get static " + m_ClassName + "." + fieldName); return Answer<T>(fieldName); }
         public void Dispose() { }
     }

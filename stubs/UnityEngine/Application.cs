@@ -24,10 +24,7 @@ namespace UnityEngine
         internal static int s_TargetFrameRate = -1;
 
         public static RuntimePlatform platform { get { return s_Platform; } }
-        public static bool isPlaying { get { return true; } }
         public static int targetFrameRate { get { return s_TargetFrameRate; } set { s_TargetFrameRate = value; } }
-        public static string version { get { return "3.1.5"; } }
-        public static string identifier { get { return "com.britenor.huapai"; } }
 
         public static string persistentDataPath
         {
@@ -95,8 +92,6 @@ namespace UnityEngine
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { Write("[Exception] ", exception.GetType().Name + ": " + exception.Message, LogType.Exception, exception.StackTrace); if (exception.StackTrace != null) lock (s_Lock) Console.Out.WriteLine(exception.StackTrace); }
         public static void LogException(Exception exception, Object context) { LogException(exception); }
-        public static void Assert(bool condition) { if (!condition) Write("[Assert] ", "Assertion failed", LogType.Assert, null); }
-        public static void Assert(bool condition, object message) { if (!condition) Write("[Assert] ", Text(message), LogType.Assert, null); }
     }
 
     public class UnityException : Exception

@@ -134,8 +134,7 @@ namespace UnityEngine
         public static void Click(GameObject go)
         {
             UICamera.BeginEvent(go);
-            try { go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); }
-            finally { UICamera.EndEvent(); }
+            go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
         }
 
         /// <summary>Sets the UIInput on the object or the first one below it (onChange fires).</summary>
@@ -145,8 +144,7 @@ namespace UnityEngine
             UIInput input = go == null ? null : go.GetComponent<UIInput>() ?? go.GetComponentInChildren<UIInput>(true);
             if (input == null) { Console.Out.WriteLine("[Error] type: no active object with a UIInput " + name); return false; }
             UICamera.BeginEvent(input.gameObject);
-            try { input.value = text; }
-            finally { UICamera.EndEvent(); }
+            input.value = text;
             return true;
         }
 
@@ -179,8 +177,7 @@ namespace UnityEngine
             Input.mousePosition = go.transform.position;
             Input.QueueTouch(TouchPhase.Began);
             UICamera.BeginEvent(go);
-            try { go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver); }
-            finally { UICamera.EndEvent(); }
+            go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
             return true;
         }
 
@@ -197,22 +194,16 @@ namespace UnityEngine
             Input.mousePosition = target.transform.position;
             Input.QueueTouch(TouchPhase.Ended);
             UICamera.BeginEvent(go);
-            try
+            if (target != go)
             {
-                if (target != go)
-                {
-                    UICamera.isDragging = true;
-                    go.SendMessage("OnDragStart", SendMessageOptions.DontRequireReceiver);
-                    Vector3 d = target.transform.position - go.transform.position;
-                    go.SendMessage("OnDrag", new Vector2(d.x, d.y), SendMessageOptions.DontRequireReceiver);
-                    UICamera.hoveredObject = target;
-                    go.SendMessage("OnDragEnd", SendMessageOptions.DontRequireReceiver);
-                    target.SendMessage("OnDrop", go, SendMessageOptions.DontRequireReceiver);
-                    UICamera.isDragging = false;
-                }
-                go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+                go.SendMessage("OnDragStart", SendMessageOptions.DontRequireReceiver);
+                Vector3 d = target.transform.position - go.transform.position;
+                go.SendMessage("OnDrag", new Vector2(d.x, d.y), SendMessageOptions.DontRequireReceiver);
+                UICamera.hoveredObject = target;
+                go.SendMessage("OnDragEnd", SendMessageOptions.DontRequireReceiver);
+                target.SendMessage("OnDrop", go, SendMessageOptions.DontRequireReceiver);
             }
-            finally { UICamera.isDragging = false; UICamera.EndEvent(); }
+            go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
             return true;
         }
 

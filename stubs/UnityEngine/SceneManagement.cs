@@ -9,8 +9,6 @@ namespace UnityEngine.SceneManagement
     {
         internal string m_Name;
         internal int m_Index;
-        public string name { get { return m_Name; } }
-        public bool IsValid() { return !string.IsNullOrEmpty(m_Name); }
     }
 
     public static class SceneManager
@@ -21,8 +19,5 @@ namespace UnityEngine.SceneManagement
             sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single);
         }
         public static Scene GetActiveScene() { return new Scene { m_Name = Engine.s_LoadedLevelName, m_Index = Engine.s_LoadedLevelIndex }; }
-        public static void LoadScene(string sceneName) { Engine.RequestSceneLoad(sceneName); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { Engine.RequestSceneLoad(sceneName); }
-        public static void LoadScene(int sceneBuildIndex) { Engine.RequestSceneLoad(Host.SceneName(sceneBuildIndex)); }
     }
 }

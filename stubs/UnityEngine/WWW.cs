@@ -86,7 +86,6 @@ namespace UnityEngine
             finally { m_Done = true; }
         }
 
-        public string url { get { return m_Url; } }
         public bool isDone { get { return m_Done; } }
         public float progress { get { return m_Done ? 1f : 0f; } }
         public string error { get { return m_Done ? m_Error : null; } }

@@ -152,10 +152,6 @@ namespace UnityEngine
         public void BroadcastMessage(string methodName, object parameter) { Messages.Broadcast(this, methodName, true, parameter, SendMessageOptions.RequireReceiver); }
         public void BroadcastMessage(string methodName, SendMessageOptions options) { Messages.Broadcast(this, methodName, false, null, options); }
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { Messages.Broadcast(this, methodName, true, parameter, options); }
-        public void SendMessageUpwards(string methodName) { Messages.Upwards(this, methodName, false, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, object value) { Messages.Upwards(this, methodName, true, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) { Messages.Upwards(this, methodName, false, null, options); }
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { Messages.Upwards(this, methodName, true, value, options); }
 
         // ---- finding ----
         public static GameObject Find(string name) { return Engine.FindActive(name); }

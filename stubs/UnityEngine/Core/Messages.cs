@@ -103,14 +103,5 @@ namespace UnityEngine
             if (!any && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("BroadcastMessage " + name + " has no receiver!");
         }
-
-        internal static void Upwards(GameObject go, string name, bool hasArg, object arg, SendMessageOptions options)
-        {
-            bool any = false;
-            for (Transform t = go.transform; t != null; t = t.m_Parent)
-                any |= SendToObject(t.gameObject, name, hasArg, arg);
-            if (!any && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessageUpwards " + name + " has no receiver!");
-        }
     }
 }

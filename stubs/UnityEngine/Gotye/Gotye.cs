@@ -147,14 +147,10 @@ namespace gotye
 
     public class GotyeNotify
     {
-        public GotyeChatTarget Sender;
-        public GotyeChatTarget Receiver;
     }
 
     public class GotyeMedia
     {
-        public string Url;
-        public string Path;
     }
 
     internal static class GotyeLog

@@ -79,8 +79,6 @@ namespace LitJson
             return (string)data.m_Value;
         }
 
-        public bool IsArray { get { return m_Type == JsonType.Array; } }
-
         void EnsureObject()
         {
             if (m_Type == JsonType.Object) return;
@@ -95,28 +93,6 @@ namespace LitJson
             m_Type = JsonType.Array;
             m_Array = new List<JsonData>();
         }
-
-        public int Count
-        {
-            get
-            {
-                if (m_Type == JsonType.Array) return m_Array.Count;
-                if (m_Type == JsonType.Object) return m_Object.Count;
-                throw new InvalidOperationException("Instance of JsonData is not a collection");
-            }
-        }
-
-        public ICollection<string> Keys
-        {
-            get
-            {
-                EnsureObject();
-                List<string> keys = new List<string>();
-                foreach (KeyValuePair<string, JsonData> p in m_Object) keys.Add(p.Key);
-                return keys;
-            }
-        }
-        public bool ContainsKey(string key) { EnsureObject(); return m_Object.Exists(p => p.Key == key); }
 
         public JsonData this[string prop_name]
         {
@@ -149,18 +125,6 @@ namespace LitJson
                 EnsureArray();
                 m_Array[index] = value;
             }
-        }
-
-        public int Add(object value)
-        {
-            EnsureArray();
-            m_Array.Add(value as JsonData ?? new JsonData(value));
-            return m_Array.Count - 1;
-        }
-        public void Clear()
-        {
-            if (m_Type == JsonType.Object) m_Object.Clear();
-            else if (m_Type == JsonType.Array) m_Array.Clear();
         }
 
         /// <summary>As LitJson: enumerating an array gives its items; an object gives its values.</summary>
@@ -222,8 +186,6 @@ namespace LitJson
             }
         }
 
-        public string ToJson() { return ToToken().ToString(Formatting.None); }
-
         /// <summary>As LitJson: a scalar gives its value as text; an object or array gives JSON.</summary>
         public override string ToString()
         {
@@ -272,12 +234,6 @@ namespace LitJson
         {
             try { return JsonConvert.DeserializeObject(json, type, Settings); }
             catch (Newtonsoft.Json.JsonException e) { throw new JsonException(e.Message, e); }
-        }
-
-        public static string ToJson(object obj)
-        {
-            if (obj is JsonData d) return d.ToJson();
-            return JsonConvert.SerializeObject(obj, Formatting.None, Settings);
         }
     }
 

@@ -14,7 +14,6 @@ public class UIEventListener : MonoBehaviour
     public delegate void ObjectDelegate(GameObject go, GameObject obj);
     public delegate void KeyCodeDelegate(GameObject go, KeyCode key);
 
-    public object parameter;
     public VoidDelegate onSubmit, onClick, onDoubleClick;
     public BoolDelegate onHover, onPress, onSelect;
     public FloatDelegate onScroll;
@@ -44,10 +43,7 @@ public class UIEventListener : MonoBehaviour
 public class UIButtonColor : UIWidgetContainer
 {
     public enum State { Normal, Hover, Pressed, Disabled }
-    public GameObject tweenTarget;
-    public Color pressed = new Color(183f / 255f, 163f / 255f, 123f / 255f, 1f);
     protected State mState = State.Normal;
-    public State state { get { return mState; } set { SetState(value, false); } }
     public virtual void SetState(State state, bool instant) { mState = state; }
 }
 
@@ -151,7 +147,6 @@ public class UIInput : MonoBehaviour
     public InputType inputType = InputType.Standard;
     public int characterLimit;
     public string savedAs;
-    public List<EventDelegate> onSubmit = new List<EventDelegate>();
     public List<EventDelegate> onChange = new List<EventDelegate>();
     [SerializeField] protected string mValue = "";
     [SerializeField] protected string mDefaultText = "";
@@ -170,7 +165,6 @@ public class UIInput : MonoBehaviour
         }
     }
     [Obsolete] public string text { get { return value; } set { this.value = value; } }
-    public void SaveValue() { if (!string.IsNullOrEmpty(savedAs)) PlayerPrefs.SetString(savedAs, mValue); }
     public void LoadValue() { if (!string.IsNullOrEmpty(savedAs) && PlayerPrefs.HasKey(savedAs)) value = PlayerPrefs.GetString(savedAs); }
 
     /// <summary>The label wired in the view; when the view does not name one, the first UILabel below (as the NGUI prefabs are made).</summary>
@@ -202,22 +196,10 @@ public class UIInput : MonoBehaviour
         try { EventDelegate.Execute(onChange); }
         finally { current = null; }
     }
-
-    /// <summary>As pressing Return: onSubmit fires with UIInput.current set.</summary>
-    public void Submit()
-    {
-        if (current != null) return;
-        current = this;
-        try { EventDelegate.Execute(onSubmit); }
-        finally { current = null; }
-        SaveValue();
-    }
 }
 
 public class UIProgressBar : UIWidgetContainer
 {
-    public enum FillDirection { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
-
     public static UIProgressBar current;
     [SerializeField] protected UIWidget mBG;
     [SerializeField] protected UIWidget mFG;

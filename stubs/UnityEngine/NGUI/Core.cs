@@ -18,10 +18,7 @@ public class EventDelegate
     public EventDelegate(Callback call) { Set(call); }
     public EventDelegate(MonoBehaviour target, string methodName) { Set(target, methodName); }
 
-    public MonoBehaviour target { get { return mTarget; } set { mTarget = value; mCachedCallback = null; } }
-    public string methodName { get { return mMethodName; } set { mMethodName = value; mCachedCallback = null; } }
     public bool isValid { get { return mCachedCallback != null || (mTarget != null && !string.IsNullOrEmpty(mMethodName)); } }
-    public bool isEnabled { get { return isValid && (mTarget == null || mTarget.enabled); } }
 
     void Set(Callback call)
     {
@@ -44,8 +41,6 @@ public class EventDelegate
         }
         return false;
     }
-
-    public void Clear() { mTarget = null; mMethodName = null; mCachedCallback = null; }
 
     public override bool Equals(object obj)
     {
@@ -109,26 +104,10 @@ public class EventDelegate
         ev.oneShot = oneShot;
         list.Add(ev);
     }
-    public static bool Remove(List<EventDelegate> list, Callback callback)
-    {
-        if (list == null) return false;
-        for (int i = 0; i < list.Count; i++)
-            if (list[i] != null && list[i].Equals(callback)) { list.RemoveAt(i); return true; }
-        return false;
-    }
-    public static bool Remove(List<EventDelegate> list, EventDelegate ev)
-    {
-        if (list == null) return false;
-        for (int i = 0; i < list.Count; i++)
-            if (list[i] != null && list[i].Equals(ev)) { list.RemoveAt(i); return true; }
-        return false;
-    }
 }
 
 public static class NGUITools
 {
-    public static Vector2 screenSize { get { return new Vector2(Screen.width, Screen.height); } }
-
     public static GameObject AddChild(GameObject parent) { return AddChild(parent, true); }
     public static GameObject AddChild(GameObject parent, bool undo)
     {
@@ -184,66 +163,26 @@ public static class NGUITools
         }
         else UnityEngine.Object.Destroy(obj);
     }
-    public static void DestroyImmediate(UnityEngine.Object obj) { if (obj) UnityEngine.Object.DestroyImmediate(obj); }
 
-    public static void SetActive(GameObject go, bool state) { SetActive(go, state, true); }
-    public static void SetActive(GameObject go, bool state, bool compatibilityMode) { if (go) go.SetActive(state); }
     public static void MarkParentAsChanged(GameObject go) { }
-    public static AudioSource PlaySound(AudioClip clip) { return null; }
-    public static AudioSource PlaySound(AudioClip clip, float volume) { return null; }
-    public static AudioSource PlaySound(AudioClip clip, float volume, float pitch) { return null; }
-    public static void Broadcast(string funcName) { foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>()) go.SendMessage(funcName, SendMessageOptions.DontRequireReceiver); }
-    public static void Broadcast(string funcName, object param) { foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>()) go.SendMessage(funcName, param, SendMessageOptions.DontRequireReceiver); }
 }
 
 /// <summary>NGUI's event camera: here it only keeps the statics the scripts read during an event.</summary>
 public class UICamera : MonoBehaviour
 {
-    public class MouseOrTouch
-    {
-        public Vector2 pos, delta;
-        public GameObject last, current, pressed;
-        public bool pressStarted;
-    }
-
-    public delegate void VoidDelegate(GameObject go);
-    public delegate void BoolDelegate(GameObject go, bool state);
-
     public static Camera currentCamera;
-    public static MouseOrTouch currentTouch;
-    public static int currentTouchID = -100;
-    public static Vector2 lastTouchPosition = Vector2.zero;
     public static GameObject hoveredObject;
-    public static GameObject selectedObject;
-    public static GameObject fallThrough;
-    public static GameObject genericEventHandler;
-    public static bool inputHasFocus;
-    public static bool isDragging;
-    public static UICamera current;
-    public static int touchCount { get { return 0; } }
-    public static VoidDelegate onClick;
-    public static BoolDelegate onPress;
 
-    /// <summary>Called by the host around a click/press/type so scripts see UICamera.currentTouch etc.</summary>
+    /// <summary>Called by the host before a click/press/type so scripts see UICamera.hoveredObject and currentCamera.</summary>
     internal static void BeginEvent(GameObject go)
     {
-        currentTouchID = -1;
-        currentTouch = new MouseOrTouch { current = go, pressed = go, last = go, pos = lastTouchPosition };
         hoveredObject = go;
-        selectedObject = go;
         if (currentCamera == null) currentCamera = Camera.main;
-    }
-    internal static void EndEvent()
-    {
-        currentTouch = null;
-        currentTouchID = -100;
     }
 
     internal static void ResetState()
     {
-        currentCamera = null; currentTouch = null; currentTouchID = -100; hoveredObject = null; selectedObject = null;
-        fallThrough = null; genericEventHandler = null; current = null; inputHasFocus = false; isDragging = false;
-        onClick = null; onPress = null;
+        currentCamera = null; hoveredObject = null;
     }
 }
 

@@ -5,13 +5,9 @@ using UnityEngine;
 
 public class UIPanel : UIRect
 {
-    public static List<UIPanel> list = new List<UIPanel>();
     [SerializeField] float mAlpha = 1f;
     [SerializeField] int mDepth;
-    [SerializeField] Vector2 mClipOffset = Vector2.zero;
-    [SerializeField] Vector4 mClipRange = new Vector4(0f, 0f, 300f, 200f);
     public override float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
-    public int depth { get { return mDepth; } set { mDepth = value; } }
     public static UIPanel Find(Transform trans) { return trans == null ? null : trans.GetComponentInParent<UIPanel>(); }
 }
 
@@ -19,10 +15,7 @@ public class UIRoot : MonoBehaviour
 {
     public static List<UIRoot> list = new List<UIRoot>();
     public int manualHeight = 720;
-    public bool fitWidth;
     public int activeHeight { get { return manualHeight; } }
-    public static void Broadcast(string funcName) { foreach (UIRoot r in list) if (r != null) r.BroadcastMessage(funcName, SendMessageOptions.DontRequireReceiver); }
-    public static void Broadcast(string funcName, object param) { foreach (UIRoot r in list) if (r != null) r.BroadcastMessage(funcName, param, SendMessageOptions.DontRequireReceiver); }
     void OnEnable() { list.Add(this); }
     void OnDisable() { list.Remove(this); }
 }
@@ -35,7 +28,6 @@ public class UIGrid : UIWidgetContainer
 
     public Arrangement arrangement = Arrangement.Horizontal;
     public Sorting sorting = Sorting.None;
-    public UIWidget.Pivot pivot = UIWidget.Pivot.TopLeft;
     public int maxPerLine;
     public float cellWidth = 200f;
     public float cellHeight = 200f;
@@ -58,9 +50,6 @@ public class UIGrid : UIWidgetContainer
         else if (sorting == Sorting.Custom && onCustomSort != null) list.Sort(onCustomSort);
         return list;
     }
-    public Transform GetChild(int index) { List<Transform> l = GetChildList(); return index < l.Count ? l[index] : null; }
-    public void AddChild(Transform trans) { AddChild(trans, true); }
-    public void AddChild(Transform trans, bool sort) { if (trans != null) { trans.parent = transform; Reposition(); } }
 
     protected virtual void Start() { Reposition(); }
     protected virtual void Update() { if (mReposition) Reposition(); }
@@ -84,27 +73,12 @@ public class UIGrid : UIWidgetContainer
     }
 }
 
-public class UIScrollView : MonoBehaviour
-{
-    public enum Movement { Horizontal, Vertical, Unrestricted, Custom }
-    public delegate void OnDragNotification();
-
-    public static List<UIScrollView> list = new List<UIScrollView>();
-    public Movement movement = Movement.Horizontal;
-    public UIPanel panel { get { return GetComponent<UIPanel>(); } }
-    public bool isDragging { get { return false; } }
-    public Bounds bounds { get { return new Bounds(); } }
-
-    public void Press(bool pressed) { }
-}
-
 public class UITextList : MonoBehaviour
 {
     public UILabel textLabel;
     public int paragraphHistory = 100;
     [NonSerialized] readonly List<string> mParagraphs = new List<string>();
 
-    public bool isValid { get { return textLabel != null; } }
     public int paragraphCount { get { return mParagraphs.Count; } }
     public IList<string> paragraphs { get { return mParagraphs; } }
 

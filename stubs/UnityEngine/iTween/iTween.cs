@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-    public string id, type, method;
+    public string id, type;
     public float time, delay;
     public bool isRunning;
 
@@ -140,6 +140,4 @@ public class iTween : MonoBehaviour
         t.isRunning = false;
         Destroy(t);
     }
-    public static int Count() { return FindObjectsOfType<iTween>().Length; }
-    public static int Count(GameObject target) { return target == null ? 0 : target.GetComponents<iTween>().Length; }
 }
