@@ -8,15 +8,11 @@ using System.Text;
 namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, ETC_RGB4 = 34 }
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     public class Texture2D : Texture
@@ -59,7 +55,6 @@ namespace UnityEngine
             return false;
         }
         public bool LoadImage(byte[] data, bool markNonReadable) { return LoadImage(data); }
-        public void LoadRawTextureData(byte[] data) { m_Data = data; }
 
         /// <summary>The PNG bytes the texture was loaded from, or a blank PNG of its size.</summary>
         public byte[] EncodeToPNG()
@@ -69,14 +64,9 @@ namespace UnityEngine
         }
         public byte[] EncodeToJPG() { return EncodeToPNG(); }
         public byte[] EncodeToJPG(int quality) { return EncodeToPNG(); }
-        public void SetPixel(int x, int y, Color color) { }
-        public Color GetPixel(int x, int y) { return Color.clear; }
-        public Color[] GetPixels() { return new Color[width * height]; }
-        public void SetPixels(Color[] colors) { }
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
-        public bool Resize(int w, int h) { width = w; height = h; return true; }
 
         internal static byte[] BlankPng(int w, int h)
         {
@@ -110,12 +100,8 @@ namespace UnityEngine
         }
     }
 
-    public class RenderTexture : Texture { public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; } }
     public class Sprite : Object
     {
-        public Texture2D texture { get; internal set; }
-        public Rect rect { get; internal set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect }; }
     }
     public class Shader : Object { public static Shader Find(string name) { return new Shader { name = name }; } }
     public class Material : Object
@@ -126,13 +112,7 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public Texture mainTexture { get; set; }
         public Color color { get; set; } = Color.white;
-        public void SetColor(string name, Color value) { color = value; }
-        public void SetTexture(string name, Texture value) { mainTexture = value; }
-        public void SetFloat(string name, float value) { }
     }
-    public class Font : Object { }
-    public class Mesh : Object { }
-    public class AnimationClip : Object { public float length { get; set; } }
 
     public class TextAsset : Object
     {
@@ -140,22 +120,11 @@ namespace UnityEngine
         public TextAsset() { }
         public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
-        public byte[] bytes { get { return m_Bytes; } }
         public override string ToString() { return text; }
     }
 
     public class AudioClip : Object
     {
-        public float length { get; internal set; }
-        public int samples { get; internal set; }
-        public int channels { get; internal set; } = 1;
-        public int frequency { get; internal set; } = 44100;
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-        {
-            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
-        }
-        public bool GetData(float[] data, int offsetSamples) { return true; }
-        public bool SetData(float[] data, int offsetSamples) { return true; }
     }
 
     /// <summary>No sound device: the source keeps its state only.</summary>
@@ -163,94 +132,31 @@ namespace UnityEngine
     {
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
-        public float time { get; set; }
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = clip != null; if (clip != null) Debug.Log("[audio] play " + clip.name); }
         public void Play(ulong delay) { Play(); }
-        public void PlayDelayed(float delay) { Play(); }
-        public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
-        public void UnPause() { isPlaying = clip != null; }
         public void PlayOneShot(AudioClip clip) { if (clip != null) Debug.Log("[audio] play " + clip.name); }
         public void PlayOneShot(AudioClip clip, float volumeScale) { PlayOneShot(clip); }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
     }
 
     public class AudioListener : Behaviour
     {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
-
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public class Camera : Behaviour
     {
         public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
-        public static Camera current { get { return main; } }
-        public float orthographicSize { get; set; } = 1f;
-        public bool orthographic { get; set; } = true;
-        public float fieldOfView { get; set; } = 60f;
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; }
-        public CameraClearFlags clearFlags { get; set; }
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
         public Vector3 ScreenToWorldPoint(Vector3 p) { return p; }
         public Vector3 WorldToScreenPoint(Vector3 p) { return p; }
-        public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
-        public Vector3 ViewportToWorldPoint(Vector3 p) { return p; }
-        public Vector3 WorldToViewportPoint(Vector3 p) { return p; }
-        public Ray ScreenPointToRay(Vector3 p) { return new Ray(p, Vector3.forward); }
-    }
-
-    public struct Ray
-    {
-        public Vector3 origin, direction;
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
     }
 
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
     }
     public class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; } = Vector3.one;
-    }
-    public class Renderer : Component
-    {
-        public bool enabled { get; set; } = true;
-        public Material material { get; set; }
-        public Material sharedMaterial { get { return material; } set { material = value; } }
-        public int sortingOrder { get; set; }
-    }
-    public class Rigidbody : Component { public bool isKinematic { get; set; } }
-    public class Animation : Behaviour
-    {
-        public bool Play() { return true; }
-        public bool Play(string animation) { return true; }
-        public void Stop() { }
-        public bool isPlaying { get { return false; } }
-    }
-    public class Animator : Behaviour
-    {
-        public void Play(string stateName) { }
-        public void SetTrigger(string name) { }
-        public void SetBool(string name, bool value) { }
-        public void SetInteger(string name, int value) { }
-        public void SetFloat(string name, float value) { }
-        public float speed { get; set; } = 1f;
     }
 
     public static class Resources
@@ -260,14 +166,7 @@ namespace UnityEngine
         public static Object Load(string path) { return Load(path, typeof(Object), false); }
         public static Object Load(string path, Type systemTypeInstance) { return Load(path, systemTypeInstance, false); }
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T), true) as T; }
-        public static Object[] LoadAll(string path) { return new Object[0]; }
-        public static Object[] LoadAll(string path, Type type) { return (Object[])Array.CreateInstance(type, 0); }
-        public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { m_IsDone = true }; }
-        public static void UnloadAsset(Object assetToUnload) { }
-        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-        public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest { m_Asset = Load(path, type), m_IsDone = true }; }
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return new ResourceRequest { m_Asset = Load<T>(path), m_IsDone = true }; }
 
         internal static void Clear()
         {
@@ -355,11 +254,5 @@ namespace UnityEngine
         }
 
         static string LastPart(string path) { int i = path.LastIndexOf('/'); return i < 0 ? path : path.Substring(i + 1); }
-    }
-
-    public class ResourceRequest : AsyncOperation
-    {
-        internal Object m_Asset;
-        public Object asset { get { return m_Asset; } }
     }
 }

@@ -19,7 +19,6 @@ namespace UnityEngine
         /// <summary>Build order of the scenes (for Application.LoadLevel(int) and OnLevelWasLoaded(index)).</summary>
         public static List<string> SceneNames { get; } = new List<string> { "Login", "Loading", "Main", "Game", "BackGame" };
 
-        public static RuntimePlatform Platform { get { return Application.s_Platform; } set { Application.s_Platform = value; } }
         public static bool IsQuit { get { return Engine.s_IsQuit; } }
         /// <summary>Raised after each scene load (the start included), with the scene name.</summary>
         public static event Action<string> SceneLoaded;
@@ -115,7 +114,6 @@ namespace UnityEngine
         {
             Input.s_Location.m_Last.m_Latitude = latitude;
             Input.s_Location.m_Last.m_Longitude = longitude;
-            Input.s_Location.m_Last.m_Timestamp = (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
         }
 
         // ------------------------------------------------------------ NGUI input
@@ -136,8 +134,7 @@ namespace UnityEngine
         public static void Click(GameObject go)
         {
             UICamera.BeginEvent(go);
-            try { go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); }
-            finally { UICamera.EndEvent(); }
+            go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
         }
 
         /// <summary>Sets the UIInput on the object or the first one below it (onChange fires).</summary>
@@ -147,8 +144,7 @@ namespace UnityEngine
             UIInput input = go == null ? null : go.GetComponent<UIInput>() ?? go.GetComponentInChildren<UIInput>(true);
             if (input == null) { Console.Out.WriteLine("[Error] type: no active object with a UIInput " + name); return false; }
             UICamera.BeginEvent(input.gameObject);
-            try { input.value = text; }
-            finally { UICamera.EndEvent(); }
+            input.value = text;
             return true;
         }
 
@@ -181,8 +177,7 @@ namespace UnityEngine
             Input.mousePosition = go.transform.position;
             Input.QueueTouch(TouchPhase.Began);
             UICamera.BeginEvent(go);
-            try { go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver); }
-            finally { UICamera.EndEvent(); }
+            go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
             return true;
         }
 
@@ -199,22 +194,16 @@ namespace UnityEngine
             Input.mousePosition = target.transform.position;
             Input.QueueTouch(TouchPhase.Ended);
             UICamera.BeginEvent(go);
-            try
+            if (target != go)
             {
-                if (target != go)
-                {
-                    UICamera.isDragging = true;
-                    go.SendMessage("OnDragStart", SendMessageOptions.DontRequireReceiver);
-                    Vector3 d = target.transform.position - go.transform.position;
-                    go.SendMessage("OnDrag", new Vector2(d.x, d.y), SendMessageOptions.DontRequireReceiver);
-                    UICamera.hoveredObject = target;
-                    go.SendMessage("OnDragEnd", SendMessageOptions.DontRequireReceiver);
-                    target.SendMessage("OnDrop", go, SendMessageOptions.DontRequireReceiver);
-                    UICamera.isDragging = false;
-                }
-                go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+                go.SendMessage("OnDragStart", SendMessageOptions.DontRequireReceiver);
+                Vector3 d = target.transform.position - go.transform.position;
+                go.SendMessage("OnDrag", new Vector2(d.x, d.y), SendMessageOptions.DontRequireReceiver);
+                UICamera.hoveredObject = target;
+                go.SendMessage("OnDragEnd", SendMessageOptions.DontRequireReceiver);
+                target.SendMessage("OnDrop", go, SendMessageOptions.DontRequireReceiver);
             }
-            finally { UICamera.isDragging = false; UICamera.EndEvent(); }
+            go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
             return true;
         }
 

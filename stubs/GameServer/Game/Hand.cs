@@ -63,7 +63,6 @@ namespace GameServer
         /// <summary>五精: the jing are 乙 三 五 七 九, else 三 五 七 (the 主精 is the one the winner holds most of).</summary>
         public bool FiveJing;
         public int Banker;
-        public DateTime Started = DateTime.Now;
         public List<byte> Wall = new List<byte>();
         public HandSeat[] Seats;
         public HandPhase Phase;
