@@ -133,6 +133,7 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
+        public bool mute { get; set; }
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = clip != null; if (clip != null) Debug.Log("[audio] play " + clip.name); }
         public void Play(ulong delay) { Play(); }

@@ -42,7 +42,7 @@ public class SettingsTests
     /// The music (0) or the sound (1): AppManager adds their sources in that order.
     static AudioSource Source(int index)
     {
-        return SoundManager.Instance.GetComponents<AudioSource>()[index];
+        return SoundManager.Instance.gameObject.GetComponents<AudioSource>()[index];
     }
 
     [Fact]
