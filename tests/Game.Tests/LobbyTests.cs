@@ -95,11 +95,6 @@ public class LobbyTests
         }
     }
 
-    static string Sprite(string name)
-    {
-        return GameObject.Find(name).GetComponent<UISprite>().spriteName;
-    }
-
     /// The sex buttons of the user panel, each way and for two accounts: the server's answer ends the loading, sets
     /// the user's gender, ticks the button and shows that sex's default head; a refused change shows the server's text.
     [Theory]
@@ -109,9 +104,6 @@ public class LobbyTests
     {
         using (Boot boot = new Boot())
         {
-            // the user panels earlier tests left open went without OnDestroy (the boot's reset runs none): so their handlers
-            typeof(EventDispatcher).GetField("ModifyIndividualResultCallbackEvent",
-                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             LogIn(boot, user);
             Do("click HeadImg");
             Assert.True(Boot.Until(() => GameObject.Find("UserPanel(Clone)") != null));
@@ -122,8 +114,8 @@ public class LobbyTests
                 Assert.True(Boot.Until(() => GameObject.Find("Mask(Clone)") == null, 5));
                 Assert.Equal(to, DataManager.Instance.UserData.gender);
                 Assert.Equal((byte)to, AccountOf(user).Gender);
-                Assert.Equal("Userinfo_Checked", Sprite(to == GameGender.FEMALE ? "btn_SexWomen" : "btn_SexMen"));
-                Assert.Equal("Userinfo_Uncheck", Sprite(to == GameGender.FEMALE ? "btn_SexMen" : "btn_SexWomen"));
+                Assert.Equal("Userinfo_Checked", SettingsTests.Sprite(to == GameGender.FEMALE ? "btn_SexWomen" : "btn_SexMen"));
+                Assert.Equal("Userinfo_Uncheck", SettingsTests.Sprite(to == GameGender.FEMALE ? "btn_SexMen" : "btn_SexWomen"));
                 Texture head = GameObject.Find("btn_HeadImge").GetComponent<UITexture>().mainTexture;
                 Assert.Equal((to == GameGender.FEMALE ? "WT0" : "MT0") + DataManager.Instance.UserData.faceID, head.name);
             }

@@ -10,7 +10,7 @@ public class SettingsTests
         return GameObject.Find(control + "/Slider").GetComponent<UISlider>();
     }
 
-    static string Sprite(string name)
+    internal static string Sprite(string name)
     {
         return GameObject.Find(name).GetComponent<UISprite>().spriteName;
     }

@@ -486,6 +486,12 @@ namespace UnityEngine
 
         internal static void Reset()
         {
+            // the old run quits: what has awoken gets its OnDestroy, as Unity's quitting player gives it
+            foreach (GameObject root in s_Roots.ToArray())
+                foreach (Transform t in root.transform.AllInTree())
+                    foreach (Component c in t.m_GameObject.m_Components.ToArray())
+                        if (c is MonoBehaviour mb && mb.m_Awoken && !mb.m_Destroyed)
+                            Messages.Call(mb, "OnDestroy", false, null);
             foreach (GameObject root in s_Roots.ToArray())
                 foreach (Transform t in root.transform.AllInTree())
                 {
