@@ -110,7 +110,7 @@ public class ResultTests
                 {
                     HandSeat w = room.Hand[me];
                     Assert.Empty(w.Weaves);
-                    item = HandReader.Read(w.Cards, w.Weaves, w.SiCang, w.WuCang, w.LzReplace);
+                    item = HandReader.Read(w.Cards, w.Weaves, w.SiCang, w.WuCang, w.LzReplace, room.Hand.FiveJing);
                     held = w.Cards.ToList();
                 }
                 Transform grid = GameObject.Find(Seat(me, "Cards")).transform;

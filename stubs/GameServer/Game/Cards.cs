@@ -135,7 +135,7 @@ namespace GameServer
     {
         public const int MinHuPoints = 17;
 
-        public static HuItem Read(IReadOnlyList<byte> hand, IReadOnlyList<Weave> weaves, IEnumerable<byte> siCang, IEnumerable<byte> wuCang, byte[] lzReplace, bool fiveJing = false)
+        public static HuItem Read(IReadOnlyList<byte> hand, IReadOnlyList<Weave> weaves, IEnumerable<byte> siCang, IEnumerable<byte> wuCang, byte[] lzReplace, bool fiveJing)
         {
             var item = new HuItem();
             for (int i = 0; i < 8; i++) item.CenterCard[i] = 0xFF;
