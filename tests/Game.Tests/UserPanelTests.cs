@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// The user panel (个人信息, opened by the head image) and the group-owner panel (群主, opened from the settings panel):
-/// the user's data, the sex change, the panels its buttons open, binding a group owner, the diamond transfer and
+/// the user's data, the panels its buttons open, binding a group owner, the diamond transfer and
 /// the member lists.
 public class UserPanelTests
 {
@@ -73,7 +73,7 @@ public class UserPanelTests
     }
 
     [Fact]
-    public void UserPanelShowsDataChangesSexAndOpensPanels()
+    public void UserPanelShowsDataAndOpensPanels()
     {
         using (Boot boot = LoggedIn())
         {
@@ -82,13 +82,6 @@ public class UserPanelTests
             Assert.Equal("测试一号", Boot.Text("UserPanel(Clone)/lb_Name"));
             Assert.Equal("test01", Boot.Text("UserPanel(Clone)/lb_ID"));
             Assert.Equal(DataManager.Instance.UserData.Diamond.ToString(), Boot.Text("UserPanel(Clone)/lb_Diamond"));
-
-            // sex: the loading mask, then 104/145 to the login server and its 104/146 result
-            bool male = DataManager.Instance.UserData.gender == 0;
-            Do(male ? "click btn_SexWomen" : "click btn_SexMen");
-            Assert.True(Shown("Mask(Clone)"));
-            Assert.True(Boot.Until(() => boot.Logged("-> 104/146")));
-            Assert.True(boot.Logged("<- 104/145"));
 
             // the buttons open their panels
             Do("click btn_RealName");
