@@ -61,7 +61,6 @@ namespace GameServer
         public static byte Value(int index) => index == LaiziIndex ? Laizi : index < 10 ? (byte)(index + 1) : (byte)(0x20 | (index - 9));
 
         public static bool IsHua(byte value) => value != 0 && (value & 0xF0) == 0x10;
-        /// <summary>The indices that have hua copies (乙 三 五 七 九: ZPAgain).</summary>
 
         public static string Name(byte value) =>
             value == 0 ? "-" : value == 0xFF ? "?" : Index(value) < IndexCount ? Names[Index(value)] + (IsHua(value) ? "花" : "") : $"0x{value:X2}";

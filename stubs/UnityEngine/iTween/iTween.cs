@@ -106,10 +106,6 @@ public class iTween : MonoBehaviour
         Finish(target, args, "scale", null);
     }
 
-    // ---- rotation ----
-
-    // ---- values, colors, shakes ----
-
     // ---- stop ----
     public static void Stop()
     {
