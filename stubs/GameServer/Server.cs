@@ -29,8 +29,8 @@ namespace GameServer
         public object StateLock { get; } = new object();
         /// <summary>The user accounts (seeded from Options.AccountsFile or Data/accounts.txt); use under StateLock.</summary>
         public Accounts Accounts { get; }
-        /// <summary>The listeners of Options.Stall with the connects that fill their backlog.</summary>
-        readonly List<IDisposable> m_stalls = new List<IDisposable>();
+        /// <summary>The stalled listeners of Options.Stall.</summary>
+        readonly List<TcpListener> m_stalls = new List<TcpListener>();
 
         public int LoginPort => Login.Port;
         /// <summary>The room port of the first kind (三精 301); <see cref="RoomPortOf"/> gives each kind's.</summary>
@@ -123,31 +123,27 @@ namespace GameServer
                 .Select(IPAddress.Parse).ToArray();
             Login.Start();
             foreach (string ip in stalled.Where(ip => ip.Length > 0))
-                Stall(IPAddress.Parse(ip), LoginPort);
+                m_stalls.Add(Stall(IPAddress.Parse(ip), LoginPort));
             foreach (RoomServer roomServer in RoomServers)
                 roomServer.Listener.Start();
             Web.Start();
             return this;
         }
 
-        /// <summary>A listener on address:port whose backlog is full, so that a connect to it neither succeeds nor fails.</summary>
-        void Stall(IPAddress address, int port)
+        /// <summary>A listener on address:port whose backlog is full, so that a connect to it neither succeeds nor fails until it is stopped.</summary>
+        public TcpListener Stall(IPAddress address, int port)
         {
             var listener = new TcpListener(address, port);
             listener.Start(1);
-            m_stalls.Add(listener);
             for (int i = 0; i < 3; i++)
-            {
-                var filler = new TcpClient();
-                filler.ConnectAsync(address, port).Wait(500);
-                m_stalls.Add(filler);
-            }
-            Log($"login connects to {address}:{port} stall");
+                new TcpClient().ConnectAsync(address, port).Wait(500);
+            Log($"connects to {address}:{port} stall");
+            return listener;
         }
 
         public void Stop()
         {
-            m_stalls.ForEach(stall => stall.Dispose());
+            m_stalls.ForEach(stall => stall.Stop());
             m_stalls.Clear();
             Login.Stop();
             foreach (RoomServer roomServer in RoomServers)

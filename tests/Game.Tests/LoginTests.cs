@@ -180,14 +180,7 @@ public class LoginTests
     [Fact]
     public void StalledLoginServerFallsBackToLoginTxt()
     {
-        // a listener whose backlog is full: a connect to it neither succeeds nor fails
-        TcpListener stalled = new TcpListener(IPAddress.Parse("127.0.0.2"), Boot.Server.LoginPort);
-        stalled.Start(1);
-        for (int i = 0; i < 4; i++)
-        {
-            new TcpClient().ConnectAsync(IPAddress.Parse("127.0.0.2"), Boot.Server.LoginPort);
-        }
-        System.Threading.Thread.Sleep(300);
+        TcpListener stalled = Boot.Server.Stall(IPAddress.Parse("127.0.0.2"), Boot.Server.LoginPort);
         try
         {
             using (Boot boot = new Boot())

@@ -208,17 +208,10 @@ public class RoomTests
         Boot.Server.CloseRoom((int)room.Number, "");
     }
 
-    /// 127.0.0.2 on the 3A room port stalls: a listener whose backlog is full.
+    /// 127.0.0.2 on the 3A room port stalls.
     static TcpListener StallRoomPort()
     {
-        TcpListener stalled = new TcpListener(IPAddress.Parse("127.0.0.2"), Boot.Server.RoomPortOf(301));
-        stalled.Start(1);
-        for (int i = 0; i < 4; i++)
-        {
-            new TcpClient().ConnectAsync(IPAddress.Parse("127.0.0.2"), Boot.Server.RoomPortOf(301));
-        }
-        System.Threading.Thread.Sleep(300);
-        return stalled;
+        return Boot.Server.Stall(IPAddress.Parse("127.0.0.2"), Boot.Server.RoomPortOf(301));
     }
 
     [Fact]
