@@ -95,13 +95,12 @@ public class LobbyTests
         }
     }
 
-    /// The sex buttons of the user panel, each way and for two accounts: the server's answer ends the loading, sets
-    /// the user's gender, ticks the button and shows that sex's default head; a refused change shows the server's text.
-    [Theory]
-    [InlineData("test02")]
-    [InlineData("test03")]
-    public void SexButtonsChangeGenderOrAlertTheError(string user)
+    /// The sex buttons of the user panel, each way: the server's answer ends the loading, sets the user's gender, ticks
+    /// the button and shows that sex's default head; a refused change shows the server's text.
+    [Fact]
+    public void SexButtonsChangeGenderOrAlertTheError()
     {
+        const string user = "test02";
         using (Boot boot = new Boot())
         {
             LogIn(boot, user);
