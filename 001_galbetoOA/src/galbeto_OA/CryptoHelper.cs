@@ -19,7 +19,7 @@ namespace galbeto
             {
                 throw new ArgumentException("密钥不能为空", "key");
             }
-            if (key.Length != 8)
+            if (Encoding.UTF8.GetByteCount(key) != 8)
             {
                 throw new ArgumentException("密钥必须为8个字节", "key");
             }
