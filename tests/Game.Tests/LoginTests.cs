@@ -103,6 +103,24 @@ public class LoginTests
         }
     }
 
+    /// Clicks the button while the web service answers 503 to the page; returns the alert and closes it.
+    static string FailedRegistration(string page, string button)
+    {
+        Boot.Server.Web.Map("/webservice/" + page + ".aspx", request => GameServer.HttpResponse.Text("busy", 503));
+        try
+        {
+            Do("click " + button);
+            Assert.True(Boot.Until(() => AlertText() != null));
+            string text = AlertText();
+            Do("click okButton");
+            return text;
+        }
+        finally
+        {
+            GameServer.AccountRoutes.Register(Boot.Server);
+        }
+    }
+
     [Fact]
     public void PlainRegistrationChecksFieldsThenLogsIn()
     {
@@ -122,6 +140,7 @@ public class LoginTests
             Do("click okButton");
 
             Do("type RegisterPanel/iptConfirmPassword abc123");
+            Assert.Equal("由于网络原因，注册失败，请稍候再试！", FailedRegistration("PhoneRegwebservice", "RegisterPanel/btnReg"));
             Do("click RegisterPanel/btnReg");
             Assert.True(Boot.Until(InLobby));
             Assert.Equal("plain01", DataManager.Instance.UserData.dtp_regist_acounts);
@@ -150,6 +169,7 @@ public class LoginTests
             Do("click okButton");
 
             Do("type RealNamePanel/iptUsername real01");
+            Assert.Equal("由于网络原因，注册失败，请稍候再试！", FailedRegistration("Regwebservice", "RealNamePanel/btnReg"));
             Do("click RealNamePanel/btnReg");
             Assert.True(Boot.Until(InLobby));
             Assert.Equal("real01", DataManager.Instance.UserData.dtp_regist_acounts);

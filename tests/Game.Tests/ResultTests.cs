@@ -197,6 +197,7 @@ public class ResultTests
                 Assert.Null(GameObject.Find("GameEndPanel"));
                 Assert.True(Boot.Until(() => room.CurrentRound == 2 && HandCards().Count() >= 25));
                 Assert.Equal("2/2", Boot.Text("m_LbRound"));
+                Assert.All(UnityEngine.Object.FindObjectsOfType<CardGroupView>(), g => Assert.Equal(g.transform.childCount, g.GetCardCount()));
 
                 // the last round: the button reads 查看总成绩
                 EndHand(room, false);

@@ -122,6 +122,11 @@ public class RoomTests
             Assert.Equal("Main", Host.LoadedScene);
             Assert.False(boot.Logged("<- 201/102"));
 
+            // a room server's logon finish whose user list does not hold me
+            MessageEvent.Instance.SendMessage("MDM_GR_LOGON_SUB_GR_LOGON_FINISH");
+            Host.Run(0.5f, true);
+            Assert.False(boot.Logged("NullReferenceException"));
+
             DataManager.Instance.listGameServer.Remove(303);
             Do("click SBGCheckbox/Checkbox", "click btnCreate");
             Assert.Equal("未开启该类别房间", AlertText());
@@ -266,6 +271,35 @@ public class RoomTests
     }
 
     [Fact]
+    public void NextCreateTriesTheServerFileFromItsFirstAddressAgain()
+    {
+        // the room host, the list's address and both addresses gameserver_11.txt lists stall
+        TcpListener stalled = StallRoomPort();
+        Boot.Server.Web.Map("/357/gameserver_11.txt", request => HttpResponse.Text(galbeto.CryptoHelper.EncryptDes("127.0.0.2|127.0.0.2", FileRoutes.DesKey)));
+        try
+        {
+            using (Boot boot = new Boot())
+            {
+                EnterLobby(boot, "member10");
+                Global.Login_IP = "127.0.0.2";
+                foreach (tagGameServer server in DataManager.Instance.listGameServer[301])
+                {
+                    server.dwServerAddr = GameCatalog.IpToDword(127, 0, 0, 2);
+                }
+                Do("click iconBtnCow", "click m_goCreateGame", "click 3ACheckbox/Checkbox", "click btnCreate");
+                Assert.True(Boot.Until(() => boot.Logged("尝试oss第1个ip"), 30));
+                Do("click btnCreate");
+                Assert.True(Boot.Until(() => boot.Log.ToArray().Count(l => l.Contains("尝试oss第0个ip")) == 2, 30));
+            }
+        }
+        finally
+        {
+            stalled.Stop();
+            FileRoutes.Register(Boot.Server);
+        }
+    }
+
+    [Fact]
     public void LostHeartbeatReconnectsAndSitsAgain()
     {
         using (Boot boot = new Boot())
@@ -359,6 +393,14 @@ public class RoomTests
             Assert.Contains(statuses, s => s.dwUserID == DataManager.Instance.UserData.userID && s.cbUserStatus == GamePlayer.US_SIT);
             Assert.Equal(GamePlayer.US_READY, RoomManager.Instance.GetPlayer(owner).cbUserStatus);
             MessageEvent.Instance.RemoveCmd("Game_User_Status", receiver);
+
+            // once destroyed, the manager takes no more of the room's messages
+            RoomManager manager = RoomManager.Instance;
+            UnityEngine.Object.Destroy(manager);
+            Host.Step();
+            MessageEvent.Instance.SendMessage("MDM_GR_USER_SUB_GR_USER_COME", new GamePlayer { dwUserID = 4242, wTableID = 65534, wChairID = 1 });
+            Host.Run(0.5f, true);
+            Assert.Null(manager.GetPlayer(4242));
         }
         Boot.Server.CloseRoom((int)room.Number, "");
     }

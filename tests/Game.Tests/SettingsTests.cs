@@ -90,6 +90,7 @@ public class SettingsTests
             LobbyTests.LogIn(boot);
             LobbyTests.Do("click btnSetting", "click btn_LiuYeZiCard");
             Assert.Equal("Salix", PlayerPrefs.GetString("playerCardPatternType"));
+            Assert.NotEqual(CardPatternType.Normal, Global.playerCardPatternType);
             Assert.Equal("switch_btn_1", Sprite("btn_LiuYeZiCard"));
             Assert.Equal("common_btn_4", Sprite("btn_CommonCard"));
 
@@ -97,6 +98,7 @@ public class SettingsTests
             Assert.Equal("switch_btn_1", Sprite("btn_LiuYeZiCard"));
             LobbyTests.Do("click btn_CommonCard");
             Assert.Equal("Normal", PlayerPrefs.GetString("playerCardPatternType"));
+            Assert.Equal(CardPatternType.Normal, Global.playerCardPatternType);
             Assert.Equal("switch_btn_1", Sprite("btn_CommonCard"));
         }
     }

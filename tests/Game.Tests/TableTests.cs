@@ -363,6 +363,15 @@ public class TableTests
                 Assert.True(Boot.Until(() => Boot.Text("ui_Tooltip") == "藏过的牌不能打出"));
                 Assert.False(boot.Logged("<- 400/1 "));
 
+                // let go over nothing after a short move: the card goes back to its place
+                Card held = HandCards().First(c => c.Value != 0x23);
+                Vector3 place = held.transform.localPosition;
+                held.StartDragging();
+                held.transform.localPosition += new Vector3(0, 100, 0);
+                held.StopDragging(null);
+                Assert.Equal(place, held.transform.localPosition);
+                Assert.False(boot.Logged("<- 400/1 "));
+
                 // the next seat takes its time: after my discard it is not my turn
                 Boot.Server.Options.StandInDelay = TimeSpan.FromSeconds(5);
                 int before = HandCards().Count();
@@ -481,6 +490,7 @@ public class TableTests
                     return GameObject.Find("HuOperatePanel") != null;
                 }));
                 Assert.Equal(0x80, room.Hand.ActionMask & 0x80);
+                Assert.Equal("请操作", Boot.Text("ui_Tooltip"));
                 Assert.NotEqual("", Boot.Text("UI_HuNum"));
                 Assert.True(GameObject.Find("HuOperatePanel/UI_Grid").transform.childCount > 0);
                 Do("click UI_BtnOK");

@@ -77,9 +77,12 @@ public class UserPanelTests
     {
         using (Boot boot = LoggedIn())
         {
+            DataManager.Instance.UserData.userClassLevel = 39;
             Do("click HeadImg");
             Assert.True(Boot.Until(() => Shown("UserPanel(Clone)")));
             Assert.Equal("测试一号", Boot.Text("UserPanel(Clone)/lb_Name"));
+            Assert.Equal("39", Boot.Text("UserPanel(Clone)/lb_Level"));
+            Assert.EndsWith("/31241200", Boot.Text("UserPanel(Clone)/lb_Exp"));
             Assert.Equal("test01", Boot.Text("UserPanel(Clone)/lb_ID"));
             Assert.Equal(DataManager.Instance.UserData.Diamond.ToString(), Boot.Text("UserPanel(Clone)/lb_Diamond"));
 
@@ -125,6 +128,7 @@ public class UserPanelTests
             Do("click MessageBox(Clone)/okButton");
             Assert.False(Shown("MessageBox(Clone)"));
             TakeAlert();
+            Assert.Contains(boot.Log.ToArray(), l => l.StartsWith("[server] web POST") && l.Contains("/webservice/TransferHP.aspx"));
             Assert.Equal((diamonds - 10).ToString(), Boot.Text("lb_Daimod"));
             Assert.Equal("", GameObject.Find("InputID").GetComponent<UIInput>().value);
             Assert.True(Boot.Until(() => boot.Logged("<- 110/142") && Boot.Text("uiPlayerDiamond") == (diamonds - 10).ToString()));

@@ -155,7 +155,7 @@ public class CmdBaofang
         public uint dwScoreType;         //游戏金币类型
         public uint dwGanTa;             //游戏碰的类型
         public uint dwZhuJinJianBan;        // 注金减半
-        public static int Size { get { return 10; } }
+        public static int Size { get { return 18; } }
         public override void Init(byte[] data)
         {
             base.Init(data);

@@ -306,7 +306,9 @@ public abstract class StructBase : object
 		}
 		public virtual byte[] ToArray()
 		{
-			return mOutputBuffer.ToArray();
+			byte[] data = mOutputBuffer.ToArray();
+			mOutputBuffer.SetLength(0);
+			return data;
 		}
 	}
 

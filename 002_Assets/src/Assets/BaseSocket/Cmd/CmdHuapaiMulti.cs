@@ -442,7 +442,7 @@ public class CmdHuapaiMulti
             this.cbLeftCardCount = this.ReadByte();
             this.cbWeaveCount = this.ReadBytes(CmdHuapaiMulti.PlayerNumber);
 
-            for (int i0 = 0; i0 < CmdHuapaiMulti.PlayerNumber; ++i0)
+            for (int i0 = 0; i0 < CmdHuapaiMulti.PlayerNumber * 8; ++i0)
             {
                 this.WeaveItemArray[i0] = new CmdHuapaiMulti.CMD_WeaveItem();
                 this.WeaveItemArray[i0].Init(this.ReadBytes(CmdHuapaiMulti.CMD_WeaveItem.Size));

@@ -12,7 +12,7 @@ public class CMD_GR_UserScore : StructBase
 	{
 		get
 		{
-			return 4 + 2 + tagUserScore.Size;
+			return 4 + 4 + tagUserScore.Size;
 		}
 	}
 	public override void Init(byte[] data)

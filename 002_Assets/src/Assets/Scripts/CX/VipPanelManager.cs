@@ -100,7 +100,7 @@ public class VipPanelManager : MonoBehaviour
         reqParams.Add("PassWord", MD5Tool.Encrypt(passValue));
         reqParams.Add("FromToken", DataManager.Instance.UserData.token);
 
-        HttpManage.Instance.Get(url, reqParams, HttpFinish);
+        HttpManage.Instance.Post(url, reqParams, HttpFinish);
     }
 
     //确定事件处理

@@ -32,6 +32,7 @@ public enum GameGender
 public enum CardPatternType
 {
     Normal,
+    Salix,
 }
 
 public enum MailKind

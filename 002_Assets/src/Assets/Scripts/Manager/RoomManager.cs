@@ -71,7 +71,7 @@ public class RoomManager : MonoBehaviour, ICommand
         QueueUserStatusHandler();
     }
 
-    void OnDestory()
+    void OnDestroy()
     {
         MessageEvent.Instance.RemoveMultiCmd(this, m_Messages);
     }
@@ -82,6 +82,7 @@ public class RoomManager : MonoBehaviour, ICommand
     {
             "MDM_GR_USER_SUB_GR_USER_COME",
             "MDM_GR_LOGON_SUB_GR_LOGON_SUCCESS",
+            "MDM_GR_LOGON_SUB_GR_LOGON_FINISH",
             "MDM_GR_USER_SUB_GR_USER_STATUS",
             "MDM_GR_STATUS_SUB_GR_TABLE_INFO",
             "MDM_GR_USER_SUB_GR_USER_SCORE",
@@ -141,7 +142,7 @@ public class RoomManager : MonoBehaviour, ICommand
     }
     void OnUserScore(byte[] data)
     {
-        data = CmdStruct.PolishingStruct(data, CMD_GP_UserScore.Size);
+        data = CmdStruct.PolishingStruct(data, CMD_GR_UserScore.Size);
         CMD_GR_UserScore info = new CMD_GR_UserScore();
         info.Init(data);
         GamePlayer player = GetPlayer(info.dwUserID);

@@ -193,6 +193,8 @@ public class CutHeadImg : MonoBehaviour {
 
         WWW www = new WWW("file://" + DataPath + "/temp.jpg");
 
+        while (!www.isDone) { }
+
         HeadTexture.mainTexture = www.texture;
 
         int width = www.texture.width;

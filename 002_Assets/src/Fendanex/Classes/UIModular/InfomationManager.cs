@@ -279,7 +279,7 @@ public class InfomationManager : MonoBehaviour {
             31241200
         };
 
-        return ExpCheckPoint [level + 1];
+        return ExpCheckPoint [System.Math.Min(level + 1, ExpCheckPoint.Length - 1)];
     }
 
     public void SetTel()

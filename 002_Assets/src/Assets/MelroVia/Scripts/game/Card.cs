@@ -98,7 +98,7 @@ public class Card : UIDragDropItem {
     protected override void OnDragDropRelease(GameObject surface)
     {
         Debug.Log("OnDragDropRelease");
-        Debug.LogWarning("surface:" +  surface.name);
+        Debug.LogWarning("surface:" +  (surface != null ? surface.name : null));
         try
         {
             if (surface != null && surface.tag == "GameCardGroup" && surface.transform != _sourceParent)
@@ -113,7 +113,7 @@ public class Card : UIDragDropItem {
                         {"card",gameObject.transform}
                     });
             }
-            else if (surface.transform.parent != null && surface.transform.parent.tag == "GameCardGroup" && surface.transform.parent.transform != _sourceParent)
+            else if (surface != null && surface.transform.parent != null && surface.transform.parent.tag == "GameCardGroup" && surface.transform.parent.transform != _sourceParent)
             {
                 Debug.LogWarning("--2--");
                 //drop release surface a card in CardGroup

@@ -249,10 +249,11 @@ public class CardGroupView : MonoBehaviour ,ICommand{
 
     public void RemoveCard(int value, bool arrange = false)
     {
-        foreach (GameObject item in cardsGameObject)
+        foreach (GameObject item in cardsGameObject.ToArray())
         {
             if (item.GetComponent<Card>().Value == value)
             {
+                cardsGameObject.Remove(item);
                 NGUITools.Destroy(item);
             }
         }
@@ -396,6 +397,7 @@ public class CardGroupView : MonoBehaviour ,ICommand{
         {
             NGUITools.Destroy(card);
         }
+        cardsGameObject.Clear();
     }
 
     private void OnOperateResult(ArrayList data)

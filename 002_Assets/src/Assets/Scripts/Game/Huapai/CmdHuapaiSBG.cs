@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// 双别杠（SBG，3人，带两张癞子 0x31）游戏协议。
 /// 结构与 CmdHuapai 相同，另加癞子字段；每个新字段排在 CmdHuapai 同名结构体所有字段之后
@@ -244,11 +246,8 @@ public class CmdHuapaiSBG
 
 		public override byte[] ToArray()
 		{
-			base.ToArray();
-			this.WriteByte(bFourToFive);
-			this.WriteByte(cbLaiZiCount);
-			this.WriteByte(cbLZReplace);
-			return mOutputBuffer.ToArray();
+			List<byte> data = new List<byte>(base.ToArray()) { bFourToFive, cbLaiZiCount, cbLZReplace };
+			return data.ToArray();
 		}
 
 		public override string ToString()
@@ -271,11 +270,8 @@ public class CmdHuapaiSBG
 
 		public override byte[] ToArray()
 		{
-			base.ToArray();
-			this.WriteByte(bFourToFive);
-			this.WriteByte(cbLaiZiCount);
-			this.WriteByte(cbLZReplace);
-			return mOutputBuffer.ToArray();
+			List<byte> data = new List<byte>(base.ToArray()) { bFourToFive, cbLaiZiCount, cbLZReplace };
+			return data.ToArray();
 		}
 
 		public override string ToString()

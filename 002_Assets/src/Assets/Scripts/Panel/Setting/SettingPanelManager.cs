@@ -161,7 +161,7 @@ public class SettingPanelManager : MonoBehaviour
         }
         btn_LiuYeZiCard.GetComponent<UISprite>().spriteName = "switch_btn_1";
         btn_CommonCard.GetComponent<UISprite>().spriteName = "common_btn_4";
-        Global.playerCardPatternType = CardPatternType.Normal;
+        Global.playerCardPatternType = CardPatternType.Salix;
         PlayerPrefs.SetString("playerCardPatternType", "Salix");
     }
 

@@ -271,7 +271,7 @@ public class GameGroupView : MonoBehaviour, ICommand
     private void OnLoginFinish()
     {
         GamePlayer me = RoomManager.Instance.GetPlayer(DataManager.Instance.UserData.userID);
-        switch (me.cbUserStatus)
+        switch (me != null ? me.cbUserStatus : (byte)emCMD_UserStatus.US_NULL)
         {
             case (byte)emCMD_UserStatus.US_NULL:    // 以上两种状态都可请求坐下
             case (byte)emCMD_UserStatus.US_FREE:
@@ -491,6 +491,7 @@ public class GameGroupView : MonoBehaviour, ICommand
 
             GameServer = tagserver;
             m_TryNum = 0;
+            m_TryCount = 0;
             Invoke("ConnectByIP", 5f);
             SocketManage.Instance.ConnectGameServer();
         }

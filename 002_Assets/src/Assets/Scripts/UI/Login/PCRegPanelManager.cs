@@ -60,6 +60,10 @@ public class PCRegPanelManager : MonoBehaviour {
 	}
 	void HttpFinish(bool success,string content){
 		UIManage.Instance.HideLoading();
+		if(!success){
+			UIManage.Instance.ShowAlert(string.Empty,"由于网络原因，注册失败，请稍候再试！",true,"确定",null);
+			return;
+		}
 		JsonData jd = JsonMapper.ToObject(content);
 		Log.Debug(content);
 

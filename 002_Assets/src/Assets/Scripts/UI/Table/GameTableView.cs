@@ -818,7 +818,7 @@ public class GameTableView : MonoBehaviour, ICommand
             }
             Tooltip = "请操作";
         }
-        if (cbActionMask == GameData.WIK_NULL && wCurrentUser == m_GameData.meChairID)
+        else if (cbActionMask == GameData.WIK_NULL && wCurrentUser == m_GameData.meChairID)
         {
             Tooltip = "请出牌";
         }

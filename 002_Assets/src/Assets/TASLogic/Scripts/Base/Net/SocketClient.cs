@@ -211,12 +211,20 @@ namespace GameNetWork.Socket
         private void OnReceive(IAsyncResult ar)
         {
             StateObject state = (StateObject)ar.AsyncState;
-            NetworkStream netStream = GetStream();
+            NetworkStream netStream = m_nsNetworkStream;
             if (state.client == null || !state.client.Connected)
             {
                 try
                 {
-                    m_nsNetworkStream.EndRead(ar);
+                    if (netStream != null) netStream.EndRead(ar);
+                }
+                catch (ObjectDisposedException)
+                {
+                    //本端已断开连接
+                }
+                catch (System.IO.IOException e) when (e.InnerException is SocketException)
+                {
+                    OnSocketError("接收数据出现异常", (SocketException)e.InnerException, state.client, SocketEvent.ReceiveFailed);
                 }
                 catch (System.Exception e)
                 {
@@ -247,6 +255,14 @@ namespace GameNetWork.Socket
             catch (SocketException e)
             {
                 OnSocketError("接收数据出现异常", e, state.client, SocketEvent.ReceiveFailed);
+            }
+            catch (System.IO.IOException e) when (e.InnerException is SocketException)
+            {
+                OnSocketError("接收数据出现异常", (SocketException)e.InnerException, state.client, SocketEvent.ReceiveFailed);
+            }
+            catch (ObjectDisposedException)
+            {
+                //本端已断开连接
             }
 
         }
@@ -281,6 +297,10 @@ namespace GameNetWork.Socket
             catch (SocketException e)
             {
                 OnSocketError("发送数据出现异常", e, this, SocketEvent.SendFailed);
+            }
+            catch (System.IO.IOException e) when (e.InnerException is SocketException)
+            {
+                OnSocketError("发送数据出现异常", (SocketException)e.InnerException, this, SocketEvent.SendFailed);
             }
         }
 

@@ -78,7 +78,7 @@ public class HttpManage : MonoBehaviour
 
         Log.Debug("http request:" + (url + strParams));
 
-        www = new WWW(url + strParams);
+        WWW www = this.www = new WWW(url + strParams);
 
         yield return www;
 
@@ -128,7 +128,7 @@ public class HttpManage : MonoBehaviour
             }
         }
 
-        www = new WWW(url, form);
+        WWW www = this.www = new WWW(url, form);
 
         yield return www;
 
