@@ -91,7 +91,7 @@ public class NetTests
     }
 
     [Fact]
-    public void SocketReportsTheServersResetAndNothingAfterItsOwnClose()
+    public void SocketReportsTheServersCloseAndResetAndNothingAfterItsOwnClose()
     {
         new GameObject("net").AddComponent<MessageEvent>();
         List<SocketEvent> events = new List<SocketEvent>();
@@ -104,7 +104,11 @@ public class NetTests
         listener.Start();
         try
         {
-            SocketClient reset = Connect(listener, out Socket peer);
+            SocketClient closed = Connect(listener, out Socket peer);
+            peer.Close();
+            Assert.True(Host.RunUntil(() => { lock (events) return events.Contains(SocketEvent.ErrorConnectClose); }, 5));
+
+            SocketClient reset = Connect(listener, out peer);
             peer.LingerState = new LingerOption(true, 0);
             peer.Close();
             Assert.True(Host.RunUntil(() => { lock (events) return events.Contains(SocketEvent.ReceiveFailed); }, 5));
@@ -114,6 +118,7 @@ public class NetTests
             own.DisConnet();
             Host.Run(0.5f, true);
             peer.Close();
+            closed.DisConnet();
             reset.DisConnet();
             Assert.Empty(events);
             Assert.Empty(exceptions);

@@ -39,7 +39,7 @@ public class VoiceInstence : MonoBehaviour
         }
         if (IsRecoding && Input.touchCount > 0)
         {
-            if (Input.GetTouch(0).phase == TouchPhase.Ended)
+            if (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled)
             {
                 Debug.Log("gotye msg 停止录音了");
                 IsRecoding = false;

@@ -41,7 +41,7 @@ public class VoicePanelManager : MonoBehaviour
         }
         if (IsRecoding && Input.touchCount > 0)
         {
-            if (Input.GetTouch(0).phase == TouchPhase.Ended)
+            if (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled)
             {
                 Debug.Log("gotye msg 停止录音了");
                 count = 0;

@@ -298,7 +298,7 @@ public abstract class StructBase : object
 			mInputBuffer.Read(buffer, 0, size);
 			Encoding Utf8 = Encoding.GetEncoding(65001);
 			Encoding Gb = Encoding.GetEncoding(936);
-			return Utf8.GetString(Encoding.Convert(Gb, Utf8, buffer));
+			return Utf8.GetString(Encoding.Convert(Gb, Utf8, buffer)).Split('\0')[0];
 		}
 		public virtual void Init(byte[] data)
 		{

@@ -28,7 +28,7 @@ public class CMD_GR_UserStatus : StructBase
 		cbUserStatus = ReadByte();
 	}
 
-	public string ToString()
+	public override string ToString()
 	{
 		return string.Format("dwUserID={0},wTableID={1},wChairID={2},cbUserStatus={3}", dwUserID, wTableID, wChairID, cbUserStatus);
 	}

@@ -91,7 +91,7 @@ public class VipPanelManager : MonoBehaviour
     {
         NGUITools.Destroy(GameObject.Find("MessageBox(Clone)"));
 
-        TranDaimodCount = Convert.ToInt32(countValue);
+        int.TryParse(countValue, out TranDaimodCount);
         string url = Define.Web_server+"/webservice/TransferHP.aspx";
         Dictionary<string, string> reqParams = new Dictionary<string, string>();
         reqParams.Add("FromUserID", DataManager.Instance.UserData.userID.ToString());

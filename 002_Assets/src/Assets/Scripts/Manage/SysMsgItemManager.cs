@@ -14,6 +14,10 @@ public class SysMsgItemManager : MonoBehaviour
     {
         EventDispatcher.addEventMailOperateResult(OnMailOperateResult);
     }
+    void OnDestroy()
+    {
+        EventDispatcher.removeEventMailOperateResult(OnMailOperateResult);
+    }
 	// Use this for initialization
 	void Start () 
     {

@@ -279,7 +279,10 @@ public class MainManager : MonoBehaviour, ICommand
         WWW www = new WWW(url);
         yield return www;
         byte[] tex = www.bytes;
-        File.WriteAllBytes(HeadPath, tex);
+        if (www.error == null)
+        {
+            File.WriteAllBytes(HeadPath, tex);
+        }
 
         StartCoroutine(DownLoadManager.Instance.WaitLoadByID(DataManager.Instance.UserData.userID, HeadImg));
 

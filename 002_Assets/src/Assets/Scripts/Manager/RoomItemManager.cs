@@ -65,6 +65,7 @@ public class RoomItemManager : MonoBehaviour
          
             if (infos.Count == 0)
             {
+                IsTouch = false;
                 UIManage.Instance.ShowAlert("提示", "未开启该类别房间", true, "确定");
                 return;
             }
@@ -72,6 +73,7 @@ public class RoomItemManager : MonoBehaviour
             tagGameServer info = infos[index];
             if (!RoomManager.Instance.CheckEnterCoin(info.IEnterLimitScore))
             {
+                IsTouch = false;
                 return;
             }
             SocketManage.Instance.CloseSoket();

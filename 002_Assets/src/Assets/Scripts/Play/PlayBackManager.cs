@@ -34,6 +34,7 @@ public class PlayBackManager : MonoBehaviour
         Debug.Log("m_path = " + path);
         StreamReader sr = File.OpenText(path);
         string content =sr.ReadToEnd();
+        sr.Close();
         m_AllLines = content.Split('\n');
         Debug.Log("文件行数：" + m_AllLines.Length +",ff:"+content );
         SearchCode1();

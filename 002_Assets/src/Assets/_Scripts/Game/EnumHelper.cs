@@ -30,7 +30,7 @@ public static class EnumHelper {
         string description = value.ToString();
         System.Reflection.FieldInfo fieldInfo = value.GetType().GetField(description);
         //获取描述属性
-        EnumDescriptionAttribute[] attributes = (EnumDescriptionAttribute[])fieldInfo.GetCustomAttributes(typeof(EnumDescriptionAttribute), false);
+        EnumDescriptionAttribute[] attributes = fieldInfo == null ? null : (EnumDescriptionAttribute[])fieldInfo.GetCustomAttributes(typeof(EnumDescriptionAttribute), false);
         if (attributes != null && attributes.Length > 0)
         {
             description = attributes[0].Description;

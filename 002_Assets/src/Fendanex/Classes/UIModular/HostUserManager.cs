@@ -74,6 +74,8 @@ public class HostUserManager : MonoBehaviour
 
            if (AllNum == 0)
               {
+                AllPage = 1;
+                this.Page.GetComponent<UILabel>().text = string.Empty;
                 return;
               }
 

@@ -350,6 +350,14 @@ public class InfomationManager : MonoBehaviour {
 
         rate = (int)(rate * 100);
 
+        lb_WinRate.text = rate + "%";
+
+        lb_Win.text = wins.ToString();
+
+        lb_Lost.text = loses.ToString();
+
+        lb_Exit.text = DataManager.Instance.UserData.fleeCount.ToString();
+
         if (DataManager.Instance.UserData.loveliness < 0)
         {
             CharmTag.GetComponent<UISprite>().spriteName = "ml1";

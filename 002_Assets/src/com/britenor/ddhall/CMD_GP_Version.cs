@@ -136,8 +136,8 @@ internal class SendUtilsPlatform {
 
 	public static void SendGlobalMessage(int count, string msg) {
 		CMD_Global_Message bugle = new CMD_Global_Message();
-		bugle.msgSize = (byte)count;
-		bugle.strMsg = System.Text.Encoding.Default.GetBytes(msg);
+		bugle.strMsg = Utility.UTF8ToGBKBytes(msg);
+		bugle.msgSize = (byte)bugle.strMsg.Length;
 		SocketManage.Instance.SendData((ushort)MDM_GP_LOGON.MDM_GP_LOGON, (ushort)SUB_GP_LOGON.SUB_GP_BUG, bugle.ToArray());
 	}
 

@@ -523,6 +523,11 @@ public class GameGroupView : MonoBehaviour, ICommand
         int serverNum = GameServer.wServerID % 100;
         WWW www = new WWW("http://config.gameserver.example/357/gameserver_" + serverNum + ".txt");
         yield return www;
+        if (www.error != null)
+        {
+            OnConnect(false);
+            yield break;
+        }
 
         Log.Debug("gameserver_" + serverNum + ":" + www.text);
         string dectyip = CryptoHelper.DecryptDes(www.text, "CHANGEME");

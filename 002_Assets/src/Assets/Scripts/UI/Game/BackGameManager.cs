@@ -331,6 +331,7 @@ public class BackGameManager : MonoBehaviour, ICommand
 		ClearData();
 		GameEndPanel.SetActive(false);
 		SpeedIndex = 2;
+		SliderProgressBar.transform.FindChild("Label").GetComponent<UILabel>().text = DeltaTimesShow[SpeedIndex];
 		PlayBackManager.Instance.isStart(true, DeltaTimes[SpeedIndex]);
 		PlayBackManager.Instance.PlayRound(Cur_Round);
 		btnLeftRightPanel.SetActive(true);

@@ -595,7 +595,11 @@ public class GameTableView : MonoBehaviour, ICommand
                 panel.GetComponent<OperatePanelView>().SetOperateCardGroup(cbActionMask, cbActionCard, huaCount, 0, 0, false);
             }
         }
-        if (cbActionMask != GameData.WIK_NULL || wCurrentUser == m_GameData.meChairID)
+        if (cbActionMask != GameData.WIK_NULL)
+        {
+            Tooltip = "请操作";
+        }
+        else if (wCurrentUser == m_GameData.meChairID)
         {
             Tooltip = "请出牌";
         }

@@ -25,6 +25,7 @@ public class AlertController : MonoBehaviour
     public void SetAlert(string title, string content, bool okBtn = true,
         string okBtnStr = "确定", UIEventListener.VoidDelegate okFunc = null)
     {
+        alertTitle.text = title;
         alertContent.text = content;
         if (okBtn)
         {

@@ -168,7 +168,7 @@ public class UserInfo : MonoBehaviour, ICommand
 
     private void OnDownLoadFinish(uint userid)
     {
-        if (userid == int.Parse(UserID))
+        if (UserID != null && userid == int.Parse(UserID))
         {
             StartCoroutine(DownLoadManager.Instance.WaitLoadByID(userid, HeadImage));
         }

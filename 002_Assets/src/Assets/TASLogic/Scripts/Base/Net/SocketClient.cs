@@ -251,6 +251,11 @@ namespace GameNetWork.Socket
                     new AsyncCallback(OnReceive), state);
 
                 }
+                else
+                {
+                    //服务器关闭了连接
+                    EventSocketEvent(SocketEvent.ErrorConnectClose);
+                }
             }
             catch (SocketException e)
             {

@@ -169,7 +169,7 @@ public class HttpManage : MonoBehaviour
         //通过删除加载数据中带广告的script
         Debug.LogWarning("输入:" + content);
         int nScriptStart = -1;
-        for (int i = 0; i < content.Length; i++)
+        for (int i = 0; i + 6 < content.Length; i++)
         {
             if (content[i] == '<' && content[i + 1] == 's' && content[i + 2] == 'c' && content[i + 3] == 'r'
                 && content[i + 4] == 'i' && content[i + 5] == 'p' && content[i + 6] == 't')
