@@ -86,7 +86,7 @@ public class GameLogic
 
     public List<Dictionary<int, int>> AnalyzeCang(int action, Dictionary<int, int> CardsIndex, List<byte> WuCangIndex, List<byte> SiCangIndex)
     {
-        Dictionary<int, int> dicCangCount = CardsIndex;
+        Dictionary<int, int> dicCangCount = new Dictionary<int, int>(CardsIndex);
         foreach (int key in WuCangIndex)
         {
             if (dicCangCount.ContainsKey(key))

@@ -125,6 +125,10 @@ public class LoginManager : MonoBehaviour,ICommand {
 
 			break;
 		case "Socket_Event_OnConnect_Fail":
+			//备用登录服务器还有下一个地址要尝试
+			if(m_TryCount > 0 && IsInvoking("ConnectOtherLoginServer")){
+				break;
+			}
 			//停掉连接备用登录服务器的定时调用
 			if(IsInvoking("ConnectOtherLoginServer")){
 				CancelInvoke("ConnectOtherLoginServer");
@@ -270,6 +274,7 @@ public class LoginManager : MonoBehaviour,ICommand {
 	/// 连接登录服务器
 	/// </summary>
 	void ConnectLoginServer(){
+		m_TryCount = 0;
 		SocketManage.Instance.ConnectLoginServer();
 		//开启一个10秒定时器尝试连接备用登录服务器
 		Invoke("ConnectOtherLoginServer",10);
@@ -292,6 +297,10 @@ public class LoginManager : MonoBehaviour,ICommand {
 
 		WWW www = new WWW ("http://lvs.galbeto.example/357/login.txt");
 		yield return www;
+		if(www.error != null){
+			OnSocketConncet(false);
+			yield break;
+		}
 		Debug.Log(www.text);
 		string dectyip = galbeto.CryptoHelper.DecryptDes(www.text,"CHANGEME");
 		Debug.Log("解密：" + dectyip);

@@ -283,6 +283,7 @@ public class MainManager : MonoBehaviour, ICommand
         {
             File.WriteAllBytes(HeadPath, tex);
         }
+        www.Dispose();
 
         StartCoroutine(DownLoadManager.Instance.WaitLoadByID(DataManager.Instance.UserData.userID, HeadImg));
 

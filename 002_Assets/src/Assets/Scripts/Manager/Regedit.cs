@@ -9,8 +9,10 @@ namespace Regedit
     {
         public static string getInstallPath(string key)
         {
-            RegistryKey regKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\" + key);
-            return regKey == null ? null : regKey.GetValue("InstallPath") as string;
+            using (RegistryKey regKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\" + key))
+            {
+                return regKey == null ? null : regKey.GetValue("InstallPath") as string;
+            }
         }
     }
 }

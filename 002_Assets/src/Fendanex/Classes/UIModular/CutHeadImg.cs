@@ -200,6 +200,8 @@ public class CutHeadImg : MonoBehaviour {
         int width = www.texture.width;
 
         int height = www.texture.height;
+
+        www.Dispose();
             
 
         if (width <= 800 && height <= 800)
@@ -305,6 +307,8 @@ public class CutHeadImg : MonoBehaviour {
         screenShot.Apply();
 
         byte[] bytes = screenShot.EncodeToJPG();
+
+        Destroy(screenShot);
 
         UIManage.Instance.HidePanel(this.gameObject);
     }

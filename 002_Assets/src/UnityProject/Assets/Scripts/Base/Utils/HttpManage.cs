@@ -104,6 +104,7 @@ public class HttpManage : MonoBehaviour
             if (callback != null)
                 callback(sucess, content);
         }
+        www.Dispose();
     }
 
     /// <summary>   
@@ -151,6 +152,7 @@ public class HttpManage : MonoBehaviour
             if (callback != null)
                 callback(sucess, content);
         }
+        www.Dispose();
     }
 
     public void HttpDispose()
