@@ -242,6 +242,18 @@ public class RoomTests
         }
     }
 
+    /// Logs member10 in, gives the room host and the server list's address as the stalled 127.0.0.2, and creates a 3A room.
+    static void CreateOnTheStalledAddress(Boot boot)
+    {
+        EnterLobby(boot, "member10");
+        Global.Login_IP = "127.0.0.2";
+        foreach (tagGameServer server in DataManager.Instance.listGameServer[301])
+        {
+            server.dwServerAddr = GameCatalog.IpToDword(127, 0, 0, 2);
+        }
+        Do("click iconBtnCow", "click m_goCreateGame", "click 3ACheckbox/Checkbox", "click btnCreate");
+    }
+
     [Fact]
     public void UnreachableHostAndListAddressFallBackToTheServerFile()
     {
@@ -251,13 +263,7 @@ public class RoomTests
         {
             using (Boot boot = new Boot())
             {
-                EnterLobby(boot, "member10");
-                Global.Login_IP = "127.0.0.2";
-                foreach (tagGameServer server in DataManager.Instance.listGameServer[301])
-                {
-                    server.dwServerAddr = GameCatalog.IpToDword(127, 0, 0, 2);
-                }
-                Do("click iconBtnCow", "click m_goCreateGame", "click 3ACheckbox/Checkbox", "click btnCreate");
+                CreateOnTheStalledAddress(boot);
                 Assert.True(Boot.Until(AtTable, 30));
                 Assert.True(boot.Logged("gameserver_11"));
                 Assert.Equal("127.0.0.1", Global.GameRoomIP);
@@ -280,13 +286,7 @@ public class RoomTests
         {
             using (Boot boot = new Boot())
             {
-                EnterLobby(boot, "member10");
-                Global.Login_IP = "127.0.0.2";
-                foreach (tagGameServer server in DataManager.Instance.listGameServer[301])
-                {
-                    server.dwServerAddr = GameCatalog.IpToDword(127, 0, 0, 2);
-                }
-                Do("click iconBtnCow", "click m_goCreateGame", "click 3ACheckbox/Checkbox", "click btnCreate");
+                CreateOnTheStalledAddress(boot);
                 Assert.True(Boot.Until(() => boot.Logged("尝试oss第1个ip"), 30));
                 Do("click btnCreate");
                 Assert.True(Boot.Until(() => boot.Log.ToArray().Count(l => l.Contains("尝试oss第0个ip")) == 2, 30));
