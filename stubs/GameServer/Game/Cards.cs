@@ -21,7 +21,7 @@ namespace GameServer
         public const byte WIK_NULL = 0x00, WIK_DUI = 0x01, WIK_SAN_ZHAO = 0x02, WIK_SI_ZHAO = 0x04, WIK_GAN_TA = 0x08,
                           WIK_SI_CANG = 0x10, WIK_WU_CANG = 0x20, WIK_QI_TA = 0x40, WIK_CHI_HU = 0x80;
 
-        /// <summary>GameConst.CardValue (HuapaiVer_3_1_5/.../GameEndView.cs): 110 cards, then the two laizi of SBG.</summary>
+        /// <summary>GameConst.CardValue (Assets/Scripts/Game/GameEndView.cs): 110 cards, then the two laizi of SBG.</summary>
         public static readonly byte[] Deck =
         {
             0x01, 0x01, 0x01, 0x11, 0x11,  0x02, 0x02, 0x02, 0x02, 0x02,  0x03, 0x03, 0x03, 0x13, 0x13,
