@@ -37,11 +37,10 @@ namespace galbeto
             using (DESCryptoServiceProvider des = new DESCryptoServiceProvider())
             {
                 byte[] desKey = GetDesKey(key);
-                byte[] desIV = DesIv;
                 byte[] inputByte = Encoding.UTF8.GetBytes(source);
                 using (MemoryStream mStream = new MemoryStream())
                 {
-                    using (CryptoStream cStream = new CryptoStream(mStream, des.CreateEncryptor(desKey, desIV), CryptoStreamMode.Write))
+                    using (CryptoStream cStream = new CryptoStream(mStream, des.CreateEncryptor(desKey, DesIv), CryptoStreamMode.Write))
                     {
                         cStream.Write(inputByte, 0, inputByte.Length);
                         cStream.FlushFinalBlock();
@@ -62,11 +61,10 @@ namespace galbeto
             using (DESCryptoServiceProvider des = new DESCryptoServiceProvider())
             {
                 byte[] desKey = GetDesKey(key);
-                byte[] desIV = DesIv;
                 byte[] inputByte = Convert.FromBase64String(source);
                 using (MemoryStream mStream = new MemoryStream())
                 {
-                    using (CryptoStream cStream = new CryptoStream(mStream, des.CreateDecryptor(desKey, desIV), CryptoStreamMode.Write))
+                    using (CryptoStream cStream = new CryptoStream(mStream, des.CreateDecryptor(desKey, DesIv), CryptoStreamMode.Write))
                     {
                         cStream.Write(inputByte, 0, inputByte.Length);
                         cStream.FlushFinalBlock();
