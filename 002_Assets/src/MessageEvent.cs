@@ -183,11 +183,11 @@ public class MessageEvent : MonoBehaviour
         }
     }
 
-    public void RemoveMultiCmd(string names, ICommand[] receivers)
+    public void RemoveMultiCmd(string name, ICommand[] receivers)
     {
         foreach (ICommand cmd in receivers)
         {
-            RemoveCmd(names, cmd);
+            RemoveCmd(name, cmd);
         }
     }
 

@@ -99,7 +99,7 @@ class CmdFrame
         {
             case CmdFrame.SUB_KN_DETECT_SOCKET:	//检测命令
                 EventDispatcher.EventNetKNDetectSocket();
-                SocketManage.Instance.SendCmd(0, 1, true);
+                SocketManage.Instance.SendCmd(MDM_KN_COMMAND, SUB_KN_DETECT_SOCKET, true);
                 break;
             case CmdFrame.SUB_KN_SHUT_DOWN_SOCKET:	//中断网络
                 Log.Debug("*************中断网络************");

@@ -28,8 +28,7 @@ public class GetMessage : MonoBehaviour {
 		WWW www = new WWW("http://down.gamefiles.example/357/DiamondTip.txt");
 		yield return www;
 		if(www.error == null){
-			byte[] str = www.bytes;
-			lb_Desc.text = Utility.GetPlatfromEncodingString(str);
+			lb_Desc.text = Utility.GetPlatfromEncodingString(www.bytes);
 		}
 	}
 }

@@ -66,7 +66,7 @@ class ReceiveHandler
             {
                 throw new Exception("数据包头错误");
             }
-            if (head.wDataSize > 8192)
+            if (head.wDataSize > CMD.PACKET_MAX_SIZE)
             {
                 throw new Exception("数据包太大");
             }
@@ -145,7 +145,7 @@ class ReceiveHandler
             {
                 throw new Exception("数据包头错误");
             }
-            if (head.wDataSize > 8192)
+            if (head.wDataSize > CMD.PACKET_MAX_SIZE)
             {
                 throw new Exception("数据包太大");
             }

@@ -237,7 +237,7 @@ namespace GameNetWork.Socket
 
             try
             {
-                int nBytesRead = (int)netStream.EndRead(ar);
+                int nBytesRead = netStream.EndRead(ar);
                 if (nBytesRead > 0)
                 {
                     Debug.Log("接收到数据：size=" + nBytesRead);
