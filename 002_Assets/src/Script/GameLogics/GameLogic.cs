@@ -24,13 +24,13 @@ public class GameLogic
     public virtual byte SwitchValue2Index(byte value)
     {
 
-        byte _value = (byte)(value & MASK_VALUE);
-        byte _idx = (byte)((value & MASK_COLOR) >> 4);
+        byte number = (byte)(value & MASK_VALUE);
+        byte color = (byte)((value & MASK_COLOR) >> 4);
         if (value == 0x31)
         {
             return 22;
         }
-        return (byte)(_idx == 0 || _idx == 1 ? _value - 1 : _value + 9);
+        return (byte)(color == 0 || color == 1 ? number - 1 : number + 9);
     }
 
     public virtual byte SwitchIndex2Value(byte index)
@@ -47,8 +47,7 @@ public class GameLogic
 
     public virtual int GetColor(int value)
     {
-        int color = (value & MASK_COLOR) >> 4;
-        return color;
+        return (value & MASK_COLOR) >> 4;
     }
 
     public virtual string GetCardSpriteName(byte value)
@@ -286,12 +285,12 @@ public class GameLogic
 
     public static void ShowCardInfo(string title, byte[] cards)
     {
-        string text = title += ":";
+        string line = title += ":";
         for (int i = 0; i < cards.Length; i++)
         {
-            text += cards[i] + ",";
+            line += cards[i] + ",";
         }
-        Debug.LogWarning(text);
+        Debug.LogWarning(line);
     }
 }
 
