@@ -226,7 +226,7 @@ public class GamePlayerView : MonoBehaviour,ICommand
     private void OnGameScene(object data)
     {
         int status = m_GameData.GameStatus;
-        if (status == 102)
+        if (status == GameData.GAMESTATUS_PLAY)
         {
             if (Global.isSBG)
             {
@@ -239,7 +239,7 @@ public class GamePlayerView : MonoBehaviour,ICommand
                 SetBankUser(cmd.wBankerUser);
             }
         }
-        if (status == 101)
+        if (status == GameData.GAMESTATUS_CANG)
         {
             if (Global.isSBG)
             {
@@ -253,7 +253,7 @@ public class GamePlayerView : MonoBehaviour,ICommand
             }
                 
         }
-        if (status == 102 || status == 101)
+        if (status == GameData.GAMESTATUS_PLAY || status == GameData.GAMESTATUS_CANG)
         {
             iTween.MoveTo(this.m_Wrap, iTween.Hash("position", Vector3.zero, "islocal", true, "time", 1.5f));
         }
@@ -334,7 +334,7 @@ public class GamePlayerView : MonoBehaviour,ICommand
                 this.SetWrap(false);
                 if (status.dwUserID == DataManager.Instance.UserData.userID)
                 {
-                    if (BaoFangManager.m_CurRound <= 1 && DataManager.Instance.GameData.GameStatus == 0 &&
+                    if (BaoFangManager.m_CurRound <= 1 && DataManager.Instance.GameData.GameStatus == GameData.GAMESTATUS_FREE &&
                         DataManager.Instance.GameData.meChairID != 0)//不是房主且在一局游戏前就起来了就退出房间
                     {
                         Application.LoadLevel("Main");
