@@ -571,7 +571,7 @@ public class CmdHuapaiMulti
         {
             get
             {
-                return 1 + 2 + Marshal.SizeOf(typeof(Int64)) * CmdHuapaiMulti.PlayerNumber + CmdHuapaiMulti.PlayerNumber + 288 + 1 + 8 + 2 + 1 + 2 + Marshal.SizeOf(typeof(int)) * 8 + 5 + CmdHuapai.CMD_HuCardItem.Size;
+                return 1 + 2 + Marshal.SizeOf(typeof(Int64)) * CmdHuapaiMulti.PlayerNumber + CmdHuapaiMulti.PlayerNumber + 288 + 1 + 8 + 2 + 1 + 2 + Marshal.SizeOf(typeof(int)) * CmdHuapaiMulti.PlayerNumber + 5 + CmdHuapai.CMD_HuCardItem.Size;
             }
         }
 
@@ -683,14 +683,14 @@ public class CmdHuapaiMulti
         {
             get
             {
-                return 8;
+                return CmdHuapaiMulti.PlayerNumber;
             }
         }
 
         public override void Init(byte[] data)
         {
             base.Init(data);
-            this.cbUserCangCount = this.ReadBytes(8);
+            this.cbUserCangCount = this.ReadBytes(CmdHuapaiMulti.PlayerNumber);
         }
     }
 
