@@ -45,9 +45,7 @@ public class GamePlayerGroupView : MonoBehaviour, ICommand
 
     void SetPlayerGroupChair()
     {
-        int len = m_Players.Length;
-
-        for (int i = 0; i < len; i++)
+        for (int i = 0; i < m_Players.Length; i++)
         {
             m_Players[i].GetComponent<GamePlayerView>().ChairID = i;
             Log.Debug("Player HashCode=" + m_Players[i].GetHashCode());
