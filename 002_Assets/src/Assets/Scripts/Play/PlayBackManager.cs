@@ -74,8 +74,8 @@ public class PlayBackManager : MonoBehaviour
                      MessageEvent.Instance.SendMessage("Play_Back_Round_Info", roundinfo );
                      if (!RoundInfo.ContainsKey(int.Parse(gameinfo[1])))
                      {
-                         int kk = int.Parse(gameinfo[1]);
-                         RoundInfo.Add(kk, i);
+                         int round = int.Parse(gameinfo[1]);
+                         RoundInfo.Add(round, i);
                      }
                      break;
              }
@@ -95,9 +95,9 @@ public class PlayBackManager : MonoBehaviour
         }
     }
 
-    public void isStart(bool istrue, float speed)
+    public void isStart(bool play, float speed)
     {
-        if(istrue)
+        if(play)
         {
             InvokeRepeating("Dispatch", 1.0f, speed);
         }
@@ -125,8 +125,7 @@ public class PlayBackManager : MonoBehaviour
         {
             case 1:
                  
-                  string[] Content = content.Contains("|") ? content.Split('|') : new string[]{ content };
-                  SendStringList(1, Content);
+                  SendStringList(1, content.Contains("|") ? content.Split('|') : new string[]{ content });
             break;
             default:
                 SendIntList(code, content.Contains("|") ? content.Split('|') : new string[] {content });
