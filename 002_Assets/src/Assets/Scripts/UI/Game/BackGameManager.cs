@@ -361,8 +361,8 @@ public class BackGameManager : MonoBehaviour, ICommand
 		//字符串数据的容器
 		List<string[]> strData = new List<string[]>();
 		//所有数据的长度
-		int Count = (int)list[0];
-		if (Count == 1)
+		int code = (int)list[0];
+		if (code == 1)
 		{
 			strData = (List<string[]>)list[1];
 			SliderProgressBar.SetActive(true);
@@ -373,7 +373,7 @@ public class BackGameManager : MonoBehaviour, ICommand
 			data = (List<int[]>)list[1];
 			SliderProgress.GetComponent<UISlider>().value = ProgressIndex / NormalRoundData.Length;
 		}
-		switch (Count)
+		switch (code)
 		{
 			case 1://房间所有玩家的上的信息
 				string[] ServerID = strData[0];
@@ -562,14 +562,14 @@ public class BackGameManager : MonoBehaviour, ICommand
 	/// <param name="data"></param>
 	void AddCards(int[] data, int playerLoc)
 	{
-		List<byte> data1 = new List<byte>();
-		List<byte> data2 = new List<byte>();
+		List<byte> cardValues = new List<byte>();
+		List<byte> cardIndexes = new List<byte>();
 
 		//为了解决收到stop消息在添加牌是出现的重复问题
 		for (int i = 0; i < data.Length; i++)
 		{
-			data1.Add((byte)data[i]);
-			data2.Add(Global.CurrGameLogic.SwitchValue2Index((byte)data[i]));
+			cardValues.Add((byte)data[i]);
+			cardIndexes.Add(Global.CurrGameLogic.SwitchValue2Index((byte)data[i]));
 		}
 		if (playerLoc == 0)
 		{
@@ -600,30 +600,30 @@ public class BackGameManager : MonoBehaviour, ICommand
 			}
 		}
 		//将玩家的牌进行分组，便于显示
-		Dictionary<byte, System.Collections.ArrayList> listArray1 = new Dictionary<byte, System.Collections.ArrayList>();
+		Dictionary<byte, System.Collections.ArrayList> cardsByIndex = new Dictionary<byte, System.Collections.ArrayList>();
 		//将牌数据进行映射，同一种牌的数据放到一个List里面
 		for (int j = 0; j < data.Length; j++)
 		{
-			if (listArray1.ContainsKey(Global.CurrGameLogic.SwitchValue2Index((byte)data[j])))
+			if (cardsByIndex.ContainsKey(Global.CurrGameLogic.SwitchValue2Index((byte)data[j])))
 			{
-				listArray1[Global.CurrGameLogic.SwitchValue2Index((byte)data[j])].Add((byte)data[j]);
+				cardsByIndex[Global.CurrGameLogic.SwitchValue2Index((byte)data[j])].Add((byte)data[j]);
 			}
 			else
 			{
-				listArray1.Add(Global.CurrGameLogic.SwitchValue2Index((byte)data[j]), new System.Collections.ArrayList { (byte)data[j] });
+				cardsByIndex.Add(Global.CurrGameLogic.SwitchValue2Index((byte)data[j]), new System.Collections.ArrayList { (byte)data[j] });
 			}
 		}
 		//将同一种牌有三张及以上的统一分到一个字典里面
-		Dictionary<byte, System.Collections.ArrayList> listArray2 = new Dictionary<byte, System.Collections.ArrayList>();
-		byte groupdata = 0;
-		List<byte> listKeys1 = new List<byte>(listArray1.Keys);
-		foreach (byte key in listKeys1)
+		Dictionary<byte, System.Collections.ArrayList> cardGroups = new Dictionary<byte, System.Collections.ArrayList>();
+		byte groupIndex = 0;
+		List<byte> keys = new List<byte>(cardsByIndex.Keys);
+		foreach (byte key in keys)
 		{
-			if (listArray1[key].Count >= 3)
+			if (cardsByIndex[key].Count >= 3)
 			{
-				listArray2.Add(groupdata, listArray1[key]);
-				groupdata++;
-				listArray1.Remove(key);
+				cardGroups.Add(groupIndex, cardsByIndex[key]);
+				groupIndex++;
+				cardsByIndex.Remove(key);
 			}
 		}
 		//将碰，花作为一组
@@ -639,53 +639,52 @@ public class BackGameManager : MonoBehaviour, ICommand
 		for (int index = 0; index < 6; index++)
 		{
 
-			if (listArray1.ContainsKey(SameHuaCard[index, 0]) && listArray1.ContainsKey(SameHuaCard[index, 1]) && listArray1.ContainsKey(SameHuaCard[index, 2]))
+			if (cardsByIndex.ContainsKey(SameHuaCard[index, 0]) && cardsByIndex.ContainsKey(SameHuaCard[index, 1]) && cardsByIndex.ContainsKey(SameHuaCard[index, 2]))
 			{
-				int sameCardCount = listArray1[SameHuaCard[index, 0]].Count + listArray1[SameHuaCard[index, 1]].Count + listArray1[SameHuaCard[index, 2]].Count;
+				int sameCardCount = cardsByIndex[SameHuaCard[index, 0]].Count + cardsByIndex[SameHuaCard[index, 1]].Count + cardsByIndex[SameHuaCard[index, 2]].Count;
 				if (sameCardCount >= 3)
 				{
-					listArray2.Add(groupdata, listArray1[SameHuaCard[index, 0]]);
-					listArray2[groupdata].AddRange(listArray1[SameHuaCard[index, 1]]);
-					listArray2[groupdata].AddRange(listArray1[SameHuaCard[index, 2]]);
-					groupdata++;
-					listArray1.Remove(SameHuaCard[index, 0]);
-					listArray1.Remove(SameHuaCard[index, 1]);
-					listArray1.Remove(SameHuaCard[index, 2]);
+					cardGroups.Add(groupIndex, cardsByIndex[SameHuaCard[index, 0]]);
+					cardGroups[groupIndex].AddRange(cardsByIndex[SameHuaCard[index, 1]]);
+					cardGroups[groupIndex].AddRange(cardsByIndex[SameHuaCard[index, 2]]);
+					groupIndex++;
+					cardsByIndex.Remove(SameHuaCard[index, 0]);
+					cardsByIndex.Remove(SameHuaCard[index, 1]);
+					cardsByIndex.Remove(SameHuaCard[index, 2]);
 				}
 			}
 		}
 
-		listKeys1 = new List<byte>(listArray1.Keys);
+		keys = new List<byte>(cardsByIndex.Keys);
 		int count = 0;
-		foreach (byte key in listKeys1)
+		foreach (byte key in keys)
 		{
-			if (listArray2.ContainsKey(groupdata))
+			if (cardGroups.ContainsKey(groupIndex))
 			{
-				listArray2[groupdata].AddRange(listArray1[key]);
+				cardGroups[groupIndex].AddRange(cardsByIndex[key]);
 			}
 			else
 			{
-				listArray2.Add(groupdata, listArray1[key]);
+				cardGroups.Add(groupIndex, cardsByIndex[key]);
 			}
-			count += listArray1[key].Count;
+			count += cardsByIndex[key].Count;
 			if (count > 4)
 			{
-				groupdata++;
+				groupIndex++;
 				count = 0;
 			}
 		}
 
 		//操作玩家显示的位置下标
-		int userLocal = playerLoc;
-		listKeys1 = new List<byte>(listArray2.Keys);
-		for (byte index = 0; index < listKeys1.Count; index++)
+		keys = new List<byte>(cardGroups.Keys);
+		for (byte index = 0; index < keys.Count; index++)
 		{
 
-			GameObject cardGroup = GameObject.Find("CardGroups" + userLocal).transform.FindChild("CardGroup_" + (index + 1)).gameObject;
+			GameObject cardGroup = GameObject.Find("CardGroups" + playerLoc).transform.FindChild("CardGroup_" + (index + 1)).gameObject;
 
 			GameObject GroupTarget = cardGroup.transform.FindChild("UIGrid").gameObject;
 
-			addCardPrefab(GroupTarget, listArray2[index], userLocal);
+			addCardPrefab(GroupTarget, cardGroups[index], playerLoc);
 
 		}
 	}
@@ -1657,7 +1656,7 @@ public class BackGameManager : MonoBehaviour, ICommand
 	{
 		List<byte> HandList = new List<byte>();
 		List<byte> IndexList = new List<byte>();
-		Dictionary<byte, System.Collections.ArrayList> listArray1 = new Dictionary<byte, System.Collections.ArrayList>();
+		Dictionary<byte, System.Collections.ArrayList> cardsByIndex = new Dictionary<byte, System.Collections.ArrayList>();
 		List<byte> retList = new List<byte>();
 		switch (UserLoc)
 		{
@@ -1690,20 +1689,20 @@ public class BackGameManager : MonoBehaviour, ICommand
 		//映射算法，将同样的数据放在集合中
 		for (int i = 0; i < IndexList.Count; i++)
 		{
-			if (listArray1.ContainsKey(IndexList[i]))
+			if (cardsByIndex.ContainsKey(IndexList[i]))
 			{
-				listArray1[IndexList[i]].Add(IndexList[i]);
+				cardsByIndex[IndexList[i]].Add(IndexList[i]);
 			}
 			else
 			{
-				listArray1.Add(IndexList[i], new System.Collections.ArrayList { IndexList[i] });
+				cardsByIndex.Add(IndexList[i], new System.Collections.ArrayList { IndexList[i] });
 			}
 		}
 		//遍历Dic集合，得到大于四张牌的集合存入List中
-		List<byte> listKeys1 = new List<byte>(listArray1.Keys);
-		foreach (byte key in listKeys1)
+		List<byte> keys = new List<byte>(cardsByIndex.Keys);
+		foreach (byte key in keys)
 		{
-			if (listArray1[key].Count >= 4)
+			if (cardsByIndex[key].Count >= 4)
 			{
 				List<byte> CangCard = new List<byte>();
 				if (SiCangData.ContainsKey(UserLoc))
@@ -1742,7 +1741,7 @@ public class BackGameManager : MonoBehaviour, ICommand
 		List<int> result = new List<int>();
 		List<byte> HandList = new List<byte>();
 		List<byte> IndexList = new List<byte>();
-		Dictionary<byte, System.Collections.ArrayList> listArray1 = new Dictionary<byte, System.Collections.ArrayList>();
+		Dictionary<byte, System.Collections.ArrayList> cardsByIndex = new Dictionary<byte, System.Collections.ArrayList>();
 		switch (UserLoc)
 		{
 			case 0:
@@ -1774,33 +1773,33 @@ public class BackGameManager : MonoBehaviour, ICommand
 		//映射算法，将同样的数据放在集合中
 		for (int i = 0; i < IndexList.Count; i++)
 		{
-			if (listArray1.ContainsKey(IndexList[i]))
+			if (cardsByIndex.ContainsKey(IndexList[i]))
 			{
-				listArray1[IndexList[i]].Add(IndexList[i]);
+				cardsByIndex[IndexList[i]].Add(IndexList[i]);
 			}
 			else
 			{
-				listArray1.Add(IndexList[i], new System.Collections.ArrayList { IndexList[i] });
+				cardsByIndex.Add(IndexList[i], new System.Collections.ArrayList { IndexList[i] });
 			}
 		}
 		//遍历Dic集合，得到五张牌的集合存入List中
-		List<byte> listKeys1 = new List<byte>(listArray1.Keys);
-		foreach (byte key in listKeys1)
+		List<byte> keys = new List<byte>(cardsByIndex.Keys);
+		foreach (byte key in keys)
 		{
-			List<byte> WuCanggData = new List<byte>();
+			List<byte> cangCards = new List<byte>();
 			if (WuCangData.ContainsKey(UserLoc))
 			{
-				WuCanggData = WuCangData[UserLoc];
+				cangCards = WuCangData[UserLoc];
 			}
 
-			if (listArray1[key].Count == 5)
+			if (cardsByIndex[key].Count == 5)
 			{
 				//存储是否是藏起的暗藏牌
 				bool isCang = false;
 				isExistence = false;
-				for (int i = 0; i < WuCanggData.Count; i++)
+				for (int i = 0; i < cangCards.Count; i++)
 				{
-					if (Global.CurrGameLogic.SwitchIndex2Value(key) == WuCanggData[i])
+					if (Global.CurrGameLogic.SwitchIndex2Value(key) == cangCards[i])
 					{
 						isCang = true;
 					}
@@ -1812,9 +1811,9 @@ public class BackGameManager : MonoBehaviour, ICommand
 			}
 		}
 		//找闲的判断
-		foreach (byte key in listKeys1)
+		foreach (byte key in keys)
 		{
-			if (listArray1[key].Count == 1)
+			if (cardsByIndex[key].Count == 1)
 			{
 				List<byte> ZhaoCard = new List<byte>();
 				switch (UserLoc)
