@@ -129,9 +129,9 @@ public class BackGameManager : MonoBehaviour, ICommand
 	private List<byte> User2OperateCard = new List<byte>();
 
 	//用来存放找闲玩家的牌数据
-	private List<byte> User04ZhaoList = new List<byte>();
-	private List<byte> User14ZhaoList = new List<byte>();
-	private List<byte> User24ZhaoList = new List<byte>();
+	private List<byte> User0ZhaoList = new List<byte>();
+	private List<byte> User1ZhaoList = new List<byte>();
+	private List<byte> User2ZhaoList = new List<byte>();
 
 	//四藏的数据
 	private Dictionary<int, List<byte>> SiCangData = new Dictionary<int, List<byte>>();
@@ -538,7 +538,7 @@ public class BackGameManager : MonoBehaviour, ICommand
 		//给莊家初始化的时候有可能他是有暗藏或者开金的操作
 		if (ChairID[0] == Action[0])
 		{
-			StartCoroutine(StartWait1Second(Action[0], ActionCard[0]));
+			StartCoroutine(StartWait2Seconds(Action[0], ActionCard[0]));
 		}
 	}
 
@@ -549,7 +549,7 @@ public class BackGameManager : MonoBehaviour, ICommand
 	/// <param name="OperateUser"></param>
 	/// <param name="OperateCode"></param>
 	/// <returns></returns>
-	IEnumerator StartWait1Second(int OperateUser, int OperateCode)
+	IEnumerator StartWait2Seconds(int OperateUser, int OperateCode)
 	{
 		yield return new WaitForSeconds(2);
 		ZhuDongOperateNotify(OperateUser, OperateCode);
@@ -927,17 +927,17 @@ public class BackGameManager : MonoBehaviour, ICommand
 			OperateCardNumber = 3;
 			if (player == 0)
 			{
-				User04ZhaoList.Add((byte)OpCard);
+				User0ZhaoList.Add((byte)OpCard);
 				User0OperateCard.Add((byte)OpCard);
 			}
 			else if (player == 1)
 			{
-				User14ZhaoList.Add((byte)OpCard);
+				User1ZhaoList.Add((byte)OpCard);
 				User1OperateCard.Add((byte)OpCard);
 			}
 			else if (player == 2)
 			{
-				User24ZhaoList.Add((byte)OpCard);
+				User2ZhaoList.Add((byte)OpCard);
 				User2OperateCard.Add((byte)OpCard);
 			}
 		}
@@ -1106,8 +1106,7 @@ public class BackGameManager : MonoBehaviour, ICommand
 	IEnumerator addOperate(GameObject Parent, int CardData, int OperateCode, int HuaCardCount)
 	{
 		yield return new WaitForSeconds(0.1f);
-		IGameLogic logic = (IGameLogic)Global.CurrGameLogic;
-		byte index = ((GameLogic)logic).SwitchValue2Index((byte)CardData);
+		byte index = Global.CurrGameLogic.SwitchValue2Index((byte)CardData);
 		GameObject OperatePrefab = Resources.Load("Prefabs/UI/Game/OperateAreaCards") as GameObject;
 		OperatePrefab = NGUITools.AddChild(Parent, OperatePrefab);
 		Parent.GetComponent<UIGrid>().Reposition();
@@ -1201,7 +1200,7 @@ public class BackGameManager : MonoBehaviour, ICommand
 			//如果有可操作通知需要提示玩家可以操作，这时等待0.1秒后发送通知，因为在可操作通知后播放发牌动画在发牌动画的最后一行数据前会播放牌动画备覆盖掉
 			if (isGetOperateTip)
 			{
-				StartCoroutine(Wait1SecondSendCard(OperateUser, OperateCode));
+				StartCoroutine(WaitTenthSecondSendCard(OperateUser, OperateCode));
 			}
 			ClearHandCard(PlayerLoc);
 			//实现删除之前的手牌及清牌操作
@@ -1214,7 +1213,7 @@ public class BackGameManager : MonoBehaviour, ICommand
 	}
 
 	//等待0.1秒将发牌动画播完在播放牌动态
-	IEnumerator Wait1SecondSendCard(int OperateUser, int OperateCode)
+	IEnumerator WaitTenthSecondSendCard(int OperateUser, int OperateCode)
 	{
 		yield return new WaitForSeconds(0.1f);
 		ZhuDongOperateNotify(OperateUser, OperateCode);
@@ -1819,13 +1818,13 @@ public class BackGameManager : MonoBehaviour, ICommand
 				switch (UserLoc)
 				{
 					case 0:
-						ZhaoCard = User04ZhaoList;
+						ZhaoCard = User0ZhaoList;
 						break;
 					case 1:
-						ZhaoCard = User14ZhaoList;
+						ZhaoCard = User1ZhaoList;
 						break;
 					case 2:
-						ZhaoCard = User24ZhaoList;
+						ZhaoCard = User2ZhaoList;
 						break;
 				}
 
@@ -2228,9 +2227,9 @@ public class BackGameManager : MonoBehaviour, ICommand
 		}
 		SiCangData.Clear();
 		WuCangData.Clear();
-		User04ZhaoList.Clear();
-		User14ZhaoList.Clear();
-		User24ZhaoList.Clear();
+		User0ZhaoList.Clear();
+		User1ZhaoList.Clear();
+		User2ZhaoList.Clear();
 		User0CardValue.Clear();
 		User1CardValue.Clear();
 		User2CardValue.Clear();
