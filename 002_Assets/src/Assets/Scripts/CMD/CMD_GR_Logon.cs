@@ -19,7 +19,7 @@ public class CMD_GR_LogonByUserID : StructBase
 	{
 		get
 		{
-            return 4 + 4 + 4 + 33 + 4 + 33;
+            return 4 + 4 + 4 + Define.PASS_LEN + 4 + Define.LEN_MACHINE_ID;
 		}
 	}
 
@@ -29,9 +29,9 @@ public class CMD_GR_LogonByUserID : StructBase
 		dwLabbyVersion = ReadDWord();
 		dwProcessVersion = ReadDWord();
 		dwUserID = ReadDWord();
-        szPassWord = ReadString(33);
+        szPassWord = ReadString(Define.PASS_LEN);
 		dwDeviceType = ReadDWord();
-        szComputerID = ReadString(33);
+        szComputerID = ReadString(Define.LEN_MACHINE_ID);
 	}
 
 	public override byte[] ToArray()
@@ -39,9 +39,9 @@ public class CMD_GR_LogonByUserID : StructBase
 		WriteDWord(dwLabbyVersion);
 		WriteDWord(dwProcessVersion);
 		WriteDWord(dwUserID);
-        WriteString(szPassWord, 33);
+        WriteString(szPassWord, Define.PASS_LEN);
 		WriteDWord(dwDeviceType);
-        WriteString(szComputerID, 33);
+        WriteString(szComputerID, Define.LEN_MACHINE_ID);
 
         this.tagDescribe.wDataSize = 1;
         this.tagDescribe.wDataDescribe = (int)DTP_USER.DTP_USER_CHANNEL_ID;
@@ -96,7 +96,7 @@ public class CMD_GR_LogonError : StructBase
 	{
 		get
 		{
-            return 4 + 128 + 2 + 2;
+            return 4 + CTNT_Length.L_GR_LOGON_ERROR + 2 + 2;
 		}
 	}
 
@@ -104,7 +104,7 @@ public class CMD_GR_LogonError : StructBase
 	{
 		base.Init(data);
 		lErrorCode = ReadLong();
-        szErrorDescribe = ReadBytes(128);
+        szErrorDescribe = ReadBytes(CTNT_Length.L_GR_LOGON_ERROR);
         wKindID = ReadWord();
 		wServerID = ReadWord();
 	}

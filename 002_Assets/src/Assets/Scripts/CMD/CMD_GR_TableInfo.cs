@@ -11,7 +11,7 @@ public class tagTableStatus : StructBase
 	{
 		get
 		{
-			return 1 + 1 + 16;
+			return 1 + 1 + CTNT_Length.L_TABLE_NOTE;
 		}
 	}
 
@@ -20,14 +20,14 @@ public class tagTableStatus : StructBase
 		base.Init(data);
 		bTableLock = ReadByte();
 		bPlayStatus = ReadByte();
-        szTableNote = ReadBytes(16);
+        szTableNote = ReadBytes(CTNT_Length.L_TABLE_NOTE);
 	}
 
 	public override byte[] ToArray()
 	{
 		WriteByte(bTableLock);
 		WriteByte(bPlayStatus);
-        WriteBytes(szTableNote, 16);
+        WriteBytes(szTableNote, CTNT_Length.L_TABLE_NOTE);
 		return base.ToArray();
 	}
 }
@@ -35,7 +35,7 @@ public class tagTableStatus : StructBase
 public class CMD_GR_TableInfo : StructBase
 {
 	public ushort wTableCount;						//游戏桌数目
-	public tagTableStatus[] TableStatus = new tagTableStatus[512];				//桌子状态
+	public tagTableStatus[] TableStatus = new tagTableStatus[CTNT_Length.L_TABLE_STATUS];				//桌子状态
 	public CMD_GR_TableInfo()
 	{
 	}
@@ -44,7 +44,7 @@ public class CMD_GR_TableInfo : StructBase
 	{
 		get
 		{
-			return 2 + tagTableStatus.Size * 512;
+			return 2 + tagTableStatus.Size * CTNT_Length.L_TABLE_STATUS;
 		}
 	}
 

@@ -14,7 +14,7 @@ public class CMD_GR_UserChat : StructBase
 	{
 		get
 		{
-            return 2 + 4 + 4 + 4 + 128;
+            return 2 + 4 + 4 + 4 + Define.MAX_CHAR_CHATMESSAGE;
 		}
 	}
 
@@ -25,7 +25,7 @@ public class CMD_GR_UserChat : StructBase
 		crFontColor = ReadCOLORREF();
 		dwSendUserID = ReadDWord();
 		dwTargetUserID = ReadDWord();
-        szChatMessage = ReadBytes(128);
+        szChatMessage = ReadBytes(Define.MAX_CHAR_CHATMESSAGE);
 	}
 
 	public override byte[] ToArray()
@@ -34,7 +34,7 @@ public class CMD_GR_UserChat : StructBase
 		WriteCOLORREF(crFontColor);
 		WriteDWord(dwSendUserID);
 		WriteDWord(dwTargetUserID);
-        WriteBytes(szChatMessage, 128);
+        WriteBytes(szChatMessage, Define.MAX_CHAR_CHATMESSAGE);
 		return base.ToArray();
 	}
 }

@@ -16,7 +16,7 @@ public class CMD_GR_UserSitReq : StructBase
 	{
 		get
 		{
-			return 2+2+4+1+(33);
+			return 2+2+4+1+Define.PASS_LEN;
 		}
 	}
 	public override void Init(byte[] data)
@@ -26,7 +26,7 @@ public class CMD_GR_UserSitReq : StructBase
 		wChairID = ReadWord();
 		dwShareServerID = ReadDWord();
 		cbPassLen = ReadByte();
-		szTablePass = ReadBytes(33);
+		szTablePass = ReadBytes(Define.PASS_LEN);
 	}
 
 	public override byte[] ToArray()
@@ -35,7 +35,7 @@ public class CMD_GR_UserSitReq : StructBase
 		WriteWord(wChairID);
 		WriteDWord(dwShareServerID);
 		WriteByte(cbPassLen);
-		WriteBytes(szTablePass, 33);
+		WriteBytes(szTablePass, Define.PASS_LEN);
 		return base.ToArray();
 	}
 }
