@@ -52,7 +52,7 @@ class CmdGame
 					CMD_GR_LogonSuccess logonSuccess = new CMD_GR_LogonSuccess();
 					logonSuccess.Init(data);
 					Log.Debug("logonSuccess.dwUserID:" + logonSuccess.dwUserID);
-					SocketManage.Instance.SendCmd(0, 1, true);
+					SocketManage.Instance.SendCmd(CmdFrame.MDM_KN_COMMAND, CmdFrame.SUB_KN_DETECT_SOCKET, true);
 					MessageEvent.Instance.SendMessage("MDM_GR_LOGON_SUB_GR_LOGON_SUCCESS", null);
 				}
 				break;
@@ -181,20 +181,20 @@ class CmdGame
                     if (desc.wDataSize > buffer.Count - tagDataDescribe.Size) {
                         break;
                     }
-                    byte[] tmp = new byte[desc.wDataSize];
-                    Memory.CopyMemory(buffer.ToArray(), tagDataDescribe.Size, tmp, 0, desc.wDataSize);
+                    byte[] fieldData = new byte[desc.wDataSize];
+                    Memory.CopyMemory(buffer.ToArray(), tagDataDescribe.Size, fieldData, 0, desc.wDataSize);
                     switch (desc.wDataDescribe) {
                         case (int)DTP_USER.DTP_USER_ACCOUNTS:
-                        player.szName = tmp;
+                        player.szName = fieldData;
                             break;
                     case (int)DTP_USER.DTP_USER_PASSWORD:
                         break;
-                    case 301:
+                    case CmdPlatform.DTP_USER_GROUP_NAME:
                             break;
-                    case 304:
+                    case CmdPlatform.DTP_USER_COMPANION:
                             break;
                     case (int)DTP_USER.DTP_USER_FACE_INFO:
-                        player.szFaceUrl = Utility.GetPlatfromEncodingString(tmp);
+                        player.szFaceUrl = Utility.GetPlatfromEncodingString(fieldData);
                         Debug.Log("游戏中微信头像url：" + player.szFaceUrl);
                         break;
                     default:

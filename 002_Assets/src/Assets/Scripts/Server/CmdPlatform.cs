@@ -156,7 +156,7 @@ class CmdPlatform
                     CMD_GP_LogonSuccess cmd_gp_logonSuccess = new CMD_GP_LogonSuccess();
                     cmd_gp_logonSuccess.Init(data);
                     string token = string.Empty;
-                    for (int i = 0; i < 33; i++)
+                    for (int i = 0; i < Define.LEN_MD5; i++)
                     {
                         token += (char)cmd_gp_logonSuccess.szToken[i];
                     }
@@ -529,7 +529,7 @@ class CmdPlatform
                 break;
             case CmdPlatform.SUB_GP_DELETE_FACE_RESULT://删除结果
                 break;
-            case 152:
+            case CmdBaofang.SUB_GP_USER_OGGLINE_INFO_ACK:
                 MessageEvent.Instance.SendMessage("Game_Event_USER_OGGLINE_INFO_ACK", data);
                 break;
         }
