@@ -23,26 +23,26 @@ internal class SendUtilsPlatform {
 	public static void SendHostSitRequest()
 	{
 		CmdBaofang.CMD_GR_TableHostSitReq cmd=new CmdBaofang.CMD_GR_TableHostSitReq();
-		cmd.wTableID=65535;
-		cmd.wChairID=65535;
+		cmd.wTableID=CMD.INVALID_TABLE;
+		cmd.wChairID=CMD.INVALID_CHAIR;
 		cmd.cbPassLen=0;
 		SocketManage.Instance.SendData((ushort)MDM_GR_USER.MDM_GR_USER, (ushort)SUB_GR_USER.SUB_GR_TABLE_HOST_SIT, cmd.ToArray());	
 	}
 
 	public static void SendSitRequest(ushort tableID,UInt32 roomID) {
-		CMD_GR_UserSitReq reqlist = new CMD_GR_UserSitReq();
-		int num = 0;
+		CMD_GR_UserSitReq sitReq = new CMD_GR_UserSitReq();
+		int sendSize = 0;
 		byte[] newRequestData = null;
-		reqlist.wChairID = 65535;
-		reqlist.wTableID = tableID;
-		reqlist.dwShareServerID = roomID;
-		reqlist.szTablePass = Encoding.GetEncoding(936).GetBytes(String.Empty);
-		reqlist.cbPassLen = (byte)reqlist.szTablePass.Length;
-		byte[] ob = reqlist.ToArray();
-		num = CMD_GR_UserSitReq.Size - 33;
-		newRequestData = new byte[num];
+		sitReq.wChairID = CMD.INVALID_CHAIR;
+		sitReq.wTableID = tableID;
+		sitReq.dwShareServerID = roomID;
+		sitReq.szTablePass = Encoding.GetEncoding(936).GetBytes(String.Empty);
+		sitReq.cbPassLen = (byte)sitReq.szTablePass.Length;
+		byte[] fullRequestData = sitReq.ToArray();
+		sendSize = CMD_GR_UserSitReq.Size - Define.PASS_LEN;
+		newRequestData = new byte[sendSize];
 		
-		Memory.CopyMemory(ob, 0, newRequestData,0, num);
+		Memory.CopyMemory(fullRequestData, 0, newRequestData,0, sendSize);
 		SocketManage.Instance.SendData((ushort)MDM_GR_USER.MDM_GR_USER, (ushort)SUB_GR_USER.SUB_GR_USER_SIT, newRequestData);
 	}
 
@@ -144,7 +144,7 @@ internal class SendUtilsPlatform {
 	public static void SendUpdatePwd(string oldps, string okps) {
 		
 		CMD_GP_ModifyLogonPwd mdps = new CMD_GP_ModifyLogonPwd();
-		mdps.dwLabbyVersion = 393227;
+		mdps.dwLabbyVersion = CmdPlatform.VER_PLAZA_FRAME;
 		mdps.szAccounts = Utility.UTF8ToGBKBytes(DataManager.Instance.UserData.username);
 		mdps.szPassWord = Utility.UTF8ToGBKBytes(oldps);
 		mdps.szNewPassWord = Utility.UTF8ToGBKBytes(okps);
@@ -160,23 +160,23 @@ internal class SendUtilsPlatform {
 
 	//领取低保
 	public static void SendGetLowPor() {
-		CMD_GP_LowPro_Get box = new CMD_GP_LowPro_Get();
-		box.dwUserID = DataManager.Instance.UserData.userID;
-		box.szLoginPsw = Utility.UTF8ToGBKBytes(DataManager.Instance.UserData.dtp_user_pass);
-		SocketManage.Instance.SendData((ushort)MDM_GP_BANK.MDM_GP_BANK, (ushort)SUB_GP_BANK_LOWPRO.SUB_GP_BANK_LOWPRO_GET, box.ToArray());
+		CMD_GP_LowPro_Get lowProReq = new CMD_GP_LowPro_Get();
+		lowProReq.dwUserID = DataManager.Instance.UserData.userID;
+		lowProReq.szLoginPsw = Utility.UTF8ToGBKBytes(DataManager.Instance.UserData.dtp_user_pass);
+		SocketManage.Instance.SendData((ushort)MDM_GP_BANK.MDM_GP_BANK, (ushort)SUB_GP_BANK_LOWPRO.SUB_GP_BANK_LOWPRO_GET, lowProReq.ToArray());
 	}
 
 	//请求领取低保信息
 	public static void SendGetLowPorInfo() {
-		CMD_GP_LowPro_Get box = new CMD_GP_LowPro_Get();
-		box.dwUserID = DataManager.Instance.UserData.userID;
-		box.szLoginPsw = Utility.UTF8ToGBKBytes(DataManager.Instance.UserData.dtp_user_pass);
-		SocketManage.Instance.SendData((ushort)MDM_GP_BANK.MDM_GP_BANK, (ushort)SUB_GP_BANK_LOWPRO.SUB_GP_BANK_LOWPRO_INFO, box.ToArray());
+		CMD_GP_LowPro_Get lowProReq = new CMD_GP_LowPro_Get();
+		lowProReq.dwUserID = DataManager.Instance.UserData.userID;
+		lowProReq.szLoginPsw = Utility.UTF8ToGBKBytes(DataManager.Instance.UserData.dtp_user_pass);
+		SocketManage.Instance.SendData((ushort)MDM_GP_BANK.MDM_GP_BANK, (ushort)SUB_GP_BANK_LOWPRO.SUB_GP_BANK_LOWPRO_INFO, lowProReq.ToArray());
 	}
 
 	public static void SendSafeBoxOpreate(byte Operate, long Content) {
 		CMD_GP_BankOperate box = new CMD_GP_BankOperate();
-		box.cbType = (byte)Operate;
+		box.cbType = Operate;
 		box.dwUserID = DataManager.Instance.UserData.userID;
 		box.dwClientIP = (uint)Utility.IpToInt(DataManager.Instance.UserData.ip);
 		box.lGold = Content;
@@ -186,11 +186,11 @@ internal class SendUtilsPlatform {
 
 	//请求用户信息
 	public static void SendRequestUserInfo() {
-		CMD_Diamond_Req signRequest = new CMD_Diamond_Req();
-		signRequest.dwUserID = DataManager.Instance.UserData.userID;
-		signRequest.szLoginPsw = Utility.UTF8ToGBKBytes(DataManager.Instance.UserData.dtp_user_pass);
-		signRequest.wGameKind = Global.GameKind;
-		SocketManage.Instance.SendData((ushort)MDM_GP_BANK.MDM_GP_BANK, (ushort)SUB_GP_USER.SUB_GP_DIAMOND_REQ, signRequest.ToArray());
+		CMD_Diamond_Req diamondReq = new CMD_Diamond_Req();
+		diamondReq.dwUserID = DataManager.Instance.UserData.userID;
+		diamondReq.szLoginPsw = Utility.UTF8ToGBKBytes(DataManager.Instance.UserData.dtp_user_pass);
+		diamondReq.wGameKind = Global.GameKind;
+		SocketManage.Instance.SendData((ushort)MDM_GP_BANK.MDM_GP_BANK, (ushort)SUB_GP_USER.SUB_GP_DIAMOND_REQ, diamondReq.ToArray());
 	}
 	//游戏内聊天
 	public static void SendChat(string content) {
@@ -388,19 +388,19 @@ public class CMD_GP_LogonByAccounts : StructBase { /* 帐号登录*/
 		WriteDWord(dwLabbyVersion);
 		WriteString(szAccounts, Define.NAME_LEN);
 		WriteString(szPassWord, Define.PASS_LEN);
-		foreach(uint b in dwGameVersion) {
-			WriteDWord(b);
+		foreach(uint version in dwGameVersion) {
+			WriteDWord(version);
 		}
-		WriteString(szUserEntryPoint, 16);
+		WriteString(szUserEntryPoint, CTNT_Length.L_USER_ENTRY_POINT);
 		WriteDWord(dwDeviceType);
 		WriteString(strComputerID, Define.LEN_MACHINE_ID);
 		tagDescribe.wDataSize = 1;
 		tagDescribe.wDataDescribe = (ushort)DTP_GP.DTP_GP_GAME_CHANNEL_ID;
-		WriteBytes(tagDescribe.ToArray(), 4);
+		WriteBytes(tagDescribe.ToArray(), tagDataDescribe.Size);
 		WriteByte(cbChannelID);
 		tagDescribe1.wDataSize = 2;
 		tagDescribe1.wDataDescribe = (ushort)DTP_GP.DTP_GP_GAME_KIND_ID;
-		WriteBytes(tagDescribe1.ToArray(), 4);
+		WriteBytes(tagDescribe1.ToArray(), tagDataDescribe.Size);
 		WriteWord(cbGameKind);
 		return base.ToArray();
 	}
@@ -562,7 +562,7 @@ public class CMD_GP_LogonError : StructBase {
 	public override void Init(byte[] data) {
 		base.Init(data);
 		lErrorCode = ReadLong();
-		szErrorDescribe = ReadBytes(128);
+		szErrorDescribe = ReadBytes(CTNT_Length.L_GP_LOGON_ERROR);
 	}
 }
 
@@ -654,7 +654,7 @@ public class tagGameType : StructBase {
 		this.wSortID = ReadWord();
 
 		this.wTypeID = ReadWord();
-		this.szTypeName = ReadBytes(32);
+		this.szTypeName = ReadBytes(CTNT_Length.L_TYPE_NAME);
 	}
 }
 
@@ -684,9 +684,9 @@ public class tagGameKind : StructBase {
 		this.wKindID = ReadWord();
 		this.dwMaxVersion = ReadDWord();
 		this.dwOnLineCount = ReadDWord();
-		this.szKindName = ReadBytes(32);
-		this.szProcessName = ReadString(32);
-		this.strAndroidInfo = ReadString(128);
+		this.szKindName = ReadBytes(CTNT_Length.L_KIND_NAME);
+		this.szProcessName = ReadString(CTNT_Length.L_PROCESS_NAME);
+		this.strAndroidInfo = ReadString(CTNT_Length.L_ANDROID_INFO);
 		this.dwSupportDevice = ReadDWord();
 
 	}
@@ -714,7 +714,7 @@ public class tagGameStation : StructBase {
 		this.wKindID = ReadWord();
 		this.wJoinID = ReadWord();
 		this.wStationID = ReadWord();
-		this.szStationName = ReadBytes(32);
+		this.szStationName = ReadBytes(CTNT_Length.L_STATION_NAME);
 	}
 }
 
@@ -735,7 +735,7 @@ public class CMD_Diamond_Req : StructBase {
 	public override byte[] ToArray() {
 		WriteWord(wGameKind);
 		WriteDWord(dwUserID);
-		WriteBytes(szLoginPsw, (int)Define.PASS_LEN);
+		WriteBytes(szLoginPsw, Define.PASS_LEN);
 		return base.ToArray();
 	}
 
@@ -756,7 +756,7 @@ public class CMD_GP_UserScore_Req : StructBase {
 	public override byte[] ToArray() {
 
 		WriteDWord(dwUserID);
-		WriteBytes(szLoginPsw, (int)Define.PASS_LEN);
+		WriteBytes(szLoginPsw, Define.PASS_LEN);
 		return base.ToArray();
 	}
 }
@@ -829,7 +829,7 @@ public class CMD_GP_LowPro_Get : StructBase {
 	}
 	public override byte[] ToArray() {
 		WriteDWord(dwUserID);
-		WriteBytes(szLoginPsw, (int)Define.PASS_LEN);
+		WriteBytes(szLoginPsw, Define.PASS_LEN);
 		return base.ToArray();
 	}
 }
@@ -882,7 +882,7 @@ public class CMD_GP_BankOperate : StructBase {
 		WriteLongLong(lGold);
 		WriteDWord(dwUserID);
 		WriteDWord(dwClientIP);
-		WriteBytes(szPassWord, (int)Define.PASS_LEN);
+		WriteBytes(szPassWord, Define.PASS_LEN);
 		return base.ToArray();
 	}
 }
@@ -950,7 +950,7 @@ public class tagGameServer : StructBase {
 		dwServerAddr = ReadDWord();
 		dwServerAddrHelper = ReadDWord();
 		dwOnLineCount = ReadDWord();
-		szServerName = ReadBytes(32);
+		szServerName = ReadBytes(CTNT_Length.L_SERVER_NAME);
 		wServerType = ReadWord();
 		wLimitCount = ReadWord();
 		cbRoomLev = ReadByte();
@@ -1038,13 +1038,13 @@ public class CMD_GF_BugleProperty : StructBase {
 		base.Init(data);
 
 		cbSendLocation = ReadByte();
-		szUserName = ReadBytes(32);
+		szUserName = ReadBytes(Define.NAME_LEN);
 		crText = ReadCOLORREF();
 		szContext = ReadBytes(120);
 	}
 	public override byte[] ToArray() {
 		WriteByte(cbSendLocation);
-		WriteBytes(szUserName, 32);
+		WriteBytes(szUserName, Define.NAME_LEN);
 		WriteCOLORREF(crText);
 		WriteBytes(szContext, 120);
 		return base.ToArray();
