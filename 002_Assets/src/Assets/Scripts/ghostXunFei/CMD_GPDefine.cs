@@ -1046,7 +1046,7 @@ public class CMD_GP_UploadCustomFace : StructBase
     }
     public static int Size
     {
-        get { return sizeof(uint) + sizeof(ushort) + sizeof(bool) * 2 + 2048; }
+        get { return sizeof(uint) + sizeof(ushort) + sizeof(bool) * 2 + Define.MAX_SIZE_CHUNK; }
     }
 
     public override byte[] ToArray()
@@ -1055,7 +1055,7 @@ public class CMD_GP_UploadCustomFace : StructBase
         WriteWord(wCurrentSize);
         WriteBoolean(bLastPacket);
         WriteBoolean(bFirstPacket);
-        WriteBytes(bFaceData, 2048);
+        WriteBytes(bFaceData, Define.MAX_SIZE_CHUNK);
         return base.ToArray();
     }
 }
