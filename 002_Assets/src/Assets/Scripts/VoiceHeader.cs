@@ -114,9 +114,9 @@ public abstract class StructBase : object
 			}
 			else
 			{
-				Encoding enc = Encoding.GetEncoding(65001);
-				Encoding enc2 = Encoding.GetEncoding(936);
-				value = Encoding.Convert(enc, enc2, enc.GetBytes(str));
+				Encoding utf8 = Encoding.GetEncoding(65001);
+				Encoding gbk = Encoding.GetEncoding(936);
+				value = Encoding.Convert(utf8, gbk, utf8.GetBytes(str));
 				if (value.Length < size)
 				{
 					value = Memory.Polishing(value, size - value.Length).ToArray();
