@@ -253,7 +253,7 @@ internal class SendUtilsPlatform {
 	}
 
 	//页面打开时查询道具列表
-	public static void proplist() {
+	public static void SendPropListRequest() {
 		CMD_GP_UserID cmd = new CMD_GP_UserID();
 		cmd.dwUserID = DataManager.Instance.UserData.userID;
 		SocketManage.Instance.SendCmd((ushort)MDM_GP_MB_CENTER.MDM_GP_MB_CENTER, (ushort)SUB_GR_MB.SUB_GR_PROPLIST);
@@ -370,8 +370,8 @@ public class CMD_GP_LogonByAccounts : StructBase { /* 帐号登录*/
 	public byte cbChannelID;
 	public ushort cbGameKind;//游戏种类ID
 
-	tagDataDescribe tagDescribe = new tagDataDescribe();
-	tagDataDescribe tagDescribe1 = new tagDataDescribe();
+	tagDataDescribe channelDescribe = new tagDataDescribe();
+	tagDataDescribe gameKindDescribe = new tagDataDescribe();
 	public CMD_GP_LogonByAccounts() {
 	}
 
@@ -394,13 +394,13 @@ public class CMD_GP_LogonByAccounts : StructBase { /* 帐号登录*/
 		WriteString(szUserEntryPoint, CTNT_Length.L_USER_ENTRY_POINT);
 		WriteDWord(dwDeviceType);
 		WriteString(strComputerID, Define.LEN_MACHINE_ID);
-		tagDescribe.wDataSize = 1;
-		tagDescribe.wDataDescribe = (ushort)DTP_GP.DTP_GP_GAME_CHANNEL_ID;
-		WriteBytes(tagDescribe.ToArray(), tagDataDescribe.Size);
+		channelDescribe.wDataSize = 1;
+		channelDescribe.wDataDescribe = (ushort)DTP_GP.DTP_GP_GAME_CHANNEL_ID;
+		WriteBytes(channelDescribe.ToArray(), tagDataDescribe.Size);
 		WriteByte(cbChannelID);
-		tagDescribe1.wDataSize = 2;
-		tagDescribe1.wDataDescribe = (ushort)DTP_GP.DTP_GP_GAME_KIND_ID;
-		WriteBytes(tagDescribe1.ToArray(), tagDataDescribe.Size);
+		gameKindDescribe.wDataSize = 2;
+		gameKindDescribe.wDataDescribe = (ushort)DTP_GP.DTP_GP_GAME_KIND_ID;
+		WriteBytes(gameKindDescribe.ToArray(), tagDataDescribe.Size);
 		WriteWord(cbGameKind);
 		return base.ToArray();
 	}
