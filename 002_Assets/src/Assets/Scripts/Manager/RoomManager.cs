@@ -156,7 +156,7 @@ public class RoomManager : MonoBehaviour, ICommand
     void OnUserCome(GamePlayer player)
     {
         if (player.dwUserID == DataManager.Instance.UserData.userID ||
-            (player.wTableID != 65535 && player.wChairID != 65535))
+            (player.wTableID != Macro.INVALID_TABLE && player.wChairID != Macro.INVALID_CHAIR))
         {
             AddPlayer(player);
             if (player.cbUserStatus != GamePlayer.US_NULL && player.cbUserStatus != GamePlayer.US_FREE)
@@ -376,7 +376,7 @@ public class RoomManager : MonoBehaviour, ICommand
                 m_RoomPlayers.Add(player.dwUserID, player);
             }
 
-            if (player.wChairID != 65535 && player.wTableID != 65535)
+            if (player.wChairID != Macro.INVALID_CHAIR && player.wTableID != Macro.INVALID_TABLE)
             {
                 lock (m_RoomTablesLocker)
                 {
@@ -398,8 +398,8 @@ public class RoomManager : MonoBehaviour, ICommand
 
     void RemovePlayer(uint userID)
     {
-        int tableID = 65535;
-        int chairID = 65535;
+        int tableID = Macro.INVALID_TABLE;
+        int chairID = Macro.INVALID_CHAIR;
         lock (m_RoomPlayersLocker)
         {
             if (!m_RoomPlayers.ContainsKey(userID))
@@ -409,7 +409,7 @@ public class RoomManager : MonoBehaviour, ICommand
             chairID = m_RoomPlayers[userID].wChairID;
             tableID = m_RoomPlayers[userID].wTableID;
 
-            if (chairID != 65535 && tableID != 65535)
+            if (chairID != Macro.INVALID_CHAIR && tableID != Macro.INVALID_TABLE)
             {
                 lock (m_RoomTablesLocker)
                 {
@@ -443,8 +443,8 @@ public class RoomManager : MonoBehaviour, ICommand
 
     void LeaveFromTable(uint userID)
     {
-        int tableID = 65535;
-        int chairID = 65535;
+        int tableID = Macro.INVALID_TABLE;
+        int chairID = Macro.INVALID_CHAIR;
         lock (m_RoomPlayersLocker)
         {
             GamePlayer player = GetPlayer(userID);
@@ -454,7 +454,7 @@ public class RoomManager : MonoBehaviour, ICommand
             }
             chairID = player.wChairID;
             tableID = player.wTableID;
-            if (tableID != 65535 && chairID != 65535)
+            if (tableID != Macro.INVALID_TABLE && chairID != Macro.INVALID_CHAIR)
             {
                 lock (m_RoomTablesLocker)
                 {
@@ -589,8 +589,7 @@ public class RoomManager : MonoBehaviour, ICommand
         {
             Debug.Log(e.Message);
         }
-        List<tagGameServer> infoss = new List<tagGameServer>();
-        return infoss;
+        return new List<tagGameServer>();
     }
 
     public bool CheckEnterCoin(Int64 limitcoin)
