@@ -281,8 +281,8 @@ public class GameGroupView : MonoBehaviour, ICommand
                         if ((me != null) && ((me.cbUserStatus == (byte)emCMD_UserStatus.US_NULL) || (me.cbUserStatus == (byte)emCMD_UserStatus.US_FREE)))
                         {
                             CMD_GR_TableHostSitReq packet = new CMD_GR_TableHostSitReq();
-                            packet.wTableID = 65535;
-                            packet.wChairID = 65535;
+                            packet.wTableID = Macro.INVALID_TABLE;
+                            packet.wChairID = Macro.INVALID_CHAIR;
                             packet.cbPassLen = 0;
                             packet.cbRoundNumber = RoomManager.Instance.Round;
                             packet.cbPiao = RoomManager.Instance.PiaoKind;
@@ -381,16 +381,16 @@ public class GameGroupView : MonoBehaviour, ICommand
             return;
         }
         Debug.Log("game_id=" + game_id + " server_id=" + server_id + " table_id=" + table_id);
-        List<tagGameServer> tempList = RoomManager.Instance.GetServers(GameServerType.PrivateRoom, m_GameKindMap[game_id]);
-        if (tempList.Count == 0)
+        List<tagGameServer> servers = RoomManager.Instance.GetServers(GameServerType.PrivateRoom, m_GameKindMap[game_id]);
+        if (servers.Count == 0)
         {
             UIManage.Instance.HideLoading();
             UIManage.Instance.ShowAlert(string.Empty, "房间不存在2", true, "确定", null);
             return;
         }
-        foreach (tagGameServer value in tempList)
+        foreach (tagGameServer server in servers)
         {
-            if (value.wServerID - value.wKindID * 100 == server_id)
+            if (server.wServerID - server.wKindID * 100 == server_id)
             {
                 Global.currentGameType = m_GameIdTypeMap[game_id];
                 UIManage.Instance.ShowLoading(8);
@@ -398,7 +398,7 @@ public class GameGroupView : MonoBehaviour, ICommand
                 {
                     Global.isSBG = true;
                 }
-                ConnectGameServer(value); 
+                ConnectGameServer(server); 
                 break;
             }
         }
@@ -436,17 +436,17 @@ public class GameGroupView : MonoBehaviour, ICommand
                 }
 
 
-                List<tagGameServer> tempList = RoomManager.Instance.GetServers(GameServerType.PrivateRoom, m_GameKindMap[gameId]);
+                List<tagGameServer> servers = RoomManager.Instance.GetServers(GameServerType.PrivateRoom, m_GameKindMap[gameId]);
                 RoomManager.Instance.GangTaHu = Convert.ToByte(data[4]);
                 RoomManager.Instance.JianBan = Convert.ToByte(data[5]);
-                if (tempList.Count == 0)
+                if (servers.Count == 0)
                 {
                     UIManage.Instance.ShowAlert("提示", "未开启该类别房间", true, "确定", null);
                     return;
                 }
 
-                int index = UnityEngine.Random.Range(0, tempList.Count);
-                tagGameServer gameServer = tempList[index];
+                int index = UnityEngine.Random.Range(0, servers.Count);
+                tagGameServer gameServer = servers[index];
                 Global.currentGameType = m_GameTypeMap[clickName];
                 UIManage.Instance.ShowLoading(8);
                 if (gameId == 3)
@@ -501,10 +501,10 @@ public class GameGroupView : MonoBehaviour, ICommand
     void ConnectByIP()
     {
         UIManage.Instance.ShowLoading(20);
-        Debug.Log("域名连接失败，连接IP：" + Utility.Int2IP((int)GameServer.dwServerAddr).ToString());
+        Debug.Log("域名连接失败，连接IP：" + Utility.Int2IP((int)GameServer.dwServerAddr));
         SocketManage.Instance.CloseSoket();
 
-        Global.GameRoomIP = Utility.Int2IP((int)GameServer.dwServerAddr).ToString();
+        Global.GameRoomIP = Utility.Int2IP((int)GameServer.dwServerAddr);
         Global.GameRoomPort = GameServer.wServerPort;
 
         Invoke("ConnectOSSServer", 5f);
