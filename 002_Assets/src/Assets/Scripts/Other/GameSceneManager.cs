@@ -53,7 +53,7 @@ public class GameSceneManager : MonoBehaviour, ICommand
 		switch (message.Name)
 		{
             case "Socket_Event_OnConnect_Success":
-                SocketManage.Instance.SendData(201, 102, RoomManager.Instance.LoginGameServerData(333), true);
+                SocketManage.Instance.SendData(CmdGame.MDM_GR_LOGON, CmdGame.SUB_GR_LOGON_USERID, RoomManager.Instance.LoginGameServerData(333), true);
                 break;
             case "Socket_Event_OnConnect_Fail":
                 break;
@@ -74,7 +74,7 @@ public class GameSceneManager : MonoBehaviour, ICommand
     {
         if (!IsInvoking("ConnectAgain"))
         {
-            SocketManage.Instance.SendCmd(201, 200, true);
+            SocketManage.Instance.SendCmd(CmdGame.MDM_GR_LOGON, CmdGame.SUB_GR_DETECT_SOCKET, true);
             Invoke("ConnectAgain", 8);
         }
     }
@@ -134,7 +134,7 @@ public class GameSceneManager : MonoBehaviour, ICommand
     /// <param name="v"></param>
     private void SetGameMask(bool v)
     {
-        if ((Object)GameMask != null)
+        if (GameMask != null)
         {
             GameMask.SetActive(v);
         }
@@ -160,10 +160,10 @@ public class GameSceneManager : MonoBehaviour, ICommand
     }
     IEnumerator GetServerIP()
     {
-        int aa = BaoFangManager.m_RoomID / 10000;
-        WWW ww = new WWW("http://servers.example/357/gameserver_" + aa + ".txt");
-        yield return ww;
-        string dectyip = galbeto.CryptoHelper.DecryptDes(ww.text, "CHANGEME");
+        int serverNum = BaoFangManager.m_RoomID / 10000;
+        WWW www = new WWW("http://servers.example/357/gameserver_" + serverNum + ".txt");
+        yield return www;
+        string dectyip = galbeto.CryptoHelper.DecryptDes(www.text, "CHANGEME");
         string ip = string.Empty;
         if (dectyip.Contains("|"))
         {
