@@ -141,14 +141,14 @@ public class LoginManager : MonoBehaviour,ICommand {
 			if(IsInvoking("ConnectOtherLoginServer")){
 				CancelInvoke("ConnectOtherLoginServer");
 			}
-			OnLogonResult(111,(string)msg.Body);
+			OnLogonResult(CmdGame.SUB_GR_LOGON_ERROR,(string)msg.Body);
 			break;
 		case "MDM_GR_LOGON_SUB_GR_LOGON_SUCCESS":
 			//停掉连接备用登录服务器的定时调用
 			if(IsInvoking("ConnectOtherLoginServer")){
 				CancelInvoke("ConnectOtherLoginServer");
 			}
-			OnLogonResult(110,string.Empty);
+			OnLogonResult(CmdGame.SUB_GR_LOGON_SUCCESS,string.Empty);
 			break;
 		case "WeChat_Login_ConnetctSerevr":
 			ConnectLoginServer();
@@ -327,7 +327,7 @@ public class LoginManager : MonoBehaviour,ICommand {
 	void OnLogonResult(int result,string msg){
 		switch (result) {
 			//登录失败
-		case 111:
+		case CmdGame.SUB_GR_LOGON_ERROR:
 			//取消 用微信登陆 标示
 			Global.wechatLogin = false;
 			UI_LoadingPanel.SetActive(false);
@@ -335,7 +335,7 @@ public class LoginManager : MonoBehaviour,ICommand {
 			SocketManage.Instance.CloseSoket();
 			break;
 			//登录成功
-		case 110:
+		case CmdGame.SUB_GR_LOGON_SUCCESS:
 
 			PlayerPrefs.SetString("username",Username);
 			PlayerPrefs.SetString("password",Password);

@@ -87,7 +87,7 @@ public class RoomItemManager : MonoBehaviour
             SocketManage.Instance.Connect(Utility.Int2IP((int)info.dwServerAddr), info.wServerPort);
             Global.GameRoomIP = Utility.Int2IP((int)info.dwServerAddr);
             Global.GameRoomPort = info.wServerPort;
-            SocketManage.Instance.SendData(201, 102, RoomManager.Instance.LoginGameServerData(vo.kindID), true);
+            SocketManage.Instance.SendData(CmdGame.MDM_GR_LOGON, CmdGame.SUB_GR_LOGON_USERID, RoomManager.Instance.LoginGameServerData(vo.kindID), true);
         }
         else if (vo.tailor)
         {
