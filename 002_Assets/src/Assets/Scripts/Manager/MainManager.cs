@@ -197,21 +197,21 @@ public class MainManager : MonoBehaviour, ICommand
     {
         SoundManager.Instance.PlayButtonSound();
         GameObject uiPrefab = Resources.Load("Prefabs/UI/Setting/SettingPanel") as GameObject;
-        GameObject tempgo = NGUITools.AddChild(GameObject.Find("UI Root"), uiPrefab);
+        NGUITools.AddChild(GameObject.Find("UI Root"), uiPrefab);
     }
 
     void OnBtnHelpClick(GameObject button)
     {
         SoundManager.Instance.PlayButtonSound();
         GameObject uiPrefab = Resources.Load("Prefabs/UI/help/TeachUserPlayPanel") as GameObject;
-        GameObject tempgo = NGUITools.AddChild(GameObject.Find("UI Root"), uiPrefab);
+        NGUITools.AddChild(GameObject.Find("UI Root"), uiPrefab);
     }
 
     void OnVslogClick(GameObject button)
     {
         SoundManager.Instance.PlayButtonSound();
         GameObject uiPrefab = Resources.Load("Prefabs/UI/VsLog/VsLogManager") as GameObject;
-        GameObject tempgo = NGUITools.AddChild(GameObject.Find("UI Root"), uiPrefab);
+        NGUITools.AddChild(GameObject.Find("UI Root"), uiPrefab);
     }
 
     void OnInviteClick(GameObject button)
@@ -231,7 +231,7 @@ public class MainManager : MonoBehaviour, ICommand
         SendUtilsPlatform.SendRequestUserInfo();
         SoundManager.Instance.PlayButtonSound();
         GameObject uiPrefab = Resources.Load("Prefabs/UI/Common/GetMessage") as GameObject;
-        GameObject tempgo = NGUITools.AddChild(GameObject.Find("UI Root"), uiPrefab);
+        NGUITools.AddChild(GameObject.Find("UI Root"), uiPrefab);
     }
 
     void OnShowSysMes(GameObject btn)
@@ -243,7 +243,7 @@ public class MainManager : MonoBehaviour, ICommand
         else
         {
             GameObject uiPrefab = Resources.Load("Prefabs/UI/Common/SystemMesagePanel") as GameObject;
-            GameObject tempgo = NGUITools.AddChild(GameObject.Find("UI Root"), uiPrefab);
+            NGUITools.AddChild(GameObject.Find("UI Root"), uiPrefab);
         }
     }
     
@@ -251,7 +251,7 @@ public class MainManager : MonoBehaviour, ICommand
     {
         SoundManager.Instance.PlayButtonSound();
         GameObject uiPrefab = Resources.Load("Prefabs/UI/InviteFriend/InviteNumberGetDiaPanel") as GameObject;
-        GameObject tempgo = NGUITools.AddChild(GameObject.Find("UI Root"), uiPrefab);
+        NGUITools.AddChild(GameObject.Find("UI Root"), uiPrefab);
     }
 
     void StartDownLoadFace()
@@ -278,10 +278,10 @@ public class MainManager : MonoBehaviour, ICommand
     {
         WWW www = new WWW(url);
         yield return www;
-        byte[] tex = www.bytes;
+        byte[] headBytes = www.bytes;
         if (www.error == null)
         {
-            File.WriteAllBytes(HeadPath, tex);
+            File.WriteAllBytes(HeadPath, headBytes);
         }
         www.Dispose();
 
