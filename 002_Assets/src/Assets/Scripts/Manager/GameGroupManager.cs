@@ -62,16 +62,16 @@ public class GameGroupManager : MonoBehaviour {
 
     private void OnLandOnClick(GameObject go)
     {
-        string[] strs = new string[] { "com.cyneren.lordland", DataManager.Instance.UserData.username, DataManager.Instance.UserData.password };
+        string[] args = new string[] { "com.cyneren.lordland", DataManager.Instance.UserData.username, DataManager.Instance.UserData.password };
         string url = "http://www.games.example/download/landlord.html";
-        RunApp("SDR", strs, url);
+        RunApp("SDR", args, url);
     }
 
     private void OnXueLiuOnClick(GameObject go)
     {
-        string[] strs = new string[] { "com.cyneren.xueliu", DataManager.Instance.UserData.username, DataManager.Instance.UserData.password };
+        string[] args = new string[] { "com.cyneren.xueliu", DataManager.Instance.UserData.username, DataManager.Instance.UserData.password };
         string url = "http://www.games.example/download/xl.html";
-        RunApp("SDR", strs, url);
+        RunApp("SDR", args, url);
     }
 
     private void OnGameButtonOnClick(GameObject go)
@@ -84,12 +84,12 @@ public class GameGroupManager : MonoBehaviour {
 
     private void RunApp(string game, string[] args, string url)
     {
-        AndroidJavaClass jo = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject obj = jo.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 
         if (args != null && url != null)
         {
-            bool installed = obj.Call<bool>("installedAPK", args); //packname,username,password
+            bool installed = activity.Call<bool>("installedAPK", args); //packname,username,password
             if (!installed)
             {
                 Application.OpenURL(url);
