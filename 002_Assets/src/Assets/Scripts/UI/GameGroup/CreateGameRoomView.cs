@@ -49,9 +49,9 @@ public class CreateGameRoomView : MonoBehaviour
         UIToggle[] toggles = FindObjectsOfType<UIToggle>();
         GameGroup.transform.GetChild(1).FindChild("Checkbox").gameObject.GetComponent<UIToggle>().value = true;
         EventDelegate delegate_t = new EventDelegate(this, "OnToggleValueChange");
-        foreach (UIToggle utoggle in toggles)
+        foreach (UIToggle toggle in toggles)
         {
-            EventDelegate.Add(utoggle.onChange, new EventDelegate.Callback(OnToggleValueChange));
+            EventDelegate.Add(toggle.onChange, new EventDelegate.Callback(OnToggleValueChange));
         }
     }
 
@@ -84,8 +84,8 @@ public class CreateGameRoomView : MonoBehaviour
         SoundManager.Instance.PlayButtonSound();
         string gamename = string.Empty;
         string roundname = string.Empty;
-        int scorename = 2;
-        byte piaoname = 0;
+        int scoreKind = 2;
+        byte piaoKind = 0;
 
         byte gtrule = 1;//踏胡规则
         byte mainjiangjianban = 1;//住金减半
@@ -117,11 +117,11 @@ public class CreateGameRoomView : MonoBehaviour
             {
                 if (item.transform.parent.name.Equals("HuScore"))
                 {
-                    scorename = 2;
+                    scoreKind = 2;
                 }
                 else if (item.transform.parent.name.Equals("GameScore"))
                 {
-                    scorename = 1;
+                    scoreKind = 1;
                 }
                 break;
             }
@@ -129,27 +129,27 @@ public class CreateGameRoomView : MonoBehaviour
 
         for (int i = 0; i < PiaoGroup.transform.childCount; i++)
         {
-            Transform objT = PiaoGroup.transform.GetChild(i).FindChild("Checkbox");
-            if (objT == null)
+            Transform checkbox = PiaoGroup.transform.GetChild(i).FindChild("Checkbox");
+            if (checkbox == null)
             {
                 continue;
             }
-            GameObject item = objT.gameObject;
+            GameObject item = checkbox.gameObject;
             if (item.GetComponent<UIToggle>().value)
             {
                 switch (item.transform.parent.name)
                 {
                     case "Piao0":
-                        piaoname = 0;
+                        piaoKind = 0;
                         break;
                     case "Piao1":
-                        piaoname = 1;
+                        piaoKind = 1;
                         break;
                     case "Piao2":
-                        piaoname = 2;
+                        piaoKind = 2;
                         break;
                     case "Piao3":
-                        piaoname = 3;
+                        piaoKind = 3;
                         break;
                 }
             }
@@ -160,7 +160,7 @@ public class CreateGameRoomView : MonoBehaviour
         mainjiangjianban = btn_ZhuGoldJIanBan.transform.FindChild("Checkmark").gameObject.activeSelf ? (byte)2 : (byte)1;
         Debug.Log("是否赶踏胡：" + gtrule);
         Debug.Log("主精是否减半：" + mainjiangjianban);
-        MessageEvent.Instance.SendMessage("Game_Event_Create_Game", new List<string>() { gamename, roundname, scorename.ToString(), piaoname.ToString(),
+        MessageEvent.Instance.SendMessage("Game_Event_Create_Game", new List<string>() { gamename, roundname, scoreKind.ToString(), piaoKind.ToString(),
             gtrule.ToString(),mainjiangjianban.ToString()});
     }
 
