@@ -37,16 +37,16 @@ public class MsgPanelManager : MonoBehaviour
         if (BG.GetComponent<UISprite>().spriteName == "main_bg_sysmail")
         {
             mFrameTime += Time.deltaTime;
-            int lFancCount = (int)(mFrameTime / deltaTime);
+            int elapsedFrames = (int)(mFrameTime / deltaTime);
 
-            if (lFancCount > 0)
+            if (elapsedFrames > 0)
             {
                 if (mCurFrame >= frame)
                 {
                     mCurFrame = startFrame;
                 }
                 Sprite.spriteName = prefix + mCurFrame.ToString();
-                mFrameTime -= lFancCount * deltaTime;
+                mFrameTime -= elapsedFrames * deltaTime;
                 mCurFrame++;
             }
         }

@@ -27,7 +27,7 @@ public class UserAgreeManager : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		if(btn_Exit != null){
-			UIEventListener.Get(btn_Exit).onClick = callback;
+			UIEventListener.Get(btn_Exit).onClick = OnBtnExitClick;
 		}
 		setText();
 	}
@@ -39,7 +39,7 @@ public class UserAgreeManager : MonoBehaviour {
 		}
 	}
 	
-	void callback(GameObject go){
+	void OnBtnExitClick(GameObject go){
 		SoundManager.Instance.PlayButtonSound();
 		UIManage.Instance.HidePanel(gameObject);
 	}
