@@ -59,7 +59,7 @@ public class Game : MonoBehaviour,ICommand
     /// <summary>
     /// 当前操作玩家(65535为无效值)
     /// </summary>
-	int m_CurrentActionUser = 65535;
+	int m_CurrentActionUser = GameData.INVALID_CHAIR;
     static Game m_Instance;
 
     public static Game Instance {
@@ -164,8 +164,8 @@ public class Game : MonoBehaviour,ICommand
                 OnShareServerID(cmdShareServerId);
                 break;
             case "Game_Event_Game_Operate":
-                System.Collections.ArrayList oData = (System.Collections.ArrayList)message.Body;
-                SendOperate((int)oData[0],(byte)oData[1],(byte)oData[2],(byte)oData[3]);
+                System.Collections.ArrayList operate = (System.Collections.ArrayList)message.Body;
+                SendOperate((int)operate[0],(byte)operate[1],(byte)operate[2],(byte)operate[3]);
                 break;
             case "Game_Event_Timeout_Ready"://准备时间到，踢玩家离开游戏
                 SendLeaveGameCmd();
@@ -178,10 +178,9 @@ public class Game : MonoBehaviour,ICommand
                 break;
             case "Game_Event_Send_User_Position":
                 CmdBaofang.CMD_C_Position cmdPosition = new CmdBaofang.CMD_C_Position();
-                cmdPosition.fx = (float)Global.UserLocationInfo.longitude;
-                cmdPosition.fy = (float)Global.UserLocationInfo.latitude;
-                byte[] positionBuffer = new byte[CmdBaofang.CMD_C_Position.Size];
-                positionBuffer = cmdPosition.ToArray();
+                cmdPosition.fx = Global.UserLocationInfo.longitude;
+                cmdPosition.fy = Global.UserLocationInfo.latitude;
+                byte[] positionBuffer = cmdPosition.ToArray();
                 SocketManage.Instance.SendData((ushort)CMDID.MDM_GF_GAME, (ushort)CMDID.MDM_GF_GAME_SUB_C_POSITION, positionBuffer, true);
                 break;
             case "MDM_GF_GAME_SUB_C_GET_SERVERID":
@@ -218,11 +217,11 @@ public class Game : MonoBehaviour,ICommand
     private void InitData()
     {
         //庄家ID(65535为无效值)
-        m_GameData.BankerUser = 65535;
+        m_GameData.BankerUser = GameData.INVALID_CHAIR;
         //当前操作玩家
-        CurrentActionUser = 65535;
+        CurrentActionUser = GameData.INVALID_CHAIR;
         //空闲状态
-        m_GameData.GameStatus = 0;
+        m_GameData.GameStatus = GameData.GAMESTATUS_FREE;
         m_GameData.UserCards = new List<byte>();
         m_GameData.SiCangIndex = new List<byte>();
         m_GameData.WuCangIndex = new List<byte>();
@@ -240,15 +239,15 @@ public class Game : MonoBehaviour,ICommand
         GamePlayer[] gamePersonList = m_GameData.GetTablePlayers();
         for (int i = 0; i < gamePersonList.Length; ++i)
         {
-            GamePlayer temp = gamePersonList[i];
-            if (temp == null) { continue; }
+            GamePlayer player = gamePersonList[i];
+            if (player == null) { continue; }
             TablePlayer tablePlayer = new TablePlayer()
             {
-                cbGender = temp.cbGender,
-                ChairID = temp.wChairID,
-                Nickname = Utility.GetPlatfromEncodingString(temp.szName),
-                UserID = temp.dwUserID,
-                UserIP = temp.dwUserIP,
+                cbGender = player.cbGender,
+                ChairID = player.wChairID,
+                Nickname = Utility.GetPlatfromEncodingString(player.szName),
+                UserID = player.dwUserID,
+                UserIP = player.dwUserIP,
             };
             m_GameData.TablePlayers[i] = tablePlayer;
         }
@@ -300,9 +299,9 @@ public class Game : MonoBehaviour,ICommand
     private string GetUserCardLog()
     {
         string log = "UserCards:";
-        foreach (byte temp in m_GameData.UserCards)
+        foreach (byte card in m_GameData.UserCards)
         {
-            log += temp + ",";
+            log += card + ",";
         }
         return log;
     }
@@ -343,7 +342,7 @@ public class Game : MonoBehaviour,ICommand
         MessageEvent.Instance.SendMessage("MDM_GF_GAME_SUB_C_GET_SERVERID", null);
         switch (m_GameData.GameStatus)
         {       
-            case 0:  //空闲状态
+            case GameData.GAMESTATUS_FREE:  //空闲状态
                 {
                     data = CmdStruct.PolishingStruct(data,
                          CmdHuapai.CMD_S_StatusFree.Size);
@@ -355,7 +354,7 @@ public class Game : MonoBehaviour,ICommand
                     MessageEvent.Instance.SendMessage("Game_Event_Game_Scene", statusFree);
                 }
                 break;
-            case 101:  //杠牌阶段
+            case GameData.GAMESTATUS_CANG:  //杠牌阶段
                 {
                     object gameScene = null;
                     ushort wBankerUer;
@@ -416,7 +415,7 @@ public class Game : MonoBehaviour,ICommand
                     InitTablePlayers();
                     m_GameData.BankerUser = wBankerUer;
                     m_GameData.CellScore = lCellScore;
-                    m_GameData.GameStatus = 101;
+                    m_GameData.GameStatus = GameData.GAMESTATUS_CANG;
                     m_GameData.TableCardCount = cbLeftCardCount;
                     m_GameData.ActionMask = cbFirstCurrentAction;
                     if (Global.isSBG)
@@ -435,7 +434,7 @@ public class Game : MonoBehaviour,ICommand
                     MessageEvent.Instance.SendMessage("Game_Event_Game_Scene", gameScene);
                 }
                 break;
-            case 102:  //游戏数据
+            case GameData.GAMESTATUS_PLAY:  //游戏数据
                 {
                     object gameScene = null;
                     ushort wBankerUer;
@@ -507,7 +506,7 @@ public class Game : MonoBehaviour,ICommand
                     InitTablePlayers();
                     m_GameData.BankerUser = wBankerUer;
                     m_GameData.CellScore = lCellScore;
-                    m_GameData.GameStatus = 102;
+                    m_GameData.GameStatus = GameData.GAMESTATUS_PLAY;
                     m_GameData.TableCardCount = cbLeftCardCount;
                     m_GameData.ActionMask = cbActionMask;
                     if (Global.isSBG)
@@ -572,7 +571,7 @@ public class Game : MonoBehaviour,ICommand
         data = CmdStruct.PolishingStruct(data, CmdHuapai.CMD_S_GameStartPlay.Size);
         CmdHuapai.CMD_S_GameStartPlay cgsp = new CmdHuapai.CMD_S_GameStartPlay();
         cgsp.Init(data);
-        m_GameData.GameStatus = 102;
+        m_GameData.GameStatus = GameData.GAMESTATUS_PLAY;
         m_GameData.BankerUser = cgsp.wBankerUser;
         OnGameStart(cgsp.wBankerUser, cgsp.wCurrentUser, cgsp.cbCardData);
         //发完牌桌面可用牌数
@@ -623,7 +622,7 @@ public class Game : MonoBehaviour,ICommand
         }
         
         
-        m_GameData.GameStatus = 101;
+        m_GameData.GameStatus = GameData.GAMESTATUS_CANG;
         m_GameData.BankerUser = wBankerUser;
         m_GameData.ActionMask = cbFirstCurrentAction;
 
@@ -665,19 +664,19 @@ public class Game : MonoBehaviour,ICommand
         Log4netHelper.GetLogger().WriteLog(cssc.ToString());
         if (m_GameData.meChairID == cssc.wCurrentUser)
         {
-            foreach (byte temp in cssc.cbCardData)
+            foreach (byte card in cssc.cbCardData)
             {
-                if (temp != 0)
+                if (card != 0)
                 {
-                    m_GameData.UserCards.Add(temp);
+                    m_GameData.UserCards.Add(card);
                 }
             }
         }
 
         //桌面剩余牌数自减
-        foreach (byte temp in cssc.cbCardData)
+        foreach (byte card in cssc.cbCardData)
         {
-            if (temp != 0)
+            if (card != 0)
             {
                 m_GameData.TableCardCount--;
             }
@@ -720,11 +719,11 @@ public class Game : MonoBehaviour,ICommand
         }
         if (m_GameData.meChairID == wCurrentUser)
         {
-            foreach (byte temp in cbCardData)
+            foreach (byte card in cbCardData)
             {
-                if (temp != 0)
+                if (card != 0)
                 {
-                    m_GameData.UserCards.Add(temp);
+                    m_GameData.UserCards.Add(card);
                 }
             }
         }
@@ -735,9 +734,9 @@ public class Game : MonoBehaviour,ICommand
             m_GameData.ActionMask = cbActionMask;
         }
         //桌面剩余牌数自减
-        foreach (byte temp in cbCardData)
+        foreach (byte card in cbCardData)
         {
-            if (temp != 0)
+            if (card != 0)
             {
                 m_GameData.TableCardCount--;
             }
@@ -822,12 +821,12 @@ public class Game : MonoBehaviour,ICommand
         if (wOperateUser == m_GameData.meChairID)
         {
             //四杠杠牌区
-            if ((cbOpCode & 16) != 0)
+            if ((cbOpCode & GameLogic.WIK_SI_CANG) != 0)
             {
                 m_GameData.SiCangIndex.Add(logic.SwitchValue2Index(cbOperateCard));
             }
             //五杠杠牌区
-            if ((cbOpCode & 32) != 0)
+            if ((cbOpCode & GameLogic.WIK_WU_CANG) != 0)
             {
                 m_GameData.WuCangIndex.Add(logic.SwitchValue2Index(cbOperateCard));
             }
@@ -837,8 +836,8 @@ public class Game : MonoBehaviour,ICommand
         //将操作玩家当前操作权限设置为自己(有杠牌才有操作权限)
         if (wCurrentUser == m_GameData.meChairID)
         {
-            if ((cbTheoryCurrentAction & 16) != 0 ||
-            (cbTheoryCurrentAction & 32) != 0)
+            if ((cbTheoryCurrentAction & GameLogic.WIK_SI_CANG) != 0 ||
+            (cbTheoryCurrentAction & GameLogic.WIK_WU_CANG) != 0)
             {
                 CurrentActionUser = wCurrentUser;
             }
@@ -846,8 +845,8 @@ public class Game : MonoBehaviour,ICommand
 
         if (wOperateUser == m_GameData.meChairID)
         {
-            if ((cbTheoryCurrentAction & 16) != 0 ||
-            (cbTheoryCurrentAction & 32) != 0)
+            if ((cbTheoryCurrentAction & GameLogic.WIK_SI_CANG) != 0 ||
+            (cbTheoryCurrentAction & GameLogic.WIK_WU_CANG) != 0)
             {
                 if (Global.isSBG)
                 {
@@ -859,7 +858,7 @@ public class Game : MonoBehaviour,ICommand
         //游戏状态切换
         if (cbCurrentAction == 0 && wCurrentUser == m_GameData.BankerUser)
         {
-            m_GameData.GameStatus = 102;
+            m_GameData.GameStatus = GameData.GAMESTATUS_PLAY;
         }
         MessageEvent.Instance.SendMessage("Game_Event_Game_Cang_Result", cor);
     }
@@ -942,16 +941,16 @@ public class Game : MonoBehaviour,ICommand
         GameLogic logic = Global.CurrGameLogic;
 
         //发送杠牌数据请求
-        if (cbOperateCode == 16 || cbOperateCode == 32)
+        if (cbOperateCode == GameLogic.WIK_SI_CANG || cbOperateCode == GameLogic.WIK_WU_CANG)
         {
             SendCangInfo();
         }
         if (cbOperateCode != 0)
         {
             //填充操作列表数据
-            if ((cbOperateCode & 1) != 0 ||
-            (cbOperateCode & 2) != 0 ||
-            (cbOperateCode & 4) != 0)
+            if ((cbOperateCode & GameLogic.WIK_DUI) != 0 ||
+            (cbOperateCode & GameLogic.WIK_SAN_ZHAO) != 0 ||
+            (cbOperateCode & GameLogic.WIK_SI_ZHAO) != 0)
             {
                 CmdHuapai.CMD_WeaveItem weave = new CmdHuapai.CMD_WeaveItem()
                 {
@@ -970,7 +969,7 @@ public class Game : MonoBehaviour,ICommand
             m_GameData.LZReplace = cbLReplace;
         }
         //补杠牌区添加item
-        if ((cbOperateCode & 16) != 0 && wOperateUser == m_GameData.meChairID)
+        if ((cbOperateCode & GameLogic.WIK_SI_CANG) != 0 && wOperateUser == m_GameData.meChairID)
         {
             List<byte[]> tempData = m_GameData.AnalyzeSiCang();
             byte value = logic.SwitchValue2Index(cbOperateCard);
@@ -991,7 +990,7 @@ public class Game : MonoBehaviour,ICommand
         bool wuGangSi = false;
         if (wOperateUser == m_GameData.meChairID)
         {
-            if ((cbOperateCode & 32) != 0)
+            if ((cbOperateCode & GameLogic.WIK_WU_CANG) != 0)
             {
                 List<byte[]> tempData = m_GameData.AnalyzeWuCang();
                 byte value = logic.SwitchValue2Index(cbOperateCard);
@@ -1008,44 +1007,44 @@ public class Game : MonoBehaviour,ICommand
                     }
                 }
                 CmdHuapai.CMD_WeaveItem gang = m_GameData.GetWeaveItem(wOperateUser, logic.SwitchValue2Index(cbOperateCard));
-                if (gang != null && gang.cbWeaveKind == 2)
+                if (gang != null && gang.cbWeaveKind == GameLogic.WIK_SAN_ZHAO)
                 {
                     wuGangSi = true;
-                    gang.cbWeaveKind = 32;
+                    gang.cbWeaveKind = GameLogic.WIK_WU_CANG;
                     gang.cbHuaCardCount = cbHuaCardCount;
                 }
             }
         }
         else
         {
-            if ((cbOperateCode & 32) != 0)
+            if ((cbOperateCode & GameLogic.WIK_WU_CANG) != 0)
             {
                 CmdHuapai.CMD_WeaveItem gang = m_GameData.GetWeaveItem(wOperateUser, logic.SwitchValue2Index(cbOperateCard));
-                if (gang != null && gang.cbWeaveKind == 2)
+                if (gang != null && gang.cbWeaveKind == GameLogic.WIK_SAN_ZHAO)
                 {
                     wuGangSi = true;
-                    gang.cbWeaveKind = 32;
+                    gang.cbWeaveKind = GameLogic.WIK_WU_CANG;
                     gang.cbHuaCardCount = cbHuaCardCount;
                 }
             }
         }
 
         //从个人牌值中移除牌值
-        if (wOperateUser == m_GameData.meChairID && cbOperateCode != 16 && (wuGangSi || cbOperateCode != 32))
+        if (wOperateUser == m_GameData.meChairID && cbOperateCode != GameLogic.WIK_SI_CANG && (wuGangSi || cbOperateCode != GameLogic.WIK_WU_CANG))
         {
             int removeCount = 0;
             switch (cbOperateCode)
             {
-                case 1:
+                case GameLogic.WIK_DUI:
                     removeCount = 2;
                     break;
-                case 2:
+                case GameLogic.WIK_SAN_ZHAO:
                     removeCount = 3;
                     break;
-                case 32:
+                case GameLogic.WIK_WU_CANG:
                     removeCount = 1;
                     break;
-                case 4:
+                case GameLogic.WIK_SI_ZHAO:
                     removeCount = 4;
                     break;
                 default:
@@ -1207,10 +1206,10 @@ public class Game : MonoBehaviour,ICommand
     {
         switch (m_GameData.GameStatus)
         {
-            case 101:
+            case GameData.GAMESTATUS_CANG:
                 SendOperateCang(opCode,value,LaiZiCount,LZReplace);
                 break;
-            case 102:
+            case GameData.GAMESTATUS_PLAY:
                 SendOperateCard(opCode,value,LaiZiCount,LZReplace);
                 break;
         }
@@ -1231,7 +1230,7 @@ public class Game : MonoBehaviour,ICommand
                 cbOperateCode = (byte)opCode,
                 cbOperateCard = value,
                 bFourToFive = 0,
-                cbLaiZiCount = (byte)LaiZiCount,
+                cbLaiZiCount = LaiZiCount,
                 cbLZReplace = Global.CurrGameLogic.SwitchValue2Index(LZReplace),
             };
             Log4netHelper.GetLogger().WriteLog(cmd.ToString());
@@ -1265,7 +1264,7 @@ public class Game : MonoBehaviour,ICommand
                 cbOperateCode = (byte)opCode,
                 cbOperateCard = value,
                 bFourToFive = 0,
-                cbLaiZiCount = (byte)LaiZiCount,
+                cbLaiZiCount = LaiZiCount,
                 cbLZReplace = Global.CurrGameLogic.SwitchValue2Index(LZReplace)
             };
             Log4netHelper.GetLogger().WriteLog(cmd.ToString());
