@@ -265,11 +265,11 @@ public class GameTableView : MonoBehaviour, ICommand
                 PlayerPrefs.SetInt("RoomID", (int)m_GameData.RoomID);
                 break;
             case "MDM_GF_GAME_SUB_S_SHARE_SERVER_ID":
-                CmdBaofang.CMD_S_ShareServerID cmd1 = new CmdBaofang.CMD_S_ShareServerID();
-                cmd1.Init((byte[])message.Body);
-                string str = cmd1.dwShareServerID.ToString();
-                int temp = int.Parse(str[4] + "" + str[5]);
-                switch (temp % 4)
+                CmdBaofang.CMD_S_ShareServerID shareServer = new CmdBaofang.CMD_S_ShareServerID();
+                shareServer.Init((byte[])message.Body);
+                string serverId = shareServer.dwShareServerID.ToString();
+                int kindDigits = int.Parse(serverId[4] + "" + serverId[5]);
+                switch (kindDigits % 4)
                 {
                     case 1:
                         ui_TableLogo.spriteName = "table_logo_3a";
@@ -548,7 +548,6 @@ public class GameTableView : MonoBehaviour, ICommand
         SortCard(ref cbCardData);
         ClearHandCards();
         DrawPlayerHandCards(cbCardData);
-        GameLogic glogic = Global.CurrGameLogic;
         m_TableBtnGroup.SetActive(false);
         RecoverOutCard(cbDiscardCount, cbDiscardCard);
         RecoverWeave(WeaveItemArray, cbWeaveCount);
@@ -778,27 +777,27 @@ public class GameTableView : MonoBehaviour, ICommand
         byte[] HuCardItem_cbLReplace = null;
         if (Global.isSBG)
         {
-            CmdHuapaiSBG.CMD_S_SendCard cstatusPlay = (CmdHuapaiSBG.CMD_S_SendCard)data;
-            cbActionMask = cstatusPlay.cbActionMask;
-            wCurrentUser = cstatusPlay.wCurrentUser;
+            CmdHuapaiSBG.CMD_S_SendCard sendCard = (CmdHuapaiSBG.CMD_S_SendCard)data;
+            cbActionMask = sendCard.cbActionMask;
+            wCurrentUser = sendCard.wCurrentUser;
             HuCardItem = new CmdHuapai.CMD_HuCardItem()
             {
-                cbCenterCard = cstatusPlay.HuCardItem.cbCenterCard,
-                cbGoldCard = cstatusPlay.HuCardItem.cbGoldCard,
-                cbHuaCardCount = cstatusPlay.HuCardItem.cbHuaCardCount,
-                cbHuPoint = cstatusPlay.HuCardItem.cbHuPoint,
-                cbHuScore = cstatusPlay.HuCardItem.cbHuScore,
-                cbWeaveKind = cstatusPlay.HuCardItem.cbWeaveKind,
-                cbYaKou = cstatusPlay.HuCardItem.cbYaKou,
+                cbCenterCard = sendCard.HuCardItem.cbCenterCard,
+                cbGoldCard = sendCard.HuCardItem.cbGoldCard,
+                cbHuaCardCount = sendCard.HuCardItem.cbHuaCardCount,
+                cbHuPoint = sendCard.HuCardItem.cbHuPoint,
+                cbHuScore = sendCard.HuCardItem.cbHuScore,
+                cbWeaveKind = sendCard.HuCardItem.cbWeaveKind,
+                cbYaKou = sendCard.HuCardItem.cbYaKou,
             };
-            HuCardItem_cbLReplace = cstatusPlay.HuCardItem.cbLZReplace;
+            HuCardItem_cbLReplace = sendCard.HuCardItem.cbLZReplace;
         }
         else
         {
-            CmdHuapai.CMD_S_SendCard e = (CmdHuapai.CMD_S_SendCard)data;
-            cbActionMask = e.cbActionMask;
-            wCurrentUser = e.wCurrentUser;
-            HuCardItem = e.HuCardItem;
+            CmdHuapai.CMD_S_SendCard sendCard = (CmdHuapai.CMD_S_SendCard)data;
+            cbActionMask = sendCard.cbActionMask;
+            wCurrentUser = sendCard.wCurrentUser;
+            HuCardItem = sendCard.HuCardItem;
         }
 
         if (cbActionMask != GameData.WIK_NULL && wCurrentUser == m_GameData.meChairID) //如果是YOU操作&&我补的牌=自动弹出操作
@@ -853,7 +852,7 @@ public class GameTableView : MonoBehaviour, ICommand
                 }
                 else
                 {   //当前出的牌与服务器返回的不同
-                    bool flag = false;
+                    bool removed = false;
                     foreach (GameObject cardGroup in m_CardGroups)
                     {
                         for (int j = 0; j < cardGroup.transform.childCount; j++)
@@ -864,12 +863,12 @@ public class GameTableView : MonoBehaviour, ICommand
                                 if (card.GetComponent<Card>().Value == cmd.cbOutCardData)
                                 {
                                     cardGroup.GetComponent<CardGroupView>().RemoveCard(card.gameObject, true, true);
-                                    flag = true;
+                                    removed = true;
                                     break;
                                 }
                             }
                         }
-                        if (flag)
+                        if (removed)
                             break;
                     }
                 }
@@ -1052,11 +1051,11 @@ public class GameTableView : MonoBehaviour, ICommand
     {
         List<byte[]> sicangitems = new List<byte[]>();
         List<byte[]> wucangitems = new List<byte[]>();
-        if ((actionMask & 16) != 0)
+        if ((actionMask & GameData.WIK_SI_GUI) != 0)
         {
             sicangitems = m_GameData.AnalyzeSiCang();
         }
-        if ((actionMask & 32) != 0)
+        if ((actionMask & GameData.WIK_WU_GUI) != 0)
         {
             wucangitems = m_GameData.AnalyzeWuCang();
         }
@@ -1100,7 +1099,7 @@ public class GameTableView : MonoBehaviour, ICommand
         ushort wProvideUser;
         if (Global.isSBG)
         {
-            CmdHuapaiSBG.CMD_S_OperateResult cmdSBG = (CmdHuapaiSBG.CMD_S_OperateResult)((ArrayList)data)[0];
+            CmdHuapaiSBG.CMD_S_OperateResult cmdSBG = (CmdHuapaiSBG.CMD_S_OperateResult)data[0];
             wOperateUser = cmdSBG.wOperateUser;
             cbOperateCode = cmdSBG.cbOperateCode;
             cbOperateCard = cmdSBG.cbOperateCard;
@@ -1109,14 +1108,14 @@ public class GameTableView : MonoBehaviour, ICommand
         }
         else
         {
-            CmdHuapai.CMD_S_OperateResult cmd = (CmdHuapai.CMD_S_OperateResult)((ArrayList)data)[0];
+            CmdHuapai.CMD_S_OperateResult cmd = (CmdHuapai.CMD_S_OperateResult)data[0];
             wOperateUser = cmd.wOperateUser;
             cbOperateCode = cmd.cbOperateCode;
             cbOperateCard = cmd.cbOperateCard;
             wProvideUser = cmd.wProvideUser;
             cbHuaCardCount = cmd.cbHuaCardCount;
         }
-        bool isGanTa = (bool)((ArrayList)data)[1];
+        bool isGanTa = (bool)data[1];
         IGameLogic igl = (IGameLogic)Global.CurrGameLogic;
         int operateChair = igl.GetPlayerChair(m_GameData.meChairID, wOperateUser);  //需要在Action处理之后调用
 
@@ -1135,7 +1134,7 @@ public class GameTableView : MonoBehaviour, ICommand
             if (m_GameData.PlayerWareaItem[wOperateUser].ContainsKey(cbOpCardIndex))
             {
                 WareaItem item = m_GameData.PlayerWareaItem[wOperateUser][cbOpCardIndex];
-                if (item.m_OperateCode == 2)
+                if (item.m_OperateCode == GameData.WIK_GANG)
                 {
                     int huaCardCount = 0;
                     if (cbOpCardIndex == 0 || cbOpCardIndex == 2 || cbOpCardIndex == 4 || cbOpCardIndex == 6 || cbOpCardIndex == 8)
@@ -1187,22 +1186,22 @@ public class GameTableView : MonoBehaviour, ICommand
             if (cardCountToRemove > 0)
             {
                 List<KeyValuePair<CardGroupView, GameObject>> removeList = new List<KeyValuePair<CardGroupView, GameObject>>();
-                foreach (GameObject cardGO in m_CardGroups)
+                foreach (GameObject cardGroup in m_CardGroups)
                 {
                     if (cardCountToRemove <= 0)
                     {   //防止多余牌被删除
                         break;
                     }
-                    for (int i = 0; i < cardGO.transform.childCount; i++)
+                    for (int i = 0; i < cardGroup.transform.childCount; i++)
                     {
                         if (cardCountToRemove <= 0)
                         {   //防止多余牌被删除
                             break;
                         }
-                        GameObject cardInGO = cardGO.transform.GetChild(i).gameObject;
-                        if (cardInGO.GetComponent<Card>().Index == cbOpCardIndex)
+                        GameObject card = cardGroup.transform.GetChild(i).gameObject;
+                        if (card.GetComponent<Card>().Index == cbOpCardIndex)
                         {
-                            removeList.Add(new KeyValuePair<CardGroupView, GameObject>(cardGO.GetComponent<CardGroupView>(), cardInGO));
+                            removeList.Add(new KeyValuePair<CardGroupView, GameObject>(cardGroup.GetComponent<CardGroupView>(), card));
                             cardCountToRemove--;
                         }
                     }
@@ -1217,7 +1216,7 @@ public class GameTableView : MonoBehaviour, ICommand
         }
         if (wOperateUser == m_GameData.meChairID)
         {
-            if (cbOperateCode == 0)     //放弃操作
+            if (cbOperateCode == GameData.WIK_NULL)     //放弃操作
             {
                 if ((m_GameData.ActionMask & GameData.WIK_SI_GUI) != GameData.WIK_NULL || (m_GameData.ActionMask & GameData.WIK_WU_GUI) != GameData.WIK_NULL)
                 {
@@ -1323,7 +1322,6 @@ public class GameTableView : MonoBehaviour, ICommand
     /// <param name="cards"></param>
     void RecoverWeave(CmdHuapai.CMD_WeaveItem[] WeaveItemArray, byte[] cbWeaveCount)
     {
-        GameLogic logic = Global.CurrGameLogic;
         for (int userIndex = 0; userIndex < cbWeaveCount.Length; userIndex++)
         {
             for (int i = 0; i < cbWeaveCount[userIndex]; i++)
@@ -1450,21 +1448,21 @@ public class GameTableView : MonoBehaviour, ICommand
             }
         }
         fanList = arrangeLeft.Keys.ToList();
-        CardGroupView groupView11 = GameObject.Find("CardGroup_1").GetComponent<CardGroupView>();
+        CardGroupView firstGroupView = GameObject.Find("CardGroup_1").GetComponent<CardGroupView>();
         foreach (byte item in fanList)
         {
-            string str = "CardGroup_";
+            string groupName = "CardGroup_";
             if (item + 1 > 10)
-                str += item;
+                groupName += item;
             else
-                str += (item + 1);
-            CardGroupView groupView = GameObject.Find(str).GetComponent<CardGroupView>();
+                groupName += (item + 1);
+            CardGroupView groupView = GameObject.Find(groupName).GetComponent<CardGroupView>();
             foreach (GameObject card in arrangeLeft[item])
             {
                 if (card != null)
                 {
                     groupView.AddCard(card);
-                    groupView11.RemoveCard(card, false, false);
+                    firstGroupView.RemoveCard(card, false, false);
                 }
             }
         }
@@ -1847,28 +1845,28 @@ public class GameTableView : MonoBehaviour, ICommand
         var prefab = Resources.Load<GameObject>("Prefabs/UI/Common/CommonSprite");
 
         var atlas = Resources.Load<UIAtlas>("Prefabs/Atlas/SDR");
-        UISprite us = prefab.GetComponent<UISprite>();
-        us.atlas = atlas;
+        UISprite sprite = prefab.GetComponent<UISprite>();
+        sprite.atlas = atlas;
 
         if (isGanTa)
-            us.spriteName = "op_icon_ganta";
+            sprite.spriteName = "op_icon_ganta";
         else
             switch (opCode)
             {
                 case GameData.WIK_PENG:
-                    us.spriteName = "op_icon_dui";
+                    sprite.spriteName = "op_icon_dui";
                     break;
                 case GameData.WIK_GANG:
-                    us.spriteName = "op_icon_zhao";
+                    sprite.spriteName = "op_icon_zhao";
                     break;
                 case GameData.WIK_LEFT:
-                    us.spriteName = "op_icon_kaifang";
+                    sprite.spriteName = "op_icon_kaifang";
                     break;
                 case GameData.WIK_SI_GUI:
-                    us.spriteName = "op_icon_sicang";
+                    sprite.spriteName = "op_icon_sicang";
                     break;
                 case GameData.WIK_WU_GUI:
-                    us.spriteName = "op_icon_wucang";
+                    sprite.spriteName = "op_icon_wucang";
                     break;
                 default:
                     break;
@@ -1903,22 +1901,22 @@ public class GameTableView : MonoBehaviour, ICommand
     {
         if (Game.Instance != null)
         {
-            int utilChair = ((IGameLogic)Global.CurrGameLogic).GetPlayerChair(DataManager.Instance.GameData.meChairID, Chair);
+            int viewChair = ((IGameLogic)Global.CurrGameLogic).GetPlayerChair(DataManager.Instance.GameData.meChairID, Chair);
 
-            GameObject tempState1 = GameObject.Find("OperateAreas").transform.GetChild(utilChair).gameObject;
-            return tempState1.transform.childCount;
+            GameObject operateArea = GameObject.Find("OperateAreas").transform.GetChild(viewChair).gameObject;
+            return operateArea.transform.childCount;
         }
         else
         {
-            int utilChair = BackGameManager.Instance.getUserChair(Chair);
-            Transform tempState1 = null;
-            if (utilChair == 0)
-                tempState1 = GameObject.Find("UIGrid0").transform;
-            else if (utilChair == 1)
-                tempState1 = GameObject.Find("UIGrid1").transform;
+            int viewChair = BackGameManager.Instance.getUserChair(Chair);
+            Transform operateArea = null;
+            if (viewChair == 0)
+                operateArea = GameObject.Find("UIGrid0").transform;
+            else if (viewChair == 1)
+                operateArea = GameObject.Find("UIGrid1").transform;
             else
-                tempState1 = GameObject.Find("UIGrid2").transform;
-            return tempState1.childCount;
+                operateArea = GameObject.Find("UIGrid2").transform;
+            return operateArea.childCount;
         }
     }
 }
