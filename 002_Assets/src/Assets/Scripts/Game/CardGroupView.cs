@@ -96,22 +96,22 @@ public class CardGroupView : MonoBehaviour ,ICommand{
     public GameObject AddCard(byte value, bool arrange = false)
     {
         CardsLog("add befor");
-        UnityEngine.Object _cardObj = Resources.Load("Prefabs/UI/Game/Card");
-        GameObject _cardGameobject = _cardObj as GameObject;
-        _cardGameobject = NGUITools.AddChild(gameObject, _cardGameobject);
-        _cardGameobject.GetComponent<Card>().Value = value;
-        cardsGameObject.Add(_cardGameobject);
+        UnityEngine.Object cardPrefab = Resources.Load("Prefabs/UI/Game/Card");
+        GameObject card = cardPrefab as GameObject;
+        card = NGUITools.AddChild(gameObject, card);
+        card.GetComponent<Card>().Value = value;
+        cardsGameObject.Add(card);
 
-        _cardGameobject.transform.localScale = Vector3.zero;
+        card.transform.localScale = Vector3.zero;
         Hashtable ht = iTween.Hash("scale", new Vector3(2.5f, 2.5f, 2.5f), "islocal", true, "time", 0.5f);
-        iTween.ScaleTo(_cardGameobject, ht);
+        iTween.ScaleTo(card, ht);
 
         if (arrange)
         {
             Arrange();
         }
         CardsLog("add after");
-        return _cardGameobject;
+        return card;
     }
 
     public void AddCards(byte[] values)
@@ -184,15 +184,15 @@ public class CardGroupView : MonoBehaviour ,ICommand{
 
     public List<GameObject> GetCards(byte index)
     {
-        List<GameObject> tempGameObject = new List<GameObject>();
+        List<GameObject> cards = new List<GameObject>();
         foreach (GameObject card in cardsGameObject)
         {
             if (card != null && card.GetComponent<Card>().Index == index)
             {
-                tempGameObject.Add(card);
+                cards.Add(card);
             }
         }
-        return tempGameObject;
+        return cards;
     }
 
     public int GetCardCount()
