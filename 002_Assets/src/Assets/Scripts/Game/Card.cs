@@ -43,12 +43,12 @@ public class Card : UIDragDropItem {
             {
                 case "Normal":
                 default:
-                    UIAtlas atlas1 =(UIAtlas)Resources.Load("Prefabs/Atlas/SDR_N_Card",typeof(UIAtlas));
-                    this.gameObject.GetComponent<UISprite>().atlas = atlas1;
+                    UIAtlas normalAtlas =(UIAtlas)Resources.Load("Prefabs/Atlas/SDR_N_Card",typeof(UIAtlas));
+                    this.gameObject.GetComponent<UISprite>().atlas = normalAtlas;
                     break;
                 case "Salix":
-                    UIAtlas atlas2 = (UIAtlas)Resources.Load("Prefabs/Atlas/SDR_S_Card", typeof(UIAtlas));
-                    this.gameObject.GetComponent<UISprite>().atlas = atlas2;
+                    UIAtlas salixAtlas = (UIAtlas)Resources.Load("Prefabs/Atlas/SDR_S_Card", typeof(UIAtlas));
+                    this.gameObject.GetComponent<UISprite>().atlas = salixAtlas;
                     break;
             }
 
@@ -223,12 +223,12 @@ public class Card : UIDragDropItem {
         {
             case "Normal":
             default:
-                UIAtlas atlas1 = (UIAtlas)Resources.Load("Prefabs/Atlas/SDR_N_Card", typeof(UIAtlas));
-                this.gameObject.GetComponent<UISprite>().atlas = atlas1;
+                UIAtlas normalAtlas = (UIAtlas)Resources.Load("Prefabs/Atlas/SDR_N_Card", typeof(UIAtlas));
+                this.gameObject.GetComponent<UISprite>().atlas = normalAtlas;
                 break;
             case "Salix":
-                UIAtlas atlas2 = (UIAtlas)Resources.Load("Prefabs/Atlas/SDR_S_Card", typeof(UIAtlas));
-                this.gameObject.GetComponent<UISprite>().atlas = atlas2;
+                UIAtlas salixAtlas = (UIAtlas)Resources.Load("Prefabs/Atlas/SDR_S_Card", typeof(UIAtlas));
+                this.gameObject.GetComponent<UISprite>().atlas = salixAtlas;
                 break;
         }
     }
