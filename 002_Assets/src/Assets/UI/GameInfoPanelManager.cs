@@ -184,19 +184,19 @@ public class GameInfoPanelManager : MonoBehaviour, ICommand
                 PlayerPrefs.SetInt("Cur",Cure_Round);
                 PlayerPrefs.SetInt("All",All_Round);
 
-                GameObject GP_TipFromA = GameObject.Find("UserLocationView(Clone)");
-                if(GP_TipFromA!=null)
+                GameObject locViewAtStart = GameObject.Find("UserLocationView(Clone)");
+                if(locViewAtStart!=null)
                 {
-                    NGUITools.Destroy(GP_TipFromA);
+                    NGUITools.Destroy(locViewAtStart);
                 }
                 break;
             case "MDM_GF_FRAME_SUB_GF_SCENE":
                 if ((GAME_STATUS)DataManager.Instance.GameData.GameStatus != GAME_STATUS.GAME_SCENE_FREE)
                 {                                      
-                    GameObject GP_TipFromB = GameObject.Find("UserLocationView(Clone)");
-                    if (GP_TipFromB != null)
+                    GameObject locViewInGame = GameObject.Find("UserLocationView(Clone)");
+                    if (locViewInGame != null)
                     {
-                        NGUITools.Destroy(GP_TipFromB);
+                        NGUITools.Destroy(locViewInGame);
                     }                    
                 } 
                 
@@ -262,8 +262,8 @@ public class GameInfoPanelManager : MonoBehaviour, ICommand
     void ChatOnClick(GameObject go)
     {
         SoundManager.Instance.PlayButtonSound();
-        GameObject obj = Resources.Load("Prefabs/UI/GameChat/GameChatPanel") as GameObject;
-        obj = NGUITools.AddChild(GameObject.Find("UI Root"), obj);
+        GameObject prefab = Resources.Load("Prefabs/UI/GameChat/GameChatPanel") as GameObject;
+        NGUITools.AddChild(GameObject.Find("UI Root"), prefab);
     }
 
     /// <summary>
@@ -273,8 +273,8 @@ public class GameInfoPanelManager : MonoBehaviour, ICommand
     void SettingOnClick(GameObject go)
     {
         SoundManager.Instance.PlayButtonSound();
-        GameObject obj = Resources.Load("Prefabs/UI/Setting/SettingPanel") as GameObject;
-        obj = NGUITools.AddChild(GameObject.Find("UI Root"), obj);
+        GameObject prefab = Resources.Load("Prefabs/UI/Setting/SettingPanel") as GameObject;
+        NGUITools.AddChild(GameObject.Find("UI Root"), prefab);
     }
 
 
@@ -329,11 +329,9 @@ public class GameInfoPanelManager : MonoBehaviour, ICommand
             }
         }
 
-        string UserEmotion = string.Empty;
-        UserEmotion = chatMessage;
         for (int i = 10; i < 30; i++)
         {
-            if (UserEmotion == "{" + i.ToString() + "}")
+            if (chatMessage == "{" + i.ToString() + "}")
             {
                 PlayUserEmotion(userChat.dwSendUserID, i);
                 return;
@@ -346,13 +344,13 @@ public class GameInfoPanelManager : MonoBehaviour, ICommand
             {
                 if (otherPlayer.dwUserID == userChat.dwSendUserID)
                 {
-                    GameObject parmNode = GetParentLoc((ushort)i);
+                    GameObject parmNode = GetParentLoc(i);
                     if (parmNode == null)
                     {
                         return;
                     }
-                    GameObject obj = Resources.Load("Prefabs/UI/GameChat/ChatBubble") as GameObject;
-                    NGUITools.AddChild(parmNode, obj);
+                    GameObject bubblePrefab = Resources.Load("Prefabs/UI/GameChat/ChatBubble") as GameObject;
+                    NGUITools.AddChild(parmNode, bubblePrefab);
                     ChatBubbleManager.Instance.SetInfo(chatContent);
                 }
             }
@@ -360,9 +358,9 @@ public class GameInfoPanelManager : MonoBehaviour, ICommand
     }
 
     //游戏内接收玩家自动表情
-    void PlayUserEmotion(uint userid,int num)
+    void PlayUserEmotion(uint userid,int code)
     {
-        GameObject obj = Resources.Load("Prefabs/UI/Anima/Emotion/Emotion" + (num - 10)) as GameObject;
+        GameObject emotionPrefab = Resources.Load("Prefabs/UI/Anima/Emotion/Emotion" + (code - 10)) as GameObject;
         for (int i = 0; i < 3; i++)
         {                   
             GamePlayer otherPlayer = RoomManager.Instance.GetTableChairPlayer(DataManager.Instance.GameData.meTableID, i);
@@ -370,13 +368,13 @@ public class GameInfoPanelManager : MonoBehaviour, ICommand
             {
                 if (otherPlayer.dwUserID == userid)
                 {
-                    GameObject parmNode = GetParentLoc((ushort)i);
+                    GameObject parmNode = GetParentLoc(i);
                     if (parmNode == null)
                     {
                         return;
                     }
                     GameObject objChat = Resources.Load("Prefabs/UI/GameChat/ChatBubble") as GameObject;
-                    NGUITools.AddChild(parmNode, obj);                    
+                    NGUITools.AddChild(parmNode, emotionPrefab);                    
                 }
             }
         }
@@ -477,7 +475,7 @@ public class GameInfoPanelManager : MonoBehaviour, ICommand
             {
                 if (otherPlayer.dwUserID == Convert.ToUInt32(UserID))
                 {
-                    GameObject parmNode = GetParentLoc((ushort)i);
+                    GameObject parmNode = GetParentLoc(i);
                     if (parmNode == null)
                     {
                         return;
