@@ -89,49 +89,45 @@ public class UserLocationView : MonoBehaviour, ICommand
 
 	public void GetUserDistance(byte[] data)
 	{
-		CMD_S_Position cMD_S_Position = new CMD_S_Position();
-		cMD_S_Position.Init(data);
-		CPosition[] array = new CPosition[3];
-		array = cMD_S_Position.cpPosition;
-		int playerChair = UserLocationView.GetPlayerChair(0);
-		int playerChair2 = UserLocationView.GetPlayerChair(1);
-		int playerChair3 = UserLocationView.GetPlayerChair(2);
-		this.GPSIconAnim(playerChair, 0, this.User0GPSIcon, array);
-		this.GPSIconAnim(playerChair2, 1, this.User1GPSIcon, array);
-		this.GPSIconAnim(playerChair3, 2, this.User2GPSIcon, array);
-		float target = 0f;
-		float target2 = 0f;
-		float target3 = 0f;
-		target = this.GetUserDistance(this.User0GPSIcon, this.User1GPSIcon, array[playerChair], array[playerChair2]);
-		target2 = this.GetUserDistance(this.User1GPSIcon, this.User2GPSIcon, array[playerChair2], array[playerChair3]);
-		target3 = this.GetUserDistance(this.User2GPSIcon, this.User0GPSIcon, array[playerChair3], array[playerChair]);
-		this.IniteDistanceUI(this.User0To1Length, target);
-		this.IniteDistanceUI(this.User1To2Length, target2);
-		this.IniteDistanceUI(this.User2To0Length, target3);
+		CMD_S_Position packet = new CMD_S_Position();
+		packet.Init(data);
+		CPosition[] positions = packet.cpPosition;
+		int meChair = UserLocationView.GetPlayerChair(0);
+		int rightChair = UserLocationView.GetPlayerChair(1);
+		int leftChair = UserLocationView.GetPlayerChair(2);
+		this.GPSIconAnim(meChair, 0, this.User0GPSIcon, positions);
+		this.GPSIconAnim(rightChair, 1, this.User1GPSIcon, positions);
+		this.GPSIconAnim(leftChair, 2, this.User2GPSIcon, positions);
+		float distance0To1 = this.GetUserDistance(this.User0GPSIcon, this.User1GPSIcon, positions[meChair], positions[rightChair]);
+		float distance1To2 = this.GetUserDistance(this.User1GPSIcon, this.User2GPSIcon, positions[rightChair], positions[leftChair]);
+		float distance2To0 = this.GetUserDistance(this.User2GPSIcon, this.User0GPSIcon, positions[leftChair], positions[meChair]);
+		this.IniteDistanceUI(this.User0To1Length, distance0To1);
+		this.IniteDistanceUI(this.User1To2Length, distance1To2);
+		this.IniteDistanceUI(this.User2To0Length, distance2To0);
 	}
 
 	private void GPSIconAnim(int chair, int PlayerNumber, GameObject Target, CPosition[] Position)
 	{
-		string text = string.Empty;
+		string animMethod = string.Empty;
 		if (Position[chair].fX <= 0f || Position[chair].fY <= 0f)
 		{
 			switch (PlayerNumber)
 			{
 			case 0:
-				text = "ShowMeAnim";
+				animMethod = "ShowMeAnim";
 				break;
 			case 1:
-				text = "ShowRightAnim";
+				animMethod = "ShowRightAnim";
 				break;
 			case 2:
-				text = "ShowLeftAnim";
+				animMethod = "ShowLeftAnim";
 				break;
 			}
-			if (base.IsInvoking(text))
+			if (base.IsInvoking(animMethod))
 			{
-				base.CancelInvoke(text);
+				base.CancelInvoke(animMethod);
 			}
-			base.InvokeRepeating(text, 0.1f, 0.6f);
+			base.InvokeRepeating(animMethod, 0.1f, 0.6f);
 		}
 		else
 		{
@@ -141,29 +137,29 @@ public class UserLocationView : MonoBehaviour, ICommand
 			{
 			case 0:
 			{
-				GamePlayer tableChairPlayer = RoomManager.Instance.GetTableChairPlayer(DataManager.Instance.GameData.meTableID, chair);
-				this.MeUserID = tableChairPlayer.dwUserID;
-				text = "ShowMeAnim";
+				GamePlayer player = RoomManager.Instance.GetTableChairPlayer(DataManager.Instance.GameData.meTableID, chair);
+				this.MeUserID = player.dwUserID;
+				animMethod = "ShowMeAnim";
 				break;
 			}
 			case 1:
 			{
-				GamePlayer tableChairPlayer2 = RoomManager.Instance.GetTableChairPlayer(DataManager.Instance.GameData.meTableID, chair);
-				this.RightUserID = tableChairPlayer2.dwUserID;
-				text = "ShowRightAnim";
+				GamePlayer player = RoomManager.Instance.GetTableChairPlayer(DataManager.Instance.GameData.meTableID, chair);
+				this.RightUserID = player.dwUserID;
+				animMethod = "ShowRightAnim";
 				break;
 			}
 			case 2:
 			{
-				GamePlayer tableChairPlayer3 = RoomManager.Instance.GetTableChairPlayer(DataManager.Instance.GameData.meTableID, chair);
-				this.LeftUserID = tableChairPlayer3.dwUserID;
-				text = "ShowLeftAnim";
+				GamePlayer player = RoomManager.Instance.GetTableChairPlayer(DataManager.Instance.GameData.meTableID, chair);
+				this.LeftUserID = player.dwUserID;
+				animMethod = "ShowLeftAnim";
 				break;
 			}
 			}
-			if (base.IsInvoking(text))
+			if (base.IsInvoking(animMethod))
 			{
-				base.CancelInvoke(text);
+				base.CancelInvoke(animMethod);
 			}
 		}
 	}
@@ -214,9 +210,9 @@ public class UserLocationView : MonoBehaviour, ICommand
 	{
 		switch (status.cbUserStatus)
 		{
-		case 0:
-		case 1:
-			if (BaoFangManager.m_CurRound <= 1 && DataManager.Instance.GameData.GameStatus == 0)
+		case CmdGlobal.US_NULL:
+		case CmdGlobal.US_FREE:
+			if (BaoFangManager.m_CurRound <= 1 && DataManager.Instance.GameData.GameStatus == CmdFrame.GS_FREE)
 			{
 				if (status.dwUserID == this.RightUserID && this.User1GPSIcon.GetComponent<UISprite>().spriteName.Equals("icon_gps_light"))
 				{
@@ -231,27 +227,27 @@ public class UserLocationView : MonoBehaviour, ICommand
 		}
 	}
 
-	private void UserFreeAnim(GameObject targer, int PlayerNumber)
+	private void UserFreeAnim(GameObject icon, int PlayerNumber)
 	{
-		string text = string.Empty;
-		targer.GetComponent<UISprite>().spriteName = "icon_gps_gray";
+		string animMethod = string.Empty;
+		icon.GetComponent<UISprite>().spriteName = "icon_gps_gray";
 		switch (PlayerNumber)
 		{
 		case 1:
-			text = "ShowRightAnim";
+			animMethod = "ShowRightAnim";
 			this.User1To2Length.text = "?";
 			this.User0To1Length.text = "?";
 			break;
 		case 2:
-			text = "ShowLeftAnim";
+			animMethod = "ShowLeftAnim";
 			this.User1To2Length.text = "?";
 			this.User2To0Length.text = "?";
 			break;
 		}
-		if (base.IsInvoking(text))
+		if (base.IsInvoking(animMethod))
 		{
-			base.CancelInvoke(text);
+			base.CancelInvoke(animMethod);
 		}
-		base.InvokeRepeating(text, 0.8f, 0.6f);
+		base.InvokeRepeating(animMethod, 0.8f, 0.6f);
 	}
 }
