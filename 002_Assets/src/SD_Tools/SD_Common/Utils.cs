@@ -13,13 +13,13 @@ internal class Utils
 {
 	public static ScreenSize NGUIScreenSize()
 	{
-		UIRoot uIRoot = UnityEngine.Object.FindObjectOfType<UIRoot>();
-		if (uIRoot != null)
+		UIRoot root = UnityEngine.Object.FindObjectOfType<UIRoot>();
+		if (root != null)
 		{
 			ScreenSize screenSize = new ScreenSize();
-			float num = (float)uIRoot.activeHeight / (float)Screen.height;
-			screenSize.height = Mathf.CeilToInt((float)Screen.height * num);
-			screenSize.width = Mathf.CeilToInt((float)Screen.width * num);
+			float scale = (float)root.activeHeight / (float)Screen.height;
+			screenSize.height = Mathf.CeilToInt((float)Screen.height * scale);
+			screenSize.width = Mathf.CeilToInt((float)Screen.width * scale);
 			return screenSize;
 		}
 		return null;
@@ -29,71 +29,62 @@ internal class Utils
 	{
 		if (left < right)
 		{
-			int num = numbers[(left + right) / 2];
-			int num2 = left - 1;
-			int num3 = right + 1;
+			int pivot = numbers[(left + right) / 2];
+			int i = left - 1;
+			int j = right + 1;
 			while (true)
 			{
-				int[] array;
-				int num4;
 				do
 				{
-					array = numbers;
-					num4 = num2 + 1;
-					num2 = num4;
+					i++;
 				}
-				while (array[num4] < num && num2 < right);
-				int[] array2;
-				int num5;
+				while (numbers[i] < pivot && i < right);
 				do
 				{
-					array2 = numbers;
-					num5 = num3 - 1;
-					num3 = num5;
+					j--;
 				}
-				while (array2[num5] > num && num3 > 0);
-				if (num2 >= num3)
+				while (numbers[j] > pivot && j > 0);
+				if (i >= j)
 				{
 					break;
 				}
-				Utils.Swap(numbers, num2, num3);
+				Utils.Swap(numbers, i, j);
 			}
-			Utils.UnitsDigitQuickSort(numbers, left, num2 - 1);
-			Utils.UnitsDigitQuickSort(numbers, num3 + 1, right);
+			Utils.UnitsDigitQuickSort(numbers, left, i - 1);
+			Utils.UnitsDigitQuickSort(numbers, j + 1, right);
 		}
 		return numbers;
 	}
 
 	private static void Swap(int[] numbers, int i, int j)
 	{
-		int num = numbers[i];
+		int temp = numbers[i];
 		numbers[i] = numbers[j];
-		numbers[j] = num;
+		numbers[j] = temp;
 	}
 
 	public static GameObject[] GetChildsGameObject(Transform trans)
 	{
-		GameObject[] array = new GameObject[trans.childCount];
+		GameObject[] children = new GameObject[trans.childCount];
 		for (int i = 0; i < trans.childCount; i++)
 		{
-			array[i] = trans.GetChild(i).gameObject;
+			children[i] = trans.GetChild(i).gameObject;
 		}
-		return array;
+		return children;
 	}
 
 	public static string Array2String<T>(T[] value)
 	{
-		string text = string.Empty;
+		string result = string.Empty;
 		if (value != null)
 		{
-			T[] array = value;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < value.Length; i++)
 			{
-				T t = array[i];
-				text = text + t.ToString() + ",";
+				T t = value[i];
+				result = result + t.ToString() + ",";
 			}
 		}
-		return text;
+		return result;
 	}
 
 	public static T[] Except<T>(T[] a, T[] b)
@@ -103,23 +94,21 @@ internal class Utils
 		{
 			return null;
 		}
-		T[] array;
-		T[] array2;
+		T[] longer;
+		T[] shorter;
 		if (a.Length > b.Length)
 		{
-			array = a;
-			array2 = b;
+			longer = a;
+			shorter = b;
 		}
 		else
 		{
-			array = b;
-			array2 = a;
+			longer = b;
+			shorter = a;
 		}
-		T[] array3 = array;
-		foreach (T t in array3)
+		foreach (T item in longer)
 		{
-			T item = t;
-			if (!Array.Exists<T>(array2, (T element) => element.Equals(item)))
+			if (!Array.Exists<T>(shorter, (T element) => element.Equals(item)))
 			{
 				list.Add(item);
 			}
