@@ -18,20 +18,20 @@ public class AndroidBridge : MonoBehaviour
 	{
 		Debug.Log("-------------------------WechatCallback-------------------------");
 		Debug.Log("str=" + str);
-		Dictionary<string, string> dictionary = this.ParseArgs(str);
-		if (dictionary["exec"].Equals("installed"))
+		Dictionary<string, string> args = this.ParseArgs(str);
+		if (args["exec"].Equals("installed"))
 		{
 			UIManage.Instance.ShowAlert("提示", "未安装微信，请安装微信后再使用微信登录", true, "确定", null);
 		}
-		else if (dictionary["exec"].Equals("login"))
+		else if (args["exec"].Equals("login"))
 		{
 			try
 			{
-				string uriString = Define.Web_server + "/webservice/weixinLogin.aspx";
-				Dictionary<string, string> dictionary2 = new Dictionary<string, string>();
-				dictionary2.Add("game", "sdr357");
-				dictionary2.Add("code", dictionary["code"]);
-				HttpManage.Instance.Get(uriString, dictionary2, new Action<bool, string>(this.WechatLoginHttpFinish));
+				string url = Define.Web_server + "/webservice/weixinLogin.aspx";
+				Dictionary<string, string> form = new Dictionary<string, string>();
+				form.Add("game", "sdr357");
+				form.Add("code", args["code"]);
+				HttpManage.Instance.Get(url, form, new Action<bool, string>(this.WechatLoginHttpFinish));
 			}
 			catch (Exception ex)
 			{
@@ -55,18 +55,18 @@ public class AndroidBridge : MonoBehaviour
 			if ((int)jsonData["code"] == 0)
 			{
 				UIManage.Instance.ShowLoading(10);
-				string text = (string)jsonData["unionid"];
+				string unionid = (string)jsonData["unionid"];
 				Global.wechatHeadImgUrl = (string)jsonData["headimgurl"];
-				LoginManager.Instance.Username = text;
-				LoginManager.Instance.Password = text;
+				LoginManager.Instance.Username = unionid;
+				LoginManager.Instance.Password = unionid;
 				SocketManage.Instance.CloseSoket();
 				MessageEvent.Instance.SendMessage("WeChat_Login_ConnetctSerevr", null);
 				Global.isShowSystemM = true;
 			}
 			else
 			{
-				string arg = jsonData["code"].ToString();
-				UIManage.Instance.ShowAlert("提示", "微信登录异常，请稍候再试！code:" + arg + ",unionid:" + (string)jsonData["unionid"], true, "确定", null);
+				string code = jsonData["code"].ToString();
+				UIManage.Instance.ShowAlert("提示", "微信登录异常，请稍候再试！code:" + code + ",unionid:" + (string)jsonData["unionid"], true, "确定", null);
 			}
 		}
 		catch (Exception ex)
@@ -94,43 +94,42 @@ public class AndroidBridge : MonoBehaviour
 
 	private Dictionary<string, string> ParseArgs(string strArgs)
 	{
-		Dictionary<string, string> dictionary = null;
+		Dictionary<string, string> args = null;
 		if (strArgs.IndexOf("=") != -1)
 		{
-			dictionary = new Dictionary<string, string>();
-			string[] array = strArgs.Split(new char[]
+			args = new Dictionary<string, string>();
+			string[] pairs = strArgs.Split(new char[]
 			{
 				'&'
 			});
-			string[] array2 = array;
-			for (int i = 0; i < array2.Length; i++)
+			for (int i = 0; i < pairs.Length; i++)
 			{
-				string text = array2[i];
-				if (text.IndexOf("=") != -1)
+				string pair = pairs[i];
+				if (pair.IndexOf("=") != -1)
 				{
-					string[] array3 = text.Split(new char[]
+					string[] keyValue = pair.Split(new char[]
 					{
 						'='
 					});
-					dictionary.Add(array3[0], array3[1]);
+					args.Add(keyValue[0], keyValue[1]);
 				}
 			}
-			List<string> list = new List<string>(dictionary.Keys);
-			using (List<string>.Enumerator enumerator = list.GetEnumerator())
+			List<string> keys = new List<string>(args.Keys);
+			using (List<string>.Enumerator enumerator = keys.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
-					string text2 = enumerator.Current;
+					string key = enumerator.Current;
 					Log.Debug(string.Concat(new object[]
 					{
 						"key=",
-						text2,
+						key,
 						",value=",
-						dictionary[text2]
+						args[key]
 					}));
 				}
 			}
 		}
-		return dictionary;
+		return args;
 	}
 }
