@@ -20,8 +20,8 @@ public class AppManager : MonoBehaviour, ICommand
 		Device.Run();
 		Screen.sleepTimeout = -1;
 		Application.targetFrameRate = 30;
-		GameObject gameObject = GameObject.Find("Manager");
-		if (gameObject != null)
+		GameObject manager = GameObject.Find("Manager");
+		if (manager != null)
 		{
 			base.StartCoroutine(this.InitManager());
 		}
@@ -64,18 +64,16 @@ public class AppManager : MonoBehaviour, ICommand
 	{
 		if (!focusStatus)
 		{
-			string msg = "{6}";
 			if (Game.Instance != null)
 			{
-				SendUtilsPlatform.SendGameChat(msg);
+				SendUtilsPlatform.SendGameChat("{6}");
 			}
 		}
 		else
 		{
-			string msg2 = "{7}";
 			if (Game.Instance != null)
 			{
-				SendUtilsPlatform.SendGameChat(msg2);
+				SendUtilsPlatform.SendGameChat("{7}");
 			}
 		}
 	}
@@ -94,8 +92,7 @@ public class AppManager : MonoBehaviour, ICommand
 
 	public void Execute(Message message)
 	{
-		string name = message.Name;
-		switch (name)
+		switch (message.Name)
 		{
 		case "Init_Check_Update":
 			break;
