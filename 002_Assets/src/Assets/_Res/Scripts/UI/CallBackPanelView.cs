@@ -91,8 +91,7 @@ public class CallBackPanelView : MonoBehaviour
     private void OnJoinBtnClick(GameObject go)
     {
         SoundManager.Instance.PlayButtonSound();
-        string roomID = string.Empty;
-        roomID = displayPanel.transform.FindChild("Label").gameObject.GetComponent<UILabel>().text;
+        string roomID = displayPanel.transform.FindChild("Label").gameObject.GetComponent<UILabel>().text;
         if (roomID == string.Empty)
         {
             UIManage.Instance.ShowAlert(string.Empty, "回放码不能为空", true, "确定", null);
@@ -106,13 +105,13 @@ public class CallBackPanelView : MonoBehaviour
         Debug.LogWarning("回放吗：" + roomID);
 
 
-        string url = Define.Web_server + "/webservice/hpdzjl.aspx";
+        string serviceUrl = Define.Web_server + "/webservice/hpdzjl.aspx";
         Dictionary<string, string> form = new Dictionary<string, string>();
         form.Add("RecordID", roomID);
         form.Add("game", "huapai");
 
         //发送http请求
-        HttpManage.Instance.Get(url, form, httpfinish);
+        HttpManage.Instance.Get(serviceUrl, form, httpfinish);
     }
 
     // 请求成功后返回结果
@@ -138,11 +137,11 @@ public class CallBackPanelView : MonoBehaviour
             StartCoroutine(getData());
             if (filename.Contains("/"))
             {
-                string[] mm = filename.Split('/');
-                int num = mm.Length - 1;
-                if (num >= 1)
+                string[] parts = filename.Split('/');
+                int last = parts.Length - 1;
+                if (last >= 1)
                 {
-                    filename = mm[num];
+                    filename = parts[last];
                     Debug.LogWarning("filename:" + filename);
                 }
             }
