@@ -244,7 +244,7 @@ namespace gotye
                     if (del != null)
                     {
 
-                        object urlobj = userState.Args[1];
+                        object canceledObj = userState.Args[1];
                         object msgobj = userState.Args[2];
 
                         GotyeMessage msg = null;
@@ -255,9 +255,9 @@ namespace gotye
                             msg = (GotyeMessage)msgobj;
                         }
 
-                        if (urlobj != null)
+                        if (canceledObj != null)
                         {
-                            canceled = (bool)urlobj;
+                            canceled = (bool)canceledObj;
                         }
 
                         del.onStopTalk(code, canceled, msg);
