@@ -187,9 +187,9 @@ public class CutHeadImg : MonoBehaviour {
 
     public void OpenFile(string filename)
     {
-        byte[] bt=File.ReadAllBytes(filename);
+        byte[] bytes=File.ReadAllBytes(filename);
 
-        File.WriteAllBytes(DataPath + "/temp.jpg", bt);
+        File.WriteAllBytes(DataPath + "/temp.jpg", bytes);
 
         WWW www = new WWW("file://" + DataPath + "/temp.jpg");
 
@@ -261,11 +261,11 @@ public class CutHeadImg : MonoBehaviour {
 
     void InitMask()
     {
-        int wh = HeadTexture.width > HeadTexture.height ? HeadTexture.height : HeadTexture.width;
+        int side = HeadTexture.width > HeadTexture.height ? HeadTexture.height : HeadTexture.width;
 
-        MaskSprite.GetComponent<UIWidget>().width = wh;
+        MaskSprite.GetComponent<UIWidget>().width = side;
 
-        MaskSprite.GetComponent<UIWidget>().height = wh;
+        MaskSprite.GetComponent<UIWidget>().height = side;
 
         float x = -this.HeadTexture.GetComponent<UIWidget>().width / 2;
 
