@@ -390,13 +390,13 @@ public class InfomationManager : MonoBehaviour {
         #endregion
 
         #region 经验计算
-        long overData = DataManager.Instance.UserData.experience;
+        long experience = DataManager.Instance.UserData.experience;
 
-        string expString= overData.ToString() + "/" + GetExpByLevel(lvl).ToString();
+        string expString= experience.ToString() + "/" + GetExpByLevel(lvl).ToString();
 
         lb_Exp.text = expString;
 
-        exprate=((float)((long)overData) / (GetExpByLevel(lvl)));
+        exprate=((float)experience / (GetExpByLevel(lvl)));
 
         ExpBar.width = exprate <= 0 ? 0 : (int)(200f * this.exprate);
         #endregion
