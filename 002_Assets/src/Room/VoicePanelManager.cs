@@ -6,7 +6,7 @@ public class VoicePanelManager : MonoBehaviour
     public GameObject btn_Exit;
     public UILabel Label;
     public UILabel Label2;
-    private int contral;
+    private int dotCount;
     private int count;
     private bool IsRecoding;
     private static VoicePanelManager _instance;
@@ -70,26 +70,26 @@ public class VoicePanelManager : MonoBehaviour
             count++;
             if (count == 5)
             {
-                if (contral == 0)
+                if (dotCount == 0)
                 {
                     Label2.text = "正在录音";
                 }
-                if (contral == 1)
+                if (dotCount == 1)
                 {
                     Label2.text = "正在录音.";
                 }
-                if (contral == 2)
+                if (dotCount == 2)
                 {
                     Label2.text = "正在录音..";
                 }
-                if (contral == 3)
+                if (dotCount == 3)
                 {
                     Label2.text = "正在录音...";
                 }
-                contral++;
-                if (contral > 3)
+                dotCount++;
+                if (dotCount > 3)
                 {
-                    contral = 0;
+                    dotCount = 0;
                 }
             }
             if (count > 10)
