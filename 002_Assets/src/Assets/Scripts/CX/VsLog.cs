@@ -21,8 +21,8 @@ public class VsLog : MonoBehaviour {
     string[] Account1;
     string[] Score1;
     string[] UserID1;
-    string[] url1;
-    string[] code1;
+    string[] recordUrls;
+    string[] recordCodes;
 
     string[] Account2;
     string[] Score2;
@@ -41,7 +41,7 @@ public class VsLog : MonoBehaviour {
     {
         if (btn_Exit != null)
         {
-            UIEventListener.Get(btn_Exit).onClick = callback;
+            UIEventListener.Get(btn_Exit).onClick = ExitOnClick;
         }
         //调用HTTP发送给目标服务器获取总的战绩
 
@@ -82,8 +82,8 @@ public class VsLog : MonoBehaviour {
             //记录时间
             RecordData = new string[count];
             //记录回放码
-            url1 = new string[count];
-            code1 = new string[count];
+            recordUrls = new string[count];
+            recordCodes = new string[count];
 
             Account1 = new string[count];  //用户名
             Score1 = new string[count];    //积分
@@ -101,8 +101,8 @@ public class VsLog : MonoBehaviour {
             {
                 ServerID[i] = (string)jsonData["arrays"][i]["TableID"];  //房间编号
                 RecordData[i] = (string)jsonData["arrays"][i]["RecordDate"];
-                code1[i] = (string)jsonData["arrays"][i]["RecordID"];
-                url1[i] = (string)jsonData["arrays"][i]["RecordUrl"];
+                recordCodes[i] = (string)jsonData["arrays"][i]["RecordID"];
+                recordUrls[i] = (string)jsonData["arrays"][i]["RecordUrl"];
                 Account1[i] = (string)jsonData["arrays"][i]["Accounts"];  //玩家1昵称
                 Score1[i] = (string)jsonData["arrays"][i]["GameScore1"]; //玩家1分数
                 UserID1[i] = (string)jsonData["arrays"][i]["UserID1"];    //玩家1ID
@@ -130,16 +130,16 @@ public class VsLog : MonoBehaviour {
         {
             for (int i = 0; i < count; i++)
             {
-                GameObject btn1 = Resources.Load("Prefabs/UI/VsLog/VsLogItem") as GameObject;
+                GameObject item = Resources.Load("Prefabs/UI/VsLog/VsLogItem") as GameObject;
 
-                btn1 = NGUITools.AddChild(grid, btn1);
+                item = NGUITools.AddChild(grid, item);
                 //获取脚本
-                VsLogPanelManager vpmInfo = btn1.GetComponent<VsLogPanelManager>();
+                VsLogPanelManager vpmInfo = item.GetComponent<VsLogPanelManager>();
 
-                ArrayList array1 = new ArrayList();
-                array1.Add(i);
-                array1.Add(RecordData[i]);
-                array1.Add(ServerID[i]);
+                ArrayList record = new ArrayList();
+                record.Add(i);
+                record.Add(RecordData[i]);
+                record.Add(ServerID[i]);
                 //添加玩家1
                 ArrayList playerArray1 = new ArrayList();
                 playerArray1.Add(Account1[i]);
@@ -153,7 +153,7 @@ public class VsLog : MonoBehaviour {
                 playerArray3.Add(Account3[i]);
                 playerArray3.Add(UserID3[i]);
                 playerArray3.Add(Score3[i]);
-                vpmInfo.SetLogInfo(array1, playerArray1, playerArray2, playerArray3, code1[i], url1[i]);
+                vpmInfo.SetLogInfo(record, playerArray1, playerArray2, playerArray3, recordCodes[i], recordUrls[i]);
                 grid.GetComponent<UIGrid>().repositionNow = true;
                 grid.GetComponent<UIGrid>().Reposition();
             }
@@ -161,7 +161,7 @@ public class VsLog : MonoBehaviour {
 
     }
 
-    void callback(GameObject go)
+    void ExitOnClick(GameObject go)
     {
         SoundManager.Instance.PlayButtonSound();
         NGUITools.Destroy(gameObject);

@@ -38,20 +38,20 @@ public class VsLogPanelManager : MonoBehaviour {
     }
 
     //设置战绩信息
-    public void SetLogInfo(ArrayList list1, ArrayList user1Info, ArrayList user2Info, ArrayList user3Info, string Code, string url)
+    public void SetLogInfo(ArrayList record, ArrayList user1Info, ArrayList user2Info, ArrayList user3Info, string Code, string url)
     {
 
 
-        int num = (int)list1[0];
-        lb_Index.text = (num + 1).ToString();
-        lb_time.text = list1[1].ToString();
-        lb_RoomID.text = "房号: " + list1[2].ToString();
+        int index = (int)record[0];
+        lb_Index.text = (index + 1).ToString();
+        lb_time.text = record[1].ToString();
+        lb_RoomID.text = "房号: " + record[2].ToString();
         BackUrl = url;
-        RoomID = list1[2].ToString();
+        RoomID = record[2].ToString();
 
 
         BackCode = Code;
-        roomid = list1[2].ToString();
+        roomid = record[2].ToString();
 
         Player1Info[0].GetComponent<UILabel>().text = "昵称:  " + user1Info[0].ToString();
         Player1Info[1].GetComponent<UILabel>().text = "账号:  " + user1Info[1].ToString();
@@ -90,12 +90,12 @@ public class VsLogPanelManager : MonoBehaviour {
 
         if (url.Contains("/"))
         {
-            string[] content = url.Split('/');
-            int bz = content.Length - 1;
-            if (bz > 0)
+            string[] parts = url.Split('/');
+            int last = parts.Length - 1;
+            if (last > 0)
             {
                 string fileName;
-                fileName = content[bz];
+                fileName = parts[last];
 
                 Debug.LogWarning("fileName:" + fileName);
 
