@@ -87,7 +87,7 @@ public class VipPanelManager : MonoBehaviour
     }
 
     //转账确认后发送请求
-    void Action(GameObject go)
+    void SendTransfer(GameObject go)
     {
         NGUITools.Destroy(GameObject.Find("MessageBox(Clone)"));
 
@@ -276,7 +276,7 @@ public class VipPanelManager : MonoBehaviour
             {
                 string name = (string)jd["msg"];
 
-                UIManage.Instance.ShowMessageBox(string.Empty, "你确认要给玩家：\n '" + name + "' (id = " + idValue + ") \n转" + countValue + "个钻石吗？", Action, null);
+                UIManage.Instance.ShowMessageBox(string.Empty, "你确认要给玩家：\n '" + name + "' (id = " + idValue + ") \n转" + countValue + "个钻石吗？", SendTransfer, null);
             }
             else
             {
