@@ -14,31 +14,30 @@ public class SystenMessage : MonoBehaviour
 		{
 			UIEventListener.Get(this.btn_Exit).onClick = new UIEventListener.VoidDelegate(this.ExitEvent);
 		}
-		base.StartCoroutine(this.setUrl());
+		base.StartCoroutine(this.LoadNotice());
 	}
 
 	private void Update()
 	{
 	}
 
-	private IEnumerator setUrl()
+	private IEnumerator LoadNotice()
 	{
 		yield return new WaitForSeconds(0.1f);
 		string url = "http://downloads.example/357/notice.txt";
 		WWW www = new WWW(url);
 		yield return www;
-		byte[] tex = www.bytes;
-		string Content = Utility.GetPlatfromEncodingString(tex);
-		Content = Content.Replace("\n", string.Empty);
+		string notice = Utility.GetPlatfromEncodingString(www.bytes);
+		notice = notice.Replace("\n", string.Empty);
 		this.UI_Message.Clear();
-		string[] content = Content.Split(new char[]
+		string[] lines = notice.Split(new char[]
 		{
 			'#'
 		});
 		int i = 0;
-		while (i < content.Length)
+		while (i < lines.Length)
 		{
-			this.UI_Message.Add(content[i]);
+			this.UI_Message.Add(lines[i]);
 			i++;
 		}
 		yield break;
