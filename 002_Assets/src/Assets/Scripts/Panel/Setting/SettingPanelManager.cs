@@ -97,8 +97,8 @@ public class SettingPanelManager : MonoBehaviour
     {
         if (Game.Instance != null && CardType != PlayerPrefs.GetString("playerCardPatternType"))
         {
-            string Card = PlayerPrefs.GetString("playerCardPatternType");
-            GameObject.Find("UI Root").BroadcastMessage("ExchangeAtlas", Card);
+            string newCardType = PlayerPrefs.GetString("playerCardPatternType");
+            GameObject.Find("UI Root").BroadcastMessage("ExchangeAtlas", newCardType);
         }
     }
     void OnSliderValueChange()
@@ -230,14 +230,14 @@ public class SettingPanelManager : MonoBehaviour
     void MusicBtnOnOff(GameObject go)
     {
         SoundManager.Instance.PlayButtonSound();
-        UIOnOffSwitchButton btnSound = musicbtnonoff.GetComponent<UIOnOffSwitchButton>();
+        UIOnOffSwitchButton btnMusic = musicbtnonoff.GetComponent<UIOnOffSwitchButton>();
 
-        if (btnSound.State == UIOnOffSwitchButtonState.OFF)
+        if (btnMusic.State == UIOnOffSwitchButtonState.OFF)
         {
             Debug.Log("关闭背景音乐");
             PlayerPrefs.SetInt("BgSound", -1);
         }
-        if (btnSound.State == UIOnOffSwitchButtonState.ON)
+        if (btnMusic.State == UIOnOffSwitchButtonState.ON)
         {
             Debug.Log("打开背景音乐");
             PlayerPrefs.SetInt("BgSound", 0);
