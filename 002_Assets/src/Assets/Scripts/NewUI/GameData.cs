@@ -137,8 +137,7 @@ public partial class GameData
     private int GetLZCount()
     {
         int count = 0;
-        byte[] arr = m_UserCards.ToArray();
-        foreach (byte item in arr)
+        foreach (byte item in m_UserCards.ToArray())
         {
             if (item == (byte)ZPCardValue.LZCard)
             {
@@ -379,13 +378,13 @@ public partial class GameData
 
     public List<CmdHuapai.CMD_WeaveItem> GetWeaveCardByKind(int chair,int weaveKind)
     {
-        List<byte> list = new List<byte>(m_WeaveCards[chair].Keys);
+        List<byte> centerCards = new List<byte>(m_WeaveCards[chair].Keys);
         List<CmdHuapai.CMD_WeaveItem> result = new List<CmdHuapai.CMD_WeaveItem>();
-        foreach (var item in list)
+        foreach (var centerCard in centerCards)
         {
-            if(m_WeaveCards[chair][item].cbWeaveKind == weaveKind)
+            if(m_WeaveCards[chair][centerCard].cbWeaveKind == weaveKind)
             {
-                result.Add(m_WeaveCards[chair][item]);
+                result.Add(m_WeaveCards[chair][centerCard]);
             }
         }
         return result.Count>0?result:null;
@@ -405,8 +404,8 @@ public partial class GameData
         Log4netHelper.GetLogger().WriteLog("------GetWeaveItem------");
         for (int i = 0; i < m_WeaveCards.Length; i++)
         {
-            List<CmdHuapai.CMD_WeaveItem> t = new List<CmdHuapai.CMD_WeaveItem>(m_WeaveCards[i].Values);
-            foreach (var item in t)
+            List<CmdHuapai.CMD_WeaveItem> weaves = new List<CmdHuapai.CMD_WeaveItem>(m_WeaveCards[i].Values);
+            foreach (var item in weaves)
             {
                 Log4netHelper.GetLogger().WriteLog(string.Format("chair : {0} --- CMD_WeaveItem : {1}", i, item.ToString()));
             }
@@ -445,8 +444,8 @@ public partial class GameData
         }
         for (int i = 0; i < m_WeaveCards.Length; i++)
         {
-            List<CmdHuapai.CMD_WeaveItem> t = new List<CmdHuapai.CMD_WeaveItem>(m_WeaveCards[i].Values);
-            foreach (var it in t)
+            List<CmdHuapai.CMD_WeaveItem> weaves = new List<CmdHuapai.CMD_WeaveItem>(m_WeaveCards[i].Values);
+            foreach (var it in weaves)
             {
                 Log4netHelper.GetLogger().WriteLog(string.Format("chair : {0} |  CMD_WeaveItem: {1}", i, it.ToString()));
             }
@@ -607,8 +606,7 @@ public partial class GameData
         GameTable table = RoomManager.Instance.GetTable(DataManager.Instance.GameData.meTableID);
         for (int i = 0; i < tableCount; i++)
         {
-            GamePlayer player = table.GetPlayer(i);
-            result[i] = player;
+            result[i] = table.GetPlayer(i);
         }
         return result;
     }
