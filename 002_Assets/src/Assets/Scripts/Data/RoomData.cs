@@ -75,10 +75,10 @@ partial class RoomData
     {
         Log.Debug("-----RoomData-----" + roomPlayers.Count);
         List<uint> keys = new List<uint>(roomPlayers.Keys);
-        foreach (uint u in keys)
+        foreach (uint userID in keys)
         {
-            Log.Debug("-----RoomData-----dwUserID:" + roomPlayers[u].dwUserID);
-            Log.Debug("-----RoomData-----cbUserStatus:" + roomPlayers[u].cbUserStatus);
+            Log.Debug("-----RoomData-----dwUserID:" + roomPlayers[userID].dwUserID);
+            Log.Debug("-----RoomData-----cbUserStatus:" + roomPlayers[userID].cbUserStatus);
         }
     }
 }
