@@ -212,7 +212,7 @@ public class UserLocationView : MonoBehaviour, ICommand
 		{
 		case CmdGlobal.US_NULL:
 		case CmdGlobal.US_FREE:
-			if (BaoFangManager.m_CurRound <= 1 && DataManager.Instance.GameData.GameStatus == CmdFrame.GS_FREE)
+			if (BaoFangManager.m_CurRound <= 1 && DataManager.Instance.GameData.GameStatus == GameData.GAMESTATUS_FREE)
 			{
 				if (status.dwUserID == this.RightUserID && this.User1GPSIcon.GetComponent<UISprite>().spriteName.Equals("icon_gps_light"))
 				{
