@@ -140,7 +140,7 @@ public class allGameEndManager : MonoBehaviour {
             m_Players[i].FangChongCount = cmd.dwFangPaoCount[i];
             m_Players[i].PoCount = cmd.dwPoCount[i];
             m_Players[i].HuTimeCount = cmd.dwHuTimes[i];
-            m_Players[i].AllScore = (long)(cmd.lGameScore[i]);
+            m_Players[i].AllScore = cmd.lGameScore[i];
             ShowDaYinJia(cmd, i);
 
         }
@@ -153,7 +153,7 @@ public class allGameEndManager : MonoBehaviour {
         {
             return;
         }
-        if (BigWinner != 65535 && cmd.lGameScore[i] >= cmd.lGameScore[BigWinner] && cmd.lGameScore[BigWinner] > 0)
+        if (BigWinner != GameConst.INVALID_CHAIR && cmd.lGameScore[i] >= cmd.lGameScore[BigWinner] && cmd.lGameScore[BigWinner] > 0)
         {
             if (cmd.dwHuTimes[i] == cmd.dwHuTimes[BigWinner])
             {
@@ -200,7 +200,7 @@ public class allGameEndManager : MonoBehaviour {
         else
         {
             Count++;
-            if (Count == 2&&BigWinner != 65535)
+            if (Count == 2&&BigWinner != GameConst.INVALID_CHAIR)
             {
                 m_Players[BigWinner].WinTag = true;
             }
@@ -213,14 +213,14 @@ public class allGameEndManager : MonoBehaviour {
     /// <returns></returns>
     private int GetBigWinner(long[] score)
     {
-        int BigUser = 65535;
-        long T = 0;
+        int BigUser = GameConst.INVALID_CHAIR;
+        long maxScore = 0;
         for (int i = 0; i < score.Length; i++)
         {
-            if (score[i] > T)
+            if (score[i] > maxScore)
             {
                 BigUser = i;
-                T = score[i];
+                maxScore = score[i];
             }
         }
         return BigUser;
@@ -232,14 +232,14 @@ public class allGameEndManager : MonoBehaviour {
     /// <returns></returns>
     private int GetBigUser(uint[] T)
     {
-        int BigUser = 65535;
-        uint temp = 0;
+        int BigUser = GameConst.INVALID_CHAIR;
+        uint maxValue = 0;
         for (int i = 0; i < T.Length; i++)
         {
-            if (T[i] >= temp)
+            if (T[i] >= maxValue)
             {
                 BigUser = i;
-                temp = T[i];
+                maxValue = T[i];
             }
         }
         return BigUser;
