@@ -156,8 +156,8 @@ public class GameEndView : MonoBehaviour, ICommand
                 if (isLoad)
                 {
                     NGUITools.Destroy(gameObject);
-                    GameObject OneRoundPanel = UIManage.Instance.ShowPrefabs("Prefabs/UI/Game/AllGameRoundEndPrefabs", null);
-                    OneRoundPanel.GetComponent<allGameEndManager>().SetInfo(list);
+                    GameObject allRoundsPanel = UIManage.Instance.ShowPrefabs("Prefabs/UI/Game/AllGameRoundEndPrefabs", null);
+                    allRoundsPanel.GetComponent<allGameEndManager>().SetInfo(list);
                     isLoad = false;
                 }
                 else
@@ -243,7 +243,7 @@ public class GameEndView : MonoBehaviour, ICommand
         // 重排各位置
         int[] arrange = ArrangeView(winner, provide);
 
-        if (winner == 0xFFFF)
+        if (winner == GameConst.INVALID_CHAIR)
         {
             SetHuangPai();
         }
@@ -258,24 +258,24 @@ public class GameEndView : MonoBehaviour, ICommand
     {
         int[] arrange = new int[3];
 
-        int[] a, b;
-        if (winner == 0xFFFF)
+        int[] leading, others;
+        if (winner == GameConst.INVALID_CHAIR)
         {
-            a = new int[] { m_MeChair };
-            b = Utils.Except<int>(a, m_Chair);
+            leading = new int[] { m_MeChair };
+            others = Utils.Except<int>(leading, m_Chair);
         }
         else if (winner == provide)
         {
-            a = new int[] { winner };
-            b = Utils.Except<int>(a, m_Chair);
+            leading = new int[] { winner };
+            others = Utils.Except<int>(leading, m_Chair);
         }
         else
         {
-            a = new int[] { winner, provide };
-            b = Utils.Except<int>(a, m_Chair);
+            leading = new int[] { winner, provide };
+            others = Utils.Except<int>(leading, m_Chair);
         }
-        a.CopyTo(arrange, 0);
-        b.CopyTo(arrange, a.Length);
+        leading.CopyTo(arrange, 0);
+        others.CopyTo(arrange, leading.Length);
         return arrange;
     }
 
@@ -314,7 +314,7 @@ public class GameEndView : MonoBehaviour, ICommand
         foreach (var s in UI_ResulType)
             s.gameObject.SetActive(false);
 
-        if (winner == 0xFFFF)
+        if (winner == GameConst.INVALID_CHAIR)
             return;
 
         if (winner == provide)
@@ -463,7 +463,7 @@ public class GameEndView : MonoBehaviour, ICommand
                 logic.GetWeave(item.cbWeaveKind[i], item.cbCenterCard[i], item.cbHuaCardCount[i], ref cardValue);
 
                 //添加已有的花牌
-                if (item.cbWeaveKind[i] == 0x40)
+                if (item.cbWeaveKind[i] == GameLogic.WIK_QI_TA)
                 {
                     if (item.cbCenterCard[i] == 0x00 || item.cbCenterCard[i] == 0x02 ||
                     item.cbCenterCard[i] == 0x04 || item.cbCenterCard[i] == 0x06)
@@ -613,7 +613,7 @@ public class GameEndView : MonoBehaviour, ICommand
                 item.cbYaKou[j] = logic.SwitchIndex2Value(item.cbYaKou[j]);
             }
 
-            DrawCard((byte)item.cbYaKou[j], offset_x, offset_y);
+            DrawCard(item.cbYaKou[j], offset_x, offset_y);
             offset_y -= 35F;
         }
     }
