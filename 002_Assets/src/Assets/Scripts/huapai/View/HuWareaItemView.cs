@@ -23,7 +23,7 @@ public class HuWareaItemView : MonoBehaviour {
     {
         int[] weave = new int[5] { -1, -1, -1, -1, -1 };
         Global.CurrGameLogic.GetWeave(kind, index, 0, ref weave);
-        if(kind != 0x40)
+        if(kind != GameLogic.WIK_QI_TA)
         {
             if (index == 0 || index == 2 || index == 4 || index == 6 || index == 8)
             {
@@ -214,14 +214,14 @@ public class HuWareaItemView : MonoBehaviour {
         }
     }
 
-    public void HUGameEndDrawHandCards(byte[] weave)
+    public void HUGameEndDrawHandCards(byte[] handCards)
     {
         int sum = 0;
-        foreach (var card in weave)
+        foreach (var card in handCards)
         {
             if (card > 0)
             {
-                Cards[sum].Value = (byte)card;
+                Cards[sum].Value = card;
                 Cards[sum].EnableTouch(false);
                 sum++;
             }
