@@ -26,7 +26,7 @@ public class HuOperatePanelView : MonoBehaviour
         UIEventListener.Get(UI_BtnClose).onClick = Abandon;
         UIEventListener.Get(UI_BtnOK).onClick = delegate (GameObject go)
         {
-            MessageEvent.Instance.SendMessage("Game_Event_Game_Operate", new ArrayList() { 128, (byte)0, (byte)0, (byte)0 });
+            MessageEvent.Instance.SendMessage("Game_Event_Game_Operate", new ArrayList() { GameLogic.WIK_CHI_HU, (byte)0, (byte)0, (byte)0 });
             NGUITools.Destroy(this.gameObject);
         };
         UI_MainHua.EnableTouch(false);
@@ -52,29 +52,29 @@ public class HuOperatePanelView : MonoBehaviour
         {
             if (Global.isSBG)
             {
-                CmdHuapaiSBG.CMD_S_OperateNotify data2 = new CmdHuapaiSBG.CMD_S_OperateNotify()
+                CmdHuapaiSBG.CMD_S_OperateNotify notify = new CmdHuapaiSBG.CMD_S_OperateNotify()
                 {
                     cbActionCard = data.ActionCard,
                     cbActionMask = data.ActionMask,
                     HuCardItem = CmdHuapaiSBG.CMD_HuCardItem.GetInstance(),
                     wResumeUser = data.ActionResumeUser
                 };
-                MessageEvent.Instance.SendMessage("Game_Event_Game_Operate_Notify", data2);
+                MessageEvent.Instance.SendMessage("Game_Event_Game_Operate_Notify", notify);
             }
             else
             {
-                CmdHuapai.CMD_S_OperateNotify data2 = new CmdHuapai.CMD_S_OperateNotify()
+                CmdHuapai.CMD_S_OperateNotify notify = new CmdHuapai.CMD_S_OperateNotify()
                 {
                     cbActionCard = data.ActionCard,
                     cbActionMask = data.ActionMask,
                     HuCardItem = CmdHuapai.CMD_HuCardItem.GetInstance(),
                     wResumeUser = data.ActionResumeUser
                 };
-                MessageEvent.Instance.SendMessage("Game_Event_Game_Operate_Notify", data2);
+                MessageEvent.Instance.SendMessage("Game_Event_Game_Operate_Notify", notify);
             }
             data.ActionCard = 0;
             data.ActionMask = 0;
-            data.ActionResumeUser = 65535;
+            data.ActionResumeUser = GameConst.INVALID_CHAIR;
             NGUITools.Destroy(this.gameObject);
         }
     }
@@ -123,8 +123,8 @@ public class HuOperatePanelView : MonoBehaviour
                 }
             }
         }
-        int peng_gang = GameTableView.FindUserOperateCardCount(DataManager.Instance.GameData.meChairID);
-        for (int i = 0; i < peng_gang; i++)
+        int operateCount = GameTableView.FindUserOperateCardCount(DataManager.Instance.GameData.meChairID);
+        for (int i = 0; i < operateCount; i++)
         {
             GameObject go = Resources.Load<GameObject>("Prefabs/UI/Game/HuWareaItem");
             go = NGUITools.AddChild(UI_Grid.gameObject, go);
@@ -132,7 +132,7 @@ public class HuOperatePanelView : MonoBehaviour
            
             go.GetComponent<HuWareaItemView>().Set(cmd.cbWeaveKind[i], cmd.cbCenterCard[i], ref HuWareaItemHuaCardCount,ref cbLZReplace);
         }
-        for (int i = peng_gang; i < cmd.cbWeaveKind.Length; i++)
+        for (int i = operateCount; i < cmd.cbWeaveKind.Length; i++)
         {
             GameObject go = Resources.Load<GameObject>("Prefabs/UI/Game/HuWareaItem");
             go = NGUITools.AddChild(UI_Grid.gameObject, go);
@@ -140,10 +140,10 @@ public class HuOperatePanelView : MonoBehaviour
             go.GetComponent<HuWareaItemView>().Set(cmd.cbWeaveKind[i], cmd.cbCenterCard[i],ref huaCardCount,ref cbLZReplace);
         }
 
-        GameObject gooo = Resources.Load<GameObject>("Prefabs/UI/Game/HuWareaItem");
-        gooo = NGUITools.AddChild(UI_Grid.gameObject, gooo);
-        gooo.transform.localScale = new Vector3(2, 2, 1);
-        gooo.GetComponent<HuWareaItemView>().SetYaKou(cmd.cbYaKou, ref huaCardCount);
+        GameObject yaKouItem = Resources.Load<GameObject>("Prefabs/UI/Game/HuWareaItem");
+        yaKouItem = NGUITools.AddChild(UI_Grid.gameObject, yaKouItem);
+        yaKouItem.transform.localScale = new Vector3(2, 2, 1);
+        yaKouItem.GetComponent<HuWareaItemView>().SetYaKou(cmd.cbYaKou, ref huaCardCount);
 
         UI_Grid.repositionNow = true;
         UI_Grid.Reposition();
@@ -192,8 +192,8 @@ public class HuOperatePanelView : MonoBehaviour
         {
             Debug.LogWarning("花牌数量：card = " + key + ",count:" + HuWareaItemHuaCardCount[key]);
         }
-        int peng_gang = GameTableView.FindUserOperateCardCount(Winner);
-        for (int i = 0; i < peng_gang; i++)
+        int operateCount = GameTableView.FindUserOperateCardCount(Winner);
+        for (int i = 0; i < operateCount; i++)
         {
             GameObject go = Resources.Load<GameObject>("Prefabs/UI/Game/HuWareaItem");
             go = NGUITools.AddChild(UI_Grid.gameObject, go);
@@ -201,7 +201,7 @@ public class HuOperatePanelView : MonoBehaviour
 
             go.GetComponent<HuWareaItemView>().Set(cmd.cbWeaveKind[i], cmd.cbCenterCard[i], ref HuWareaItemHuaCardCount, ref cbLZReplace);
         }
-        for (int i = peng_gang; i < cmd.cbWeaveKind.Length; i++)
+        for (int i = operateCount; i < cmd.cbWeaveKind.Length; i++)
         {
             GameObject go = Resources.Load<GameObject>("Prefabs/UI/Game/HuWareaItem");
             go = NGUITools.AddChild(UI_Grid.gameObject, go);
@@ -209,10 +209,10 @@ public class HuOperatePanelView : MonoBehaviour
             go.GetComponent<HuWareaItemView>().Set(cmd.cbWeaveKind[i], cmd.cbCenterCard[i], ref huaCardCount, ref cbLZReplace);
         }
 
-        GameObject gooo = Resources.Load<GameObject>("Prefabs/UI/Game/HuWareaItem");
-        gooo = NGUITools.AddChild(UI_Grid.gameObject, gooo);
-        gooo.transform.localScale = new Vector3(2, 2, 1);
-        gooo.GetComponent<HuWareaItemView>().SetYaKou(cmd.cbYaKou, ref huaCardCount);
+        GameObject yaKouItem = Resources.Load<GameObject>("Prefabs/UI/Game/HuWareaItem");
+        yaKouItem = NGUITools.AddChild(UI_Grid.gameObject, yaKouItem);
+        yaKouItem.transform.localScale = new Vector3(2, 2, 1);
+        yaKouItem.GetComponent<HuWareaItemView>().SetYaKou(cmd.cbYaKou, ref huaCardCount);
 
         UI_Grid.repositionNow = true;
         UI_Grid.Reposition();
