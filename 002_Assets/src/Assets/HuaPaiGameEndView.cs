@@ -165,25 +165,25 @@ public class HuaPaiGameEndView : MonoBehaviour, ICommand
         }
         SetUserInfo(lGameScore, wWinner, wProvider, lHuPoint);
         SetHuCard(cbChiHuCard, bGoldCard, wWinner);
-        byte[] temp = null;
+        byte[] winnerCards = null;
         if (wWinner != ushort.MaxValue)
         {
-            temp = new byte[cbCardCount[wWinner]];
+            winnerCards = new byte[cbCardCount[wWinner]];
             for (int i = 0; i < cbCardCount[wWinner]; i++)
             {
-                temp[i] = cbCardData[36 * wWinner + i];
+                winnerCards[i] = cbCardData[36 * wWinner + i];
             }
         }
 
         if (Global.isSBG && wWinner != ushort.MaxValue)
         {
             byte HuCardData = wProvider == wWinner ? (byte)0xFF : HuaPaiGameEnd_SBG.cbChiHuCard;
-            SortSBGWinnerHandCard(HuaPaiGameEnd_SBG.HuCardItem, HuCardData, wWinner, temp);
+            SortSBGWinnerHandCard(HuaPaiGameEnd_SBG.HuCardItem, HuCardData, wWinner, winnerCards);
         }
         else if (!Global.isSBG && wWinner != ushort.MaxValue)
         {
             byte HuCardData = wProvider == wWinner ? (byte)0xFF : HuaPaiGameEnd_NoSBG.cbChiHuCard;
-            SortWinnerHandCard(HuaPaiGameEnd_NoSBG.HuCardItem, HuCardData, wWinner, temp);
+            SortWinnerHandCard(HuaPaiGameEnd_NoSBG.HuCardItem, HuCardData, wWinner, winnerCards);
         }
 
 
@@ -540,8 +540,7 @@ public class HuaPaiGameEndView : MonoBehaviour, ICommand
 
             Debug.LogWarning("code:" + Code[i] + ",value:" + OperateList[Code[i]]);
 
-            List<int> operateInfo = new List<int>();
-            operateInfo = OperateList[Code[i]];
+            List<int> operateInfo = OperateList[Code[i]];
             int Kind = operateInfo[0];
             int HuaCount = operateInfo[1];
             int value = Global.CurrGameLogic.SwitchValue2Index((byte)Code[i]);
@@ -604,7 +603,7 @@ public class HuaPaiGameEndView : MonoBehaviour, ICommand
     /// <param name="Parent"></param>
     private void SortNoWinerUserHandCard(byte[] cards, GameObject Parent)
     {
-        Dictionary<byte, List<byte>> TestList = new Dictionary<byte, List<byte>>();
+        Dictionary<byte, List<byte>> cardsByIndex = new Dictionary<byte, List<byte>>();
         for (int i = 0; i < cards.Length; i++)
         {
             if (cards[i] == 0)
@@ -612,27 +611,27 @@ public class HuaPaiGameEndView : MonoBehaviour, ICommand
                 continue;
             }
             byte Value = Global.CurrGameLogic.SwitchValue2Index(cards[i]);
-            if (TestList.ContainsKey(Value))
+            if (cardsByIndex.ContainsKey(Value))
             {
-                TestList[Value].Add(cards[i]);
+                cardsByIndex[Value].Add(cards[i]);
             }
             else
             {
-                TestList.Add(Value, new List<byte>() { cards[i] });
+                cardsByIndex.Add(Value, new List<byte>() { cards[i] });
             }
         }
 
 
         Dictionary<byte, List<byte>> TestList_1 = new Dictionary<byte, List<byte>>();
-        List<byte> AllCard = new List<byte>(TestList.Keys);
+        List<byte> AllCard = new List<byte>(cardsByIndex.Keys);
         foreach (byte card in AllCard)
         {
-            if (TestList[card].Count >= 3)
+            if (cardsByIndex[card].Count >= 3)
             {
-                List<byte> CardSingle = TestList[card];
+                List<byte> CardSingle = cardsByIndex[card];
                 byte[] array = CardSingle.ToArray();
                 Add(array, Parent);
-                TestList.Remove(card);
+                cardsByIndex.Remove(card);
             }
         }
 
@@ -640,14 +639,14 @@ public class HuaPaiGameEndView : MonoBehaviour, ICommand
         byte[,] ZHCArr = new byte[,] { { 0x0C, 0x0D, 0x0E }, { 0x12, 0x13, 0x14 }, { 0x0A, 0x0B, 0x00 }, { 02, 0x10, 0x11 }, { 0x07, 0x08, 0x15 }, { 0x06, 0x09, 0x0F } };
         for (int j = 0; j < 6; j++)
         {
-            if (TestList.ContainsKey(ZHCArr[j, 0]) && TestList.ContainsKey(ZHCArr[j, 1]) && TestList.ContainsKey(ZHCArr[j, 2]))
+            if (cardsByIndex.ContainsKey(ZHCArr[j, 0]) && cardsByIndex.ContainsKey(ZHCArr[j, 1]) && cardsByIndex.ContainsKey(ZHCArr[j, 2]))
             {
-                int Count = TestList[ZHCArr[j, 0]].Count + TestList[ZHCArr[j, 1]].Count + TestList[ZHCArr[j, 2]].Count;
+                int Count = cardsByIndex[ZHCArr[j, 0]].Count + cardsByIndex[ZHCArr[j, 1]].Count + cardsByIndex[ZHCArr[j, 2]].Count;
                 if (Count >= 3)//当且仅当吃牌
                 {
-                    List<byte> oneCard = TestList[ZHCArr[j, 0]];
-                    List<byte> twoCard = TestList[ZHCArr[j, 1]];
-                    List<byte> threeCard = TestList[ZHCArr[j, 2]];
+                    List<byte> oneCard = cardsByIndex[ZHCArr[j, 0]];
+                    List<byte> twoCard = cardsByIndex[ZHCArr[j, 1]];
+                    List<byte> threeCard = cardsByIndex[ZHCArr[j, 2]];
 
                     List<byte> cardList = new List<byte>();
                     for (int i = 0; i < oneCard.Count; i++)
@@ -684,18 +683,18 @@ public class HuaPaiGameEndView : MonoBehaviour, ICommand
 
                     }
 
-                    TestList.Remove(ZHCArr[j, 0]);
-                    TestList.Remove(ZHCArr[j, 1]);
-                    TestList.Remove(ZHCArr[j, 2]);
+                    cardsByIndex.Remove(ZHCArr[j, 0]);
+                    cardsByIndex.Remove(ZHCArr[j, 1]);
+                    cardsByIndex.Remove(ZHCArr[j, 2]);
                 }
             }
         }
         //获取剩余单牌--------
-        List<byte> LeftCard = new List<byte>(TestList.Keys);
+        List<byte> LeftCard = new List<byte>(cardsByIndex.Keys);
         List<byte> AllLeftCard = new List<byte>();
         foreach (byte card in LeftCard)
         {
-            List<byte> ZiPaiPai = TestList[card];
+            List<byte> ZiPaiPai = cardsByIndex[card];
             for (int i = 0; i < ZiPaiPai.Count; i++)
             {
                 AllLeftCard.Add(ZiPaiPai[i]);
@@ -707,16 +706,15 @@ public class HuaPaiGameEndView : MonoBehaviour, ICommand
 
     private void CommonAddSingleCard(List<byte> cards, GameObject Parent)
     {
-        List<byte> cardList = cards;
         byte[] array = null;
-        if (cardList.Count < 5)
+        if (cards.Count < 5)
         {
-            array = cardList.ToArray();
+            array = cards.ToArray();
             Add(array, Parent);
         }
-        else if (cardList.Count < 9)
+        else if (cards.Count < 9)
         {
-            array = cardList.ToArray();
+            array = cards.ToArray();
             //4
             byte[] array1 = new byte[4];
             Array.Copy(array, 0, array1, 0, 4);
@@ -725,9 +723,9 @@ public class HuaPaiGameEndView : MonoBehaviour, ICommand
             Add(array1, Parent);
             Add(array2, Parent);
         }
-        else if (cardList.Count < 13)
+        else if (cards.Count < 13)
         {
-            array = cardList.ToArray();
+            array = cards.ToArray();
             //4
             byte[] array1 = new byte[4];
             Array.Copy(array, 0, array1, 0, 4);
@@ -739,9 +737,9 @@ public class HuaPaiGameEndView : MonoBehaviour, ICommand
             Add(array2, Parent);
             Add(array3, Parent);
         }
-        else if (cardList.Count < 17)
+        else if (cards.Count < 17)
         {
-            array = cardList.ToArray();
+            array = cards.ToArray();
             //4
             byte[] array1 = new byte[4];
             Array.Copy(array, 0, array1, 0, 4);
@@ -756,9 +754,9 @@ public class HuaPaiGameEndView : MonoBehaviour, ICommand
             Add(array3, Parent);
             Add(array4, Parent);
         }
-        else if (cardList.Count < 21)
+        else if (cards.Count < 21)
         {
-            array = cardList.ToArray();
+            array = cards.ToArray();
             //4
             byte[] array1 = new byte[4];
             Array.Copy(array, 0, array1, 0, 4);
@@ -776,9 +774,9 @@ public class HuaPaiGameEndView : MonoBehaviour, ICommand
             Add(array4, Parent);
             Add(array5, Parent);
         }
-        else if (cardList.Count < 25)
+        else if (cards.Count < 25)
         {
-            array = cardList.ToArray();
+            array = cards.ToArray();
             //4
             byte[] array1 = new byte[4];
             Array.Copy(array, 0, array1, 0, 4);
@@ -799,9 +797,9 @@ public class HuaPaiGameEndView : MonoBehaviour, ICommand
             Add(array5, Parent);
             Add(array6, Parent);
         }
-        else if (cardList.Count < 29)
+        else if (cards.Count < 29)
         {
-            array = cardList.ToArray();
+            array = cards.ToArray();
             //4
             byte[] array1 = new byte[4];
             Array.Copy(array, 0, array1, 0, 4);
@@ -859,20 +857,20 @@ public class HuaPaiGameEndView : MonoBehaviour, ICommand
 
     public int getOwerOperateCount()
     {
-        int ChairID = 0;
+        int count = 0;
         if (DataManager.Instance.GameData.meChairID == 0)
         {
-            ChairID = User1.Count;
+            count = User1.Count;
         }
         else if (DataManager.Instance.GameData.meChairID == 1)
         {
-            ChairID = User2.Count;
+            count = User2.Count;
         }
         else if (DataManager.Instance.GameData.meChairID == 2)
         {
-            ChairID = User3.Count;
+            count = User3.Count;
         }
 
-        return ChairID;
+        return count;
     }
 }
