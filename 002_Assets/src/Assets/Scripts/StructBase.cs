@@ -3,7 +3,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
 
-public abstract class StructBase : object
+public abstract class StructBase
 	{
 		protected MemoryStream mInputBuffer;
 		protected MemoryStream mOutputBuffer = new MemoryStream();
