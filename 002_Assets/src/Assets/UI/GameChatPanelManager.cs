@@ -70,7 +70,7 @@ public class GameChatPanelManager : MonoBehaviour
                 SendChat(m_Input.value);
             }
         };
-        string[] easyChat = (int)DataManager.Instance.UserData.gender == 0 ? easychat_male : easychat_female;
+        string[] easyChat = DataManager.Instance.UserData.gender == 0 ? easychat_male : easychat_female;
         int child = 0;
         for (int i = 0; i < easyChat.Length && child < m_EasyChatGrid.transform.childCount; i++)
         {

@@ -8,6 +8,6 @@ internal static class SendUtilsGame
 	/// </summary>
 	public static void SendGetShareServerID()
 	{
-		SocketManage.Instance.SendCmd((ushort)CmdFrame.MDM_GF_GAME, (ushort)CmdBaofang.SUB_C_GET_SHARE_SERVERID, true);
+		SocketManage.Instance.SendCmd(CmdFrame.MDM_GF_GAME, CmdBaofang.SUB_C_GET_SHARE_SERVERID, true);
 	}
 }
